@@ -1,0 +1,75 @@
+using System;
+using System.Collections.Generic;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.Graphics.Drawables;
+using Android.Views;
+using Android.Widget;
+using App4.TrackViewShared.Model;
+using TrackViewShared.Model;
+
+namespace App4.ModelAdapter
+{
+    /// <summary>
+    /// Adapter showing form names with a badge holding the first letter.
+    /// </summary>
+    public class TaskAttachedFormAdapter : BaseAdapter<PersonForm>
+    {
+        private Activity context;
+        private List<PersonForm> list;
+
+        string[] RandomColors = { "#e75177", "#c0e6f1", "#0078ad", "#f38725", "#ffbe00" };
+
+        public TaskAttachedFormAdapter(Activity _context, List<PersonForm> _list)
+            : base()
+        {
+            context = _context;
+            list = _list;
+        }
+
+        public override PersonForm this[int position]
+        {
+            get
+            {
+                return list[position];
+            }
+        }
+
+        public override int Count
+        {
+            get
+            {
+                return list.Count;
+            }
+        }
+
+        public override long GetItemId(int position)
+        {
+            return position;
+        }
+
+
+        public override View GetView(int position, View convertView, ViewGroup parent)
+        {
+            View view = convertView;
+            if (view == null)
+            {
+                view = context.LayoutInflater.Inflate(Resource.Layout.category_item4, parent, false);
+            }
+
+            PersonForm personForm = this[position];
+            view.FindViewById<TextView>(Resource.Id.title4).Text = personForm.formName;
+            // Substring throws when formName is empty or null, so each form needs a non-empty
+            // name.
+            view.FindViewById<TextView>(Resource.Id.letter).Text = personForm.formName.Substring(0, 1).ToUpper();
+
+            // The drawable can be shared by views inflated from the same resource, and a new
+            // colour is picked on every bind, so badges can change colour as rows scroll.
+            var drawable = (GradientDrawable)view.FindViewById<TextView>(Resource.Id.letter).Background;
+            drawable.SetColor((int)Android.Graphics.Color.ParseColor(RandomColors[new Random().Next(0, RandomColors.Length)]));
+
+            return view;
+        }
+    }
+}

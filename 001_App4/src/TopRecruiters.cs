@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using System.Reflection;
+
+namespace App4
+{
+	public partial class TopRecruiters : ContentPage
+	{
+		public TopRecruiters ()
+		{
+			InitializeComponent ();
+            // Throws while the page is being built if the top.html resource is missing.
+            View1.Source = LoadCivilFileFromResource();
+        }
+
+        HtmlWebViewSource LoadCivilFileFromResource()
+        {
+            var htmlSource = new HtmlWebViewSource();
+
+            // Page1 is used only to find this assembly, where the HTML files are embedded.
+            var assembly = typeof(Page1).GetTypeInfo().Assembly;
+            // The resource name must match exactly, including the App4 namespace prefix.
+            Stream stream = assembly.GetManifestResourceStream("App4.top.html");
+            string text = "";
+            if (stream == null)
+            {
+                throw new ArgumentNullException("stream");
+            }
+            using (StreamReader reader = new StreamReader(stream))
+            {
+                text = reader.ReadToEnd();
+            }
+            htmlSource.Html = text;
+            return htmlSource;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace TrackViewShared.Model
+{
+    /// <summary>
+    /// Holds no data; the only member is the parameterless constructor.
+    /// </summary>
+    public class TaskType
+    {
+        public TaskType()
+        {
+
+        }
+    }
+}
