@@ -265,7 +265,7 @@ namespace App4.Core
 
         private bool TouchBandaid(PointF touchPosition)
         {
-            BandaidItem item = BandaidLayer.RemoveBandaid(touchPosition,true);
+            AnimatedDisplayObject item = BandaidLayer.RemoveBandaid(touchPosition,true);
             if(item != null)
             {
                 PlayRandomSFX(new string[] {"checkup.pop1","checkup.pop2"});
@@ -462,7 +462,7 @@ namespace App4.Core
             AnimatedDisplayObject shapes = item.Animation["shapes"] as AnimatedDisplayObject;
 
             // Add a new bandaid to the character if it is idling and the bandaid was dropped on it.
-            if (Character.State == CheckUpCharacterState.Idling && BandaidLayer.HitTest(pickUpPosition))
+            if (Character.State == CheckUpCharacterState.Idle && BandaidLayer.HitTest(pickUpPosition))
             {
                 AnimatedDisplayObject newBandaidClip = graphicsEngine.LoadFromTemplate("check_up_room.Bandaid") as AnimatedDisplayObject;
                 (newBandaidClip["shapes"] as AnimatedDisplayObject).GotoAndStop(shapes.CurrentFrame);

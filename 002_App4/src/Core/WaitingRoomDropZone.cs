@@ -20,9 +20,9 @@ namespace App4.Core
 
 		private List<DisplayObject>	AttachedDisplayObjects;
 
-		public WaitingRoomDropZone(RectangleF bounds, DisplayObject displayObject, WaitingRoomDropAction onDrop)
+		public WaitingRoomDropZone(RectangleF rect, DisplayObject displayObject, WaitingRoomDropAction onDrop)
 		{
-			Bounds = bounds;
+			Bounds = rect;
 			DisplayObject = displayObject;
 			AttachedDisplayObjects = new List<DisplayObject>();
 			Enabled = true;

@@ -125,8 +125,8 @@ namespace App4.Core
 				1
 			);
 
-			RequireAudio("waitingroom.ambulance.siren", null, AudioPlayMode.loop, 1);
-			RequireAudio("waitingroom.atmosphere", null, AudioPlayMode.loop, 1);
+			RequireAudio("waitingroom.ambulance.siren", null, AudioPlayMode.Loop, 1);
+			RequireAudio("waitingroom.atmosphere", null, AudioPlayMode.Loop, 1);
 
 			if(MinigameEndSequence != null)
 			{
@@ -712,7 +712,7 @@ namespace App4.Core
 				case WaitingRoomCharacterState.Idle:
 				case WaitingRoomCharacterState.Walking:
 				case WaitingRoomCharacterState.Falling:
-				case WaitingRoomCharacterState.Touching:
+				case WaitingRoomCharacterState.Touched:
 				{
 					if(character.DropZone != null)
 					{

@@ -61,7 +61,7 @@ namespace App4.Droid
             // decides what follows.
             videoView.OnVideoFinished += () => 
             {
-                Ioc.Resolve<IAppInterface>().KillVideo();
+                Ioc.Resolve<IAppInterface>().KillVideo(true);
             };
         }
 
