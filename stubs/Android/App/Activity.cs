@@ -1,0 +1,120 @@
+// Stand-in for Android.App.Activity: the lifecycle the host drives and the calls an activity makes on itself.
+using System;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.StandIn;
+using Android.Views;
+
+namespace Android.App
+{
+    public enum Result
+    {
+        Canceled = 0,
+        Ok = -1,
+        FirstUser = 1,
+    }
+
+    public class Activity : ContextThemeWrapper
+    {
+        public enum LifeState { None, Destroyed, Created, Stopped, Started, Paused, Resumed }
+
+        public LifeState State { get; private set; }
+        public Intent Intent { get; set; }
+        public bool IsFinishing { get; private set; }
+        public Window Window { get; } = new Window();
+        public virtual ActionBar ActionBar { get; } = new ActionBar();
+        public string Title { get; set; }
+
+        internal Activity Caller { get; set; }
+        internal int RequestCode { get; set; } = -1;
+        internal Result ResultCode { get; private set; } = Result.Canceled;
+        internal Intent ResultData { get; private set; }
+
+        protected virtual void OnCreate(Bundle savedInstanceState) { }
+        protected virtual void OnStart() { }
+        protected virtual void OnRestart() { }
+        protected virtual void OnResume() { }
+        protected virtual void OnPause() { }
+        protected virtual void OnStop() { }
+        protected virtual void OnDestroy() { }
+        protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+
+        public virtual void OnBackPressed() => Finish();
+
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
+
+        internal void PerformCreate() { State = LifeState.Created; OnCreate(null); }
+        internal void PerformStart() { State = LifeState.Started; OnStart(); }
+        internal void PerformRestart() { OnRestart(); PerformStart(); PerformResume(); }
+        internal void PerformResume() { State = LifeState.Resumed; OnResume(); }
+        internal void PerformPause() { if (State != LifeState.Resumed) return; State = LifeState.Paused; OnPause(); }
+        internal void PerformStop() { if (State < LifeState.Started) return; State = LifeState.Stopped; OnStop(); }
+        internal void PerformDestroy() { State = LifeState.Destroyed; OnDestroy(); }
+        internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
+        internal void MarkFinishing() => IsFinishing = true;
+
+        public virtual void Finish()
+        {
+            if (IsFinishing) return;
+            IsFinishing = true;
+            Host.Finish(this);
+        }
+
+        public void StartActivityForResult(Intent intent, int requestCode) => Host.StartFrom(this, intent, requestCode);
+
+        public void StartActivityForResult(Type type, int requestCode) => StartActivityForResult(new Intent(this, type), requestCode);
+
+        public void SetResult(Result resultCode) => SetResult(resultCode, null);
+
+        public void SetResult(Result resultCode, Intent data)
+        {
+            ResultCode = resultCode;
+            ResultData = data;
+        }
+
+        public bool MoveTaskToBack(bool nonRoot)
+        {
+            Host.MoveToBack(this);
+            return true;
+        }
+
+        public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
+
+        public Permission CheckSelfPermission(string permission) =>
+            Host.GrantedPermissions.Contains(permission) ? Permission.Granted : Permission.Denied;
+
+        public void RequestPermissions(string[] permissions, int requestCode) => Host.RequestPermissions(this, permissions, requestCode);
+
+        public bool ShouldShowRequestPermissionRationale(string permission) => Host.ShouldShowRationale(permission);
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        public bool IsShowing { get; private set; } = true;
+        public void Hide() => IsShowing = false;
+        public void Show() => IsShowing = true;
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class ActivityAttribute : Attribute
+    {
+        public string Label { get; set; }
+        public bool MainLauncher { get; set; }
+        public string Icon { get; set; }
+        public string Theme { get; set; }
+        public bool HardwareAccelerated { get; set; }
+        public bool NoHistory { get; set; }
+        public ConfigChanges ConfigurationChanges { get; set; }
+        public ScreenOrientation ScreenOrientation { get; set; }
+        public Android.Views.SoftInput WindowSoftInputMode { get; set; }
+        public Android.Content.PM.LaunchMode LaunchMode { get; set; }
+        public string Name { get; set; }
+        public bool Exported { get; set; }
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+}

@@ -1,0 +1,56 @@
+// Stand-in for Android.Content.Intent: the activity to start, its flags, data and extras.
+using System;
+using System.Collections.Generic;
+using Android.OS;
+
+namespace Android.Content
+{
+    [Flags]
+    public enum ActivityFlags
+    {
+        ClearTop = 0x04000000,
+        NewTask = 0x10000000,
+        NoAnimation = 0x00010000,
+        ClearTask = 0x00008000,
+        SingleTop = 0x20000000,
+        NoHistory = 0x40000000,
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
+
+        public Intent() { }
+
+        public Intent(string action) { Action = action; }
+
+        public Intent(Context context, Type type) { ActivityType = type; }
+
+        public Type ActivityType { get; set; }
+        public string Action { get; set; }
+        public ActivityFlags Flags { get; private set; }
+        public Android.Net.Uri Data { get; private set; }
+        public Bundle Extras { get; } = new Bundle();
+
+        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+
+        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
+
+        public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
+
+        public Intent PutExtra(string key, string value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, int value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, long value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, bool value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, double value) { Extras.Put(key, value); return this; }
+
+        public string GetStringExtra(string key) => Extras.GetString(key);
+        public int GetIntExtra(string key, int defaultValue) => Extras.GetInt(key, defaultValue);
+        public long GetLongExtra(string key, long defaultValue) => Extras.GetLong(key, defaultValue);
+        public bool GetBooleanExtra(string key, bool defaultValue) => Extras.GetBoolean(key, defaultValue);
+        public double GetDoubleExtra(string key, double defaultValue) => Extras.GetDouble(key, defaultValue);
+        public bool HasExtra(string key) => Extras.ContainsKey(key);
+
+        public override string ToString() => $"Intent({ActivityType?.Name ?? Action}{(Data != null ? " " + Data : "")}{(Extras.Count > 0 ? " " + Extras : "")})";
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for Android.Graphics.Color: an ARGB value.
+namespace Android.Graphics
+{
+    public struct Color
+    {
+        public Color(int argb) { ToArgb = argb; }
+
+        public int ToArgb { get; }
+
+        public static Color DarkGray => new Color(unchecked((int)0xFF444444));
+        public static Color White => new Color(unchecked((int)0xFFFFFFFF));
+        public static Color Black => new Color(unchecked((int)0xFF000000));
+        public static Color Transparent => new Color(0);
+
+        public static Color ParseColor(string text) =>
+            new Color(unchecked((int)uint.Parse((text.Length == 7 ? "FF" : "") + text.TrimStart('#'), System.Globalization.NumberStyles.HexNumber)));
+
+        public static implicit operator int(Color c) => c.ToArgb;
+    }
+}

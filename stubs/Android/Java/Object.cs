@@ -1,0 +1,11 @@
+// Stand-in for Java.Lang.Object, the base of Android's bound classes.
+using System;
+
+namespace Java.Lang
+{
+    public class Object : IDisposable
+    {
+        public IntPtr Handle => IntPtr.Zero;
+        public virtual void Dispose() { }
+    }
+}

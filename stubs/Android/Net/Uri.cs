@@ -1,0 +1,35 @@
+// Stand-in for Android.Net.Uri.
+namespace Android.Net
+{
+    public class Uri : Java.Lang.Object
+    {
+        readonly string text;
+
+        Uri(string text) { this.text = text; }
+
+        public static Uri Parse(string text) => new Uri(text);
+
+        public static Uri FromFile(Java.IO.File file) => new Uri("file://" + file?.AbsolutePath);
+
+        public string Path => text.StartsWith("file://") ? text.Substring(7) : new System.Uri(text).AbsolutePath;
+
+        public override string ToString() => text;
+    }
+}
+
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path) { AbsolutePath = path; }
+
+        public File(File parent, string name) { AbsolutePath = System.IO.Path.Combine(parent.AbsolutePath, name); }
+
+        public string AbsolutePath { get; }
+        public string Path => AbsolutePath;
+        public string Name => System.IO.Path.GetFileName(AbsolutePath);
+        public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
+        public bool Mkdirs() { System.IO.Directory.CreateDirectory(AbsolutePath); return true; }
+        public override string ToString() => AbsolutePath;
+    }
+}
