@@ -31,7 +31,7 @@ namespace App4
                 // Clearing the selection lets the same menu item be tapped again, and it raises
                 // ItemSelected with a null item, which the null check skips.
                 masterPage.ListView.SelectedItem = null;
-                IsPresented = true;
+                IsPresented = false;
             }
         }
     }

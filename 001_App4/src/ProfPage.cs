@@ -22,7 +22,7 @@ namespace App4
             // Page1 is used only to find this assembly, where the HTML files are embedded.
             var assembly = typeof(Page1).GetTypeInfo().Assembly;
             // The resource name must match exactly, including the App4 namespace prefix.
-            Stream stream = assembly.GetManifestResourceStream("App4.mech.html");
+            Stream stream = assembly.GetManifestResourceStream("App4.prof.html");
             string text = "";
             if (stream == null)
             {

@@ -63,6 +63,9 @@ namespace Android.StandIn
 
         public static Type FindType(string className)
         {
+            // The apps' assemblies sit beside the host and load on first use, so load them to look inside.
+            foreach (var file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "App4*.dll"))
+                System.Reflection.Assembly.Load(System.IO.Path.GetFileNameWithoutExtension(file));
             foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
             {
                 var t = asm.GetType(className, false);
