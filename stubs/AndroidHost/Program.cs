@@ -52,6 +52,7 @@ namespace AndroidHost
                 return true;
             });
             FormsScreen.Register();
+            GameScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>

@@ -81,8 +81,8 @@ namespace Millipede.Droid
 	}
 
 	/// <summary>
-	/// Once configured it listens: Hear hands a recording to the game as the MICROPHONE_VOICE_DETECT and
-	/// MICROPHONE_VOICE_COMPLETE events. Played-back recordings are kept.
+	/// Once configured it listens: a voice starting and ending reach the game as the MICROPHONE_VOICE_DETECT and
+	/// MICROPHONE_VOICE_COMPLETE events (the latter with the recording). Played-back recordings are kept.
 	/// </summary>
 	public class Microphone : IMicrophone
 	{
@@ -93,13 +93,16 @@ namespace Millipede.Droid
 
 		public void Playback(float[] samples, float volume) => PlayedBack.Add(samples);
 
-		public void Hear(float[] samples)
+		public void VoiceStart()
 		{
-			if (!Listening)
-				return;
-			var data = new MicrophoneData { samples = samples };
-			EventDispatch.SharedInstance().Queue("MICROPHONE_VOICE_DETECT", data);
-			EventDispatch.SharedInstance().Queue("MICROPHONE_VOICE_COMPLETE", data);
+			if (Listening)
+				EventDispatch.SharedInstance().Queue("MICROPHONE_VOICE_DETECT", new MicrophoneData());
+		}
+
+		public void VoiceEnd(float[] recording)
+		{
+			if (Listening)
+				EventDispatch.SharedInstance().Queue("MICROPHONE_VOICE_COMPLETE", new MicrophoneData { samples = recording });
 		}
 	}
 
@@ -120,6 +123,12 @@ namespace Millipede.Droid
 	public class SystemLimits : ISystemLimits { }
 
 	public class UserSettings : IUserSettings { }
+
+	/// <summary>The photo taken last (none until a capture; the stand-in device has no camera).</summary>
+	public class Camera
+	{
+		public static Java.IO.File file;
+	}
 
 	public class Accelerometer { }
 
