@@ -114,11 +114,18 @@ namespace AndroidHost
             var xy = where.Split(',');
             if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var x))
                 return view.LocalToGlobal(new PointF(x, float.Parse(xy[1], CultureInfo.InvariantCulture)));
-            DisplayObject found = Commander.Root;
-            foreach (var name in where.Split('/'))
-                found = Find(found, name) ?? throw new InvalidOperationException("Nothing named " + where);
+            var found = Find(where) ?? throw new InvalidOperationException("Nothing named " + where);
             var box = found.GetBounds(null);
             return box.Width > 0 || box.Height > 0 ? box.Center() : found.LocalToGlobal(PointF.Empty);
+        }
+
+        /// <summary>The object at a path of names (a/b: b within a), or null.</summary>
+        public static DisplayObject Find(string path)
+        {
+            DisplayObject found = Commander.Root;
+            foreach (var name in path.Split('/'))
+                if ((found = Find(found, name)) == null) return null;
+            return found;
         }
 
         /// <summary>The first descendant with the name, one on screen before a hidden one.</summary>
