@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data;
 using Mono.Data;
 using Mono.Data.Sqlite;
-using TrackView.Mobile.Sql;
 using App4.TrackViewShared.Model;
 using App4.Utils;
 

@@ -1,6 +1,5 @@
 using Mono.Data;
 using Mono.Data.Sqlite;
-using TrackView.Mobile.Sql;
 using App4.TrackViewShared.Model;
 using App4.Utils;
 

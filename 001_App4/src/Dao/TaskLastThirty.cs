@@ -47,7 +47,7 @@ namespace App4.Dao
         /// instead of inserted. Returns the number of rows inserted, so an update returns 0, as
         /// does any failure.
         /// </summary>
-        public int InsertTask(string db, TrackViewShared.Model.PersonnelTsk personTask)
+        public int InsertTask(string db, global::TrackViewShared.Model.PersonnelTsk personTask)
         {
             int rowinsert = 0;
             SqliteDataReader reader = null;
@@ -120,7 +120,7 @@ namespace App4.Dao
         /// coordinates go in as strings to match the TEXT columns, while comments and taskScopeId
         /// keep their numeric types for the INTEGER columns.
         /// </summary>
-        private static void AddTaskParameters(SqliteCommand cmd, TrackViewShared.Model.PersonnelTsk personTask)
+        private static void AddTaskParameters(SqliteCommand cmd, global::TrackViewShared.Model.PersonnelTsk personTask)
         {
             cmd.Parameters.AddWithValue("@taskId", personTask.taskId.ToString());
             // ToString uses the current culture, so on a device whose locale uses a decimal comma
@@ -146,12 +146,12 @@ namespace App4.Dao
         /// Int32, or the FormatException is swallowed and null is returned. Also returns null,
         /// never an empty list, when no rows match.
         /// </summary>
-        public List<TrackViewShared.Model.PersonnelTsk> GetTasks(string db, string scope, string stage)
+        public List<global::TrackViewShared.Model.PersonnelTsk> GetTasks(string db, string scope, string stage)
         {
             string connectionString = string.Format("Data Source={0};Version=3;", db);
 
 
-            List<TrackViewShared.Model.PersonnelTsk> personTaskList = new List<TrackViewShared.Model.PersonnelTsk>();
+            List<global::TrackViewShared.Model.PersonnelTsk> personTaskList = new List<global::TrackViewShared.Model.PersonnelTsk>();
             try
             {
 
@@ -186,7 +186,7 @@ namespace App4.Dao
                 }
                 sql = "SELECT TASKID,LATITUDE,LONGITUDE,TASKSTATUS,TASKSTAGE,TASKSTAGEID,TASKDATE,COMMENTS,TASKDESC,TASKNAME,TASKSCOPE,TASKDUE,COLORCODE,LOCNAME FROM " + TABLENAME;
                 sql = sql + extra; 
-                TrackViewShared.Model.PersonnelTsk result = null;
+                global::TrackViewShared.Model.PersonnelTsk result = null;
 
                 using (var cn = new SqliteConnection(connectionString))
                 {
@@ -198,7 +198,7 @@ namespace App4.Dao
                         SqliteDataReader reader = cmd.ExecuteReader();
                         while (reader.Read())
                         {
-                            result = new TrackViewShared.Model.PersonnelTsk();
+                            result = new global::TrackViewShared.Model.PersonnelTsk();
                             if (result != null && personTaskList != null)
                             {
                                 
@@ -253,12 +253,12 @@ namespace App4.Dao
         /// stored, with no padding or leading zeros. Returns a list because nothing in the table
         /// enforces unique ids, or null when no row matches.
         /// </summary>
-        public List<TrackViewShared.Model.PTask> GetTasksByTaskId(string db, string taskId)
+        public List<global::TrackViewShared.Model.PTask> GetTasksByTaskId(string db, string taskId)
         {
             string connectionString = string.Format("Data Source={0};Version=3;", db);
 
 
-            List<TrackViewShared.Model.PTask> personTaskList = new List<TrackViewShared.Model.PTask>();
+            List<global::TrackViewShared.Model.PTask> personTaskList = new List<global::TrackViewShared.Model.PTask>();
             try
             {
 
@@ -267,7 +267,7 @@ namespace App4.Dao
 
                 sql = "SELECT TASKID,LATITUDE,LONGITUDE,TASKSTATUS,TASKSTAGE,TASKSTAGEID,TASKDATE,COMMENTS,TASKDESC,TASKNAME,TASKDUE,TASKSCOPE,COLORCODE,LOCNAME FROM " + TABLENAME + " WHERE TASKID = @taskId";
                 sql = sql + extra;
-                TrackViewShared.Model.PTask result = null;
+                global::TrackViewShared.Model.PTask result = null;
 
                 using (var cn = new SqliteConnection(connectionString))
                 {
@@ -282,7 +282,7 @@ namespace App4.Dao
                         SqliteDataReader reader = cmd.ExecuteReader();
                         while (reader.Read())
                         {
-                            result = new TrackViewShared.Model.PTask();
+                            result = new global::TrackViewShared.Model.PTask();
                             if (result != null && personTaskList != null)
                             {
 

@@ -46,7 +46,7 @@ namespace App4.Dao
         /// Update-or-insert keyed on TASKID. Returns 1 only when a new row was inserted; updates
         /// and failures both return 0.
         /// </summary>
-        public int InsertTask(string db, TrackViewShared.Model.PersonnelTsk personTask)
+        public int InsertTask(string db, global::TrackViewShared.Model.PersonnelTsk personTask)
         {
             int rowinsert = 0;
             SqliteDataReader reader = null;
@@ -144,7 +144,7 @@ namespace App4.Dao
             string connectionString = string.Format("Data Source={0};Version=3;", db);
 
 
-            List<TrackViewShared.Model.PersonnelTsk> personTaskList = new List<TrackViewShared.Model.PersonnelTsk>();
+            List<global::TrackViewShared.Model.PersonnelTsk> personTaskList = new List<global::TrackViewShared.Model.PersonnelTsk>();
             try
             {
 
@@ -177,7 +177,7 @@ namespace App4.Dao
                 }
                 sql = "SELECT TASKID,LATITUDE,LONGITUDE,TASKSTATUS,TASKSTAGE,TASKSTAGEID,TASKDATE,COMMENTS,TASKDESC,TASKNAME,TASKSCOPE,TASKDUE,COLORCODE,LOCNAME FROM " + TABLENAME;
                 sql = sql + extra;
-                TrackViewShared.Model.PersonnelTsk result = null;
+                global::TrackViewShared.Model.PersonnelTsk result = null;
 
                 using (var cn = new SqliteConnection(connectionString))
                 {
@@ -189,7 +189,7 @@ namespace App4.Dao
                         SqliteDataReader reader = cmd.ExecuteReader();
                         while (reader.Read())
                         {
-                            result = new TrackViewShared.Model.PersonnelTsk();
+                            result = new global::TrackViewShared.Model.PersonnelTsk();
                             if (result != null && personTaskList != null)
                             {
 
@@ -245,7 +245,7 @@ namespace App4.Dao
             string connectionString = string.Format("Data Source={0};Version=3;", db);
 
 
-            List<TrackViewShared.Model.PTask> personTaskList = new List<TrackViewShared.Model.PTask>();
+            List<global::TrackViewShared.Model.PTask> personTaskList = new List<global::TrackViewShared.Model.PTask>();
             try
             {
 
@@ -254,7 +254,7 @@ namespace App4.Dao
 
                 sql = "SELECT TASKID,LATITUDE,LONGITUDE,TASKSTATUS,TASKSTAGE,TASKSTAGEID,TASKDATE,COMMENTS,TASKDESC,TASKNAME,TASKDUE,TASKSCOPE,COLORCODE,LOCNAME FROM " + TABLENAME + " WHERE TASKID = @taskId";
                 sql = sql + extra;
-                TrackViewShared.Model.PTask result = null;
+                global::TrackViewShared.Model.PTask result = null;
 
                 using (var cn = new SqliteConnection(connectionString))
                 {
@@ -267,7 +267,7 @@ namespace App4.Dao
                         SqliteDataReader reader = cmd.ExecuteReader();
                         while (reader.Read())
                         {
-                            result = new TrackViewShared.Model.PTask();
+                            result = new global::TrackViewShared.Model.PTask();
                             if (result != null && personTaskList != null)
                             {
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Mono.Data.Sqlite;
 using TrackViewShared.Model;
 using Android.Widget;
-using TrackView.Common;
 
 namespace App4.Dao
 {

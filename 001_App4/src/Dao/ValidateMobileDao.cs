@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using TrackViewShared.Data;
 using Mono.Data.Sqlite;
-using AndroidVersion.Data;
 
 namespace App4.Dao
 {

@@ -5,8 +5,6 @@ using System.Linq;
 using Android.Content;
 using Android.Locations;
 using Android.OS;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
 using Android.Text;
 
 using Android.Util;

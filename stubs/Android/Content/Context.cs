@@ -5,7 +5,7 @@ using Android.StandIn;
 
 namespace Android.Content
 {
-    public abstract class Context : Java.Lang.Object
+    public abstract partial class Context : Java.Lang.Object
     {
         public virtual Context ApplicationContext => this;
 
@@ -13,7 +13,11 @@ namespace Android.Content
 
         public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
-        public virtual void SendBroadcast(Intent intent) => Host.Broadcasts.Add(intent);
+        public virtual void SendBroadcast(Intent intent)
+        {
+            Host.Broadcasts.Add(intent);
+            BroadcastReceiver.Deliver(this, intent);
+        }
     }
 
     public class ContextWrapper : Context

@@ -43,6 +43,7 @@ namespace Android.Content
         public Intent PutExtra(string key, long value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, bool value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, double value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, IParcelable value) { Extras.Put(key, value); return this; }
 
         public string GetStringExtra(string key) => Extras.GetString(key);
         public int GetIntExtra(string key, int defaultValue) => Extras.GetInt(key, defaultValue);

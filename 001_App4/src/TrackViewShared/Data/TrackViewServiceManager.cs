@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using TrackViewShared.Data;
 using TrackViewShared.Model;
-using TrackViewShared.Utils;
 
 using Android.OS;
 using Android.Content;
@@ -11,11 +10,7 @@ using Android.App;
 using TrackViewShared;
 using Android.Graphics;
 
-using Java.Net;
 using Java.IO;
-using Android.Graphics.Drawables;
-using Org.Apache.Http;
-using Org.Apache.Http.Client;
 using Android.Net;
 using Android.Widget;
 

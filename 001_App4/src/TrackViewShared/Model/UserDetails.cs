@@ -1,0 +1,6 @@
+namespace App4.TrackViewShared.Model
+{
+    public class UserDetails
+    {
+    }
+}

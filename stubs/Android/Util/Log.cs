@@ -1,0 +1,19 @@
+// Stand-in for Android.Util: the log (written to standard error) and Android's runtime exception.
+using System;
+
+namespace Android.Util
+{
+    public static class Log
+    {
+        public static int Error(string tag, string msg)
+        {
+            Console.Error.WriteLine("E/" + tag + ": " + msg);
+            return 0;
+        }
+    }
+
+    public class AndroidRuntimeException : Exception
+    {
+        public AndroidRuntimeException(string message) : base(message) { }
+    }
+}
