@@ -52,6 +52,7 @@ namespace AndroidHost
                 return true;
             });
             FormsScreen.Register();
+            LocationCommand.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>
@@ -97,7 +98,7 @@ namespace AndroidHost
             return text.ToString();
         }
 
-        const string Help = "commands: show, back, dialog BUTTON, allow, deny, wait MS, network on|off, start CLASS [key=value ...], quit;\n" +
+        const string Help = "commands: show, back, dialog BUTTON, allow, deny, wait MS, network on|off, start CLASS [key=value ...], location LAT LON [gps|network], quit;\n" +
             "Forms pages: tap NAME|TEXT, row LIST INDEX (or GROUP.INDEX), flyout; see README for the rest";
 
         public static int Main(string[] args)

@@ -11,6 +11,6 @@ namespace App4.Utils
         public const string EXTRA_MCC = "EXTRA_MCC";
         public const string EXTRA_MNC = "EXTRA_MNC";
         public const string EXTRA_LAST_KNOWN = "EXTRA_LAST_KNOWN";
-        public const string EXTRA_LOCATION = "EXTRA_LOCATION";
+        public const string EXTRA_LOCATION = Android.Locations.LocationManager.KeyLocationChanged;
     }
 }

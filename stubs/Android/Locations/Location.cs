@@ -25,6 +25,8 @@ namespace Android.Locations
     {
         public const string GpsProvider = "gps";
         public const string NetworkProvider = "network";
+        /// <summary>The extra that carries a location update to a receiver.</summary>
+        public const string KeyLocationChanged = "location";
     }
 
     public class Address : Java.Lang.Object

@@ -1,0 +1,35 @@
+// Stand-in for the device's location provider: "location LAT LON [gps|network]" (or, bare, the setting
+// ANDROID_LOCATION="LAT,LON") hands a fix to the app's broadcast receivers as a location update.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Android.Content;
+using Android.Locations;
+using Android.StandIn;
+
+namespace AndroidHost
+{
+    static class LocationCommand
+    {
+        public static void Register() => Program.On("location", a =>
+        {
+            if (a.Length == 0) a = (Environment.GetEnvironmentVariable("ANDROID_LOCATION") ?? throw new InvalidOperationException("No location given and ANDROID_LOCATION is not set")).Split(',');
+            var fix = new Location(a.Length > 2 ? a[2] : LocationManager.GpsProvider)
+            {
+                Latitude = double.Parse(a[0], CultureInfo.InvariantCulture),
+                Longitude = double.Parse(a[1], CultureInfo.InvariantCulture),
+                Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            };
+            var context = (Context)Host.Current ?? new ContextWrapper();
+            foreach (var receiver in Directory.GetFiles(AppContext.BaseDirectory, "App4*.dll").Select(f => Assembly.Load(Path.GetFileNameWithoutExtension(f)))
+                         .SelectMany(x => x.GetTypes()).Where(t => t.IsDefined(typeof(BroadcastReceiverAttribute), false)))
+            {
+                context.SendBroadcast(new Intent(context, receiver).PutExtra(LocationManager.KeyLocationChanged, fix));
+                Console.WriteLine("Location " + fix + " delivered to " + receiver.FullName);
+            }
+            return true;
+        });
+    }
+}
