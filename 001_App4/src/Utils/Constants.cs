@@ -5,9 +5,9 @@ namespace App4.Utils
     public static class Constants
     {
         /// <summary>
-        /// Base address of the tracking service, ending with "/": the setting AVL_SERVICE_URL, else the
+        /// Base address of the tracking service, ending with "/": the setting APP4_WEBSERVICE_URL, else the
         /// loopback stand-in.
         /// </summary>
-        public static string WebServiceUrl = Environment.GetEnvironmentVariable("AVL_SERVICE_URL") ?? "http://127.0.0.1:5080/";
+        public static string WebServiceUrl = Environment.GetEnvironmentVariable("APP4_WEBSERVICE_URL") ?? "http://127.0.0.1:5080/";
     }
 }
