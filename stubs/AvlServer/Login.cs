@@ -71,7 +71,8 @@ namespace AvlServer
         }
 
         /// <summary>Wrong user or password: {} (no user, no organisations). A user of several
-        /// organisations who names none of them gets only org_unit, to pick one.</summary>
+        /// organisations who names none of them gets only org_unit, to pick one. org_unit shows
+        /// each organisation's previous sign-in.</summary>
         static object SignIn(Req r, string uname, string password, string org)
         {
             var u = r.Store.UserByName(uname);
@@ -82,6 +83,7 @@ namespace AvlServer
                 if (org != null && orgs.Count > 1) return new JsonObject { ["org_unit"] = Orgs(r, u) };
                 org = orgs[0];
             }
+            var orgList = Orgs(r, u);
             var logins = u["logins"] as JsonObject ?? (JsonObject)(u["logins"] = new JsonObject());
             logins[org] = Store.Fmt(DateTime.Now, "dd-MMM-yyyy hh:mm tt");
             var subs = Payments.Subscriptions(u);
@@ -98,7 +100,7 @@ namespace AvlServer
                 ["subscriptions"] = new JsonArray(subs.ToArray<JsonNode>()),
                 ["assignedPrivileges"] = r.Store.Data["privileges"].DeepClone(),
                 ["assignedSubPrivileges"] = new JsonArray(),
-                ["org_unit"] = Orgs(r, u),
+                ["org_unit"] = orgList,
                 ["pvtToken"] = r.Store.NewSession(u, org),
             };
         }

@@ -149,7 +149,7 @@ namespace AvlServer
             s["engHr"] = r.D("engHr");
             foreach (var m in r.Of("reminders", v).Where(m => ids.Split(',').Contains((string)m["serviceId"])))
             {
-                if ((string)m["manuallySetNextReminder"] != "Y" && Next(date.Value, m) is DateTime due) m["due"] = Store.Iso(due);
+                if (Next(date.Value, m) is DateTime due) m["due"] = Store.Iso(due);
                 if (Store.Num((string)m["distanceInterval"]) > 0) m["dueMileage"] = r.D("mileage") + Store.Num((string)m["distanceInterval"]);
                 if (Store.Num((string)m["engineHrInterval"]) > 0) m["dueEngineHr"] = r.D("engHr") + Store.Num((string)m["engineHrInterval"]);
             }
