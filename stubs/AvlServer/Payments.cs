@@ -61,6 +61,15 @@ namespace AvlServer
                 Declined(r, (string)JsonNode.Parse(r.Body == "" ? "{}" : r.Body)["subscriptionId"]);
                 return new { status = "E", chargeStatus = "failed", renewStatus = "E", invoiceStatus = "" };
             }, method: "POST");
+            // The InstaMojo page the app's WebView posts a StripePayment to (userDet = pvtToken).
+            app.On("/instamojo", r =>
+            {
+                var p = JsonNode.Parse(r.Body == "" ? "{}" : r.Body);
+                var s = r.Store.SessionOf((string)p["userDet"]);
+                if (s == null) return null;
+                Declined(new Req(r.Http, r.Store, s, r.Body), (string)p["subscriptionId"]);
+                return Microsoft.AspNetCore.Http.Results.Content("<html><body><p>Payment not completed.</p></body></html>", "text/html");
+            }, auth: false, method: "POST");
             app.On("/stripe/createCardForExistingCust", r => new { card = (object)null, error = "card_declined" }, method: "POST");
             app.On("/stripe/createCustomer", r => "E", method: "POST");
             app.On("/stripe/deleteCustomer", r =>

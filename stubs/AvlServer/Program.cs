@@ -39,7 +39,7 @@ namespace AvlServer
         }
 
         /// <summary>Maps one route. The handler runs under the store lock; it returns a string (sent as
-        /// text), null (404) or any other object (sent as JSON with the C# names as keys). Routes with
+        /// text), null (404), an IResult, or any other object (sent as JSON with the C# names as keys). Routes with
         /// auth answer 401 unless the pvtToken header names a session.</summary>
         public static void On(this WebApplication app, string path, Func<Req, object> f, bool auth = true, string method = "GET")
         {
@@ -54,6 +54,7 @@ namespace AvlServer
                     {
                         null => Results.NotFound(),
                         string t => Results.Text(t),
+                        IResult i => i,
                         object o => Results.Text(JsonSerializer.Serialize(o), "application/json"),
                     };
                 }

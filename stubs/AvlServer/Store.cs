@@ -86,7 +86,7 @@ namespace AvlServer
         /// <summary>True when the client echoed <paramref name="t"/> back as <paramref name="s"/>
         /// (a DateTime it printed with its own culture, or one of the formats of Date).</summary>
         public static bool Same(DateTime t, string s) =>
-            new[] { Inv, CultureInfo.CurrentCulture, CultureInfo.GetCultureInfo("en-US") }.Any(c => t.ToString(c) == s?.Trim()) || Date(s) == t;
+            t.ToString(Inv) == s?.Trim() || t.ToString(CultureInfo.CurrentCulture) == s?.Trim() || Date(s) == t;
 
         public static double Num(string s) =>
             double.TryParse(s?.Trim(), NumberStyles.Float, Inv, out var d) ? d
