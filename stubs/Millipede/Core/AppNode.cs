@@ -19,7 +19,7 @@ namespace Millipede.Core
 	{
 		public DisplayObject View { get; } = new DisplayObject();
 		public FrameDispatch Dispatch { get; } = new FrameDispatch();
-		public EventDispatch EventHandler { get; private set; }
+		public EventDispatch EventHandler { get; }
 		public List<Action> disposeActions = new List<Action>();
 
 		protected TinyIoCContainer ioc;
