@@ -30,11 +30,15 @@ namespace AvlServer
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, new Uri(url).Port));
             builder.Services.AddSingleton(new Store(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));
+            builder.Services.AddSingleton(new S3Store());
             var app = builder.Build();
             Login.Map(app);
             Vehicles.Map(app);
             Logs.Map(app);
             Payments.Map(app);
+            S3.Map(app);
+            DashCam.Map(app);
+            Personnel.Map(app);
             return app;
         }
 
