@@ -79,7 +79,7 @@ namespace AndroidHost
         {
             foreach (var child in ((IElementController)element).LogicalChildren)
             {
-                if (child is Page) continue;
+                if (child is Page || child is VisualElement hidden && !hidden.IsVisible) continue;
                 yield return child;
                 if (child is ItemsView<Cell> || child is ItemsView) continue;
                 foreach (var e in Walk(child)) yield return e;
@@ -89,7 +89,6 @@ namespace AndroidHost
         static void Describe(Element element, Dictionary<Element, string> names, StringBuilder text)
         {
             string name = names.TryGetValue(element, out var n) ? " " + n : "";
-            if (element is VisualElement v && !v.IsVisible) return;
             switch (element)
             {
                 case Label label:
