@@ -8,7 +8,7 @@ namespace App4
 	/// <summary>
 	/// The college guide: the menu page with the home page as its detail.
 	/// </summary>
-	public class CollegeApp : Application
+	public class CollegeApp : Xamarin.Forms.Application
 	{
 		public CollegeApp()
 		{

@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Runtime;
 using Android.Support.V4.View;
-using Android.Util;
 using Android.Views;
 using Android.Widget;
 using App4.Screens;

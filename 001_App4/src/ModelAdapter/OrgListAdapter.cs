@@ -1,16 +1,11 @@
 using Android.Content;
 using Android.Graphics;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
 using App4.Screens;
 using System;
 using System.Collections.Generic;
-using static App4.Consts.Consts;
-using App4.DBHelper;
-using Android.Database.Sqlite;
 using Java.Lang;
 using App4.AVLViewShared.Model;
 

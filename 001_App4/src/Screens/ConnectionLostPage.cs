@@ -3,7 +3,7 @@ using Android.App;
 using Android.OS;
 using Android.Support.V7.App;
 using Android.Text;
-using App4.CyteZoShared.Data;
+using App4.AVLViewShared.Data;
 using App4.Utils;
 using Android.Widget;
 using System.Threading.Tasks;

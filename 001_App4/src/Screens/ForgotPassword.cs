@@ -5,7 +5,6 @@ using Android.OS;
 using Android.Support.V7.App;
 using Android.Runtime;
 using Android.Widget;
-using Android.Util;
 using Android.Graphics;
 using App4.AVLViewShared.Services;
 using System.Net.Http;
@@ -17,6 +16,7 @@ using Android.Content;
 using Android.Views.InputMethods;
 using Android.Views;
 using Android.Support.V7.Widget;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {

@@ -9,7 +9,6 @@ using Android.Support.V7.App;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using App4.Screens.Fragment;
 using Java.Lang;
 using System.Net.Http;
 using App4.Utils;
@@ -20,8 +19,6 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using App4.AVLViewShared.Service;
 using Android.Graphics;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
 
 namespace App4.Screens
 {

@@ -13,42 +13,22 @@ using System.Globalization;
 using Android.Graphics;
 using System.Net.Http;
 using Android.Net;
-using Android.Telephony;
-using Android.Locations;
-using Android.Gms.Maps.Model;
-using Android.Gms.Maps;
 using System.Resources;
-using static Android.Gms.Maps.GoogleMap;
-using static Android.Support.Design.Widget.NavigationView;
-using Android.Support.V4.View;
-using Android.Support.V4.Widget;
-using Android.Support.V4.App;
-using Android.Support.V7.Widget;
-using Android.Support.Design.Widget;
 using Android.Gms.Common;
-using Android.Text;
 using Newtonsoft.Json;
 
-using VlcXamarin;
 using System.Threading;
-using App4.Model;
 using App4.Utils;
 
-using FortySevenDeg.SwipeListViewLib;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Services;
 using App4.AVLViewShared.Service;
 using Android;
-using Xamarin.Essentials;
 using System.Security.Cryptography.X509Certificates;
 
-using Tonica.Hardware;
 using Newtonsoft.Json.Linq;
-using Android.Gms.Extensions;
-using Android.Provider;
 using App4.AVLViewShared;
-using App4.Widgets;
 
 namespace App4.Screens
 {

@@ -9,20 +9,16 @@ using Android.OS;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using Android.Locations;
 using Android.Support.V7.App;
 using Android.Graphics;
 using Android.Content.PM;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using App4.ModelAdapter;
 using App4.Utils;
-using OxyPlot.Xamarin.Android;
 using Newtonsoft.Json;
 using App4.AVLViewShared.Services;
-using Org.Apache.Http.Protocol;
 
 namespace App4.Screens
 {

@@ -12,7 +12,6 @@ using Android.Support.V7.Widget;
 using App4.AVLViewShared.Data;
 using Android.Preferences;
 using Android.Views.InputMethods;
-using ZXing.Mobile;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace App4.Screens

@@ -44,7 +44,7 @@ namespace Android.App
 
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
 
-        internal void PerformCreate() { State = LifeState.Created; OnCreate(null); }
+        internal void PerformCreate() { State = LifeState.Created; Application.UseAppOf(this); OnCreate(null); }
         internal void PerformStart() { State = LifeState.Started; OnStart(); }
         internal void PerformRestart() { OnRestart(); PerformStart(); PerformResume(); }
         internal void PerformResume() { State = LifeState.Resumed; OnResume(); }
@@ -78,6 +78,30 @@ namespace Android.App
             Host.MoveToBack(this);
             return true;
         }
+
+        /// <summary>The views the activity shows (set by SetContentView).</summary>
+        public View ContentView { get; private set; }
+
+        public View CurrentFocus { get; internal set; }
+
+        public LayoutInflater LayoutInflater => new LayoutInflater(this);
+
+        public void SetContentView(int layoutResID) => SetContentView(LayoutInflater.Inflate(layoutResID, null));
+
+        public void SetContentView(View view)
+        {
+            ContentView = view;
+            CurrentFocus = null;
+        }
+
+        public View FindViewById(int id) => ContentView?.FindViewById(id);
+
+        public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
+
+        public virtual bool OnTouchEvent(MotionEvent e) => false;
+
+        /// <summary>Destroys this activity and makes it anew with the same intent (after a configuration change).</summary>
+        public void Recreate() => Host.Recreate(this);
 
         public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
 

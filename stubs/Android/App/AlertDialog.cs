@@ -21,6 +21,20 @@ namespace Android.App
         public bool IsShowing { get; private set; }
         internal readonly string[] ButtonTexts = new string[3];
         internal readonly EventHandler<DialogClickEventArgs>[] Handlers = new EventHandler<DialogClickEventArgs>[3];
+        string[] items;
+        int checkedItem = -1;
+        EventHandler<DialogClickEventArgs> itemHandler;
+
+        /// <summary>A list of choices (one checked); clicking one raises the handler with its index.</summary>
+        public void SetItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
+        {
+            this.items = items;
+            this.checkedItem = checkedItem;
+            itemHandler = handler;
+        }
+
+        public Android.Widget.Button GetButton(int whichButton) =>
+            new Android.Widget.Button(null) { Text = ButtonTexts[-whichButton - 1] };
 
         public void SetTitle(string title) => Title = title;
         public void SetMessage(string message) => Message = message;
@@ -49,6 +63,13 @@ namespace Android.App
         /// <summary>The user clicks the button with this text; the dialog closes first, as on a device.</summary>
         public void Click(string text)
         {
+            int item = items == null ? -1 : Array.FindIndex(items, t => string.Equals(t, text, StringComparison.OrdinalIgnoreCase));
+            if (item >= 0)
+            {
+                checkedItem = item;
+                itemHandler?.Invoke(this, new DialogClickEventArgs(item));
+                return;
+            }
             int i = Array.FindIndex(ButtonTexts, t => string.Equals(t, text, StringComparison.OrdinalIgnoreCase));
             if (i < 0) throw new ArgumentException("No dialog button " + text);
             Dismiss();
@@ -56,7 +77,8 @@ namespace Android.App
         }
 
         public override string ToString() =>
-            $"Dialog \"{Title}\" {Message} [{string.Join("] [", Array.FindAll(ButtonTexts, t => t != null))}]";
+            $"Dialog \"{Title}\" {Message} [{string.Join("] [", Array.FindAll(ButtonTexts, t => t != null))}]" +
+            (items == null ? "" : " choices: " + string.Join(", ", Array.ConvertAll(items, t => Array.IndexOf(items, t) == checkedItem ? "(*) " + t : t)));
 
         public class Builder : Java.Lang.Object
         {

@@ -1,6 +1,10 @@
 // Stand-in for Android.Content.Context: the services an activity reaches through itself.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Android.App;
+using Android.Content.PM;
+using Android.Content.Res;
 using Android.StandIn;
 
 namespace Android.Content
@@ -14,10 +18,55 @@ namespace Android.Content
         public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
         public virtual void SendBroadcast(Intent intent) => Host.Broadcasts.Add(intent);
+
+        public const string ConnectivityService = "connectivity";
+        public const string VibratorService = "vibrator";
+        public const string InputMethodService = "input_method";
+        public const string LayoutInflaterService = "layout_inflater";
+
+        /// <summary>The app assembly whose resources this context reads.</summary>
+        internal virtual Assembly AppAssembly => GetType().Assembly;
+
+        static readonly Dictionary<Assembly, Resources> resources = new Dictionary<Assembly, Resources>();
+
+        public virtual Resources Resources
+        {
+            get
+            {
+                lock (resources)
+                {
+                    if (!resources.TryGetValue(AppAssembly, out var r)) resources[AppAssembly] = r = new Resources(AppAssembly);
+                    return r;
+                }
+            }
+        }
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public string PackageName => PackageManager.Info(AppAssembly).PackageName;
+
+        public PackageManager PackageManager => new PackageManager(AppAssembly);
+
+        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
+
+        public ISharedPreferences GetSharedPreferences(string name, int mode) => SharedPreferences.Get(name);
+
+        public virtual Java.Lang.Object GetSystemService(string name)
+        {
+            switch (name)
+            {
+                case ConnectivityService: return new Android.Net.ConnectivityManager();
+                case VibratorService: return new Android.OS.Vibrator();
+                case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
+                case LayoutInflaterService: return new Android.Views.LayoutInflater(this);
+                default: return null;
+            }
+        }
     }
 
     public class ContextWrapper : Context
     {
+        public Context BaseContext => this;
     }
 }
 

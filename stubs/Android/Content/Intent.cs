@@ -19,10 +19,13 @@ namespace Android.Content
     public class Intent : Java.Lang.Object
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
+        public const string ActionView = "android.intent.action.VIEW";
 
         public Intent() { }
 
         public Intent(string action) { Action = action; }
+
+        public Intent(string action, Android.Net.Uri uri) { Action = action; Data = uri; }
 
         public Intent(Context context, Type type) { ActivityType = type; }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace Java.Lang
 {
-    public class Object : IDisposable
+    public class Object : Android.Runtime.IJavaObject, IDisposable
     {
         public IntPtr Handle => IntPtr.Zero;
         public virtual void Dispose() { }

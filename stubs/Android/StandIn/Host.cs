@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Android.App;
 using Android.Content;
@@ -133,6 +134,27 @@ namespace Android.StandIn
             }
             if (activity.IsFinishing) Remove(activity);
             else previous?.PerformStop();
+            // An activity declared NoHistory leaves the stack once another one covers it.
+            if (previous != null && !activity.IsFinishing && previous.GetType().GetCustomAttribute<ActivityAttribute>()?.NoHistory == true) previous.Finish();
+        }
+
+        internal static void Recreate(Activity old)
+        {
+            Loop.PostDelayed(() =>
+            {
+                int at = Activities.IndexOf(old);
+                if (at < 0 || old.IsFinishing) return;
+                Destroy(old);
+                var activity = (Activity)Activator.CreateInstance(old.GetType());
+                activity.Intent = old.Intent;
+                activity.Caller = old.Caller;
+                activity.RequestCode = old.RequestCode;
+                Activities.Insert(at, activity);
+                activity.PerformCreate();
+                if (activity.IsFinishing) { Remove(activity); return; }
+                activity.PerformStart();
+                if (Activities.LastOrDefault() == activity) activity.PerformResume();
+            }, TimeSpan.Zero);
         }
 
         internal static void Finish(Activity activity)

@@ -8,8 +8,8 @@ using App4.AVLViewShared.Model;
 using App4.Services;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using static App4.mypayments;
-using static App4.SharedUtilityFunctions;
+using static App4.AVLViewShared.Data.mypayments;
+using static App4.AVLViewShared.Data.SharedUtilityFunctions;
 
 namespace App4.AVLViewShared.Data
 {

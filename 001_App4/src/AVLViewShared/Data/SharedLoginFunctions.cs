@@ -2,7 +2,6 @@ using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Services;
 using App4.Services;
 using Newtonsoft.Json;
-using PCLStorage;
 using System;
 using System.Collections.Generic;
 using System.Linq;

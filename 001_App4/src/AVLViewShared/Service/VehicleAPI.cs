@@ -12,7 +12,6 @@ using Android.Widget;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using App4.Utils;
-using App4.Views;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -1,0 +1,22 @@
+// Stand-in for Android.App.ProgressDialog: a dialog with a message and no buttons, recorded while it shows.
+using Android.Content;
+
+namespace Android.App
+{
+    public enum ProgressDialogStyle
+    {
+        Spinner = 0,
+        Horizontal = 1,
+    }
+
+    public class ProgressDialog : AlertDialog
+    {
+        public ProgressDialog(Context context) { }
+
+        public ProgressDialogStyle Style { get; private set; }
+
+        public void SetProgressStyle(ProgressDialogStyle style) => Style = style;
+
+        public override string ToString() => "Progress: " + Message;
+    }
+}

@@ -1,0 +1,42 @@
+// Stand-in for Android.Content.PM.PackageManager: the app's package name and version, read from its manifest.
+using System.Reflection;
+using Android.StandIn;
+
+namespace Android.Content.PM
+{
+    public class PackageInfo : Java.Lang.Object
+    {
+        public string PackageName { get; internal set; }
+        public int VersionCode { get; internal set; }
+        public string VersionName { get; internal set; }
+    }
+
+    public class PackageManager : Java.Lang.Object
+    {
+        readonly Assembly app;
+
+        internal PackageManager(Assembly app) { this.app = app; }
+
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => Info(app);
+
+        public PackageInfo GetPackageInfo(string packageName, int flags) => Info(app);
+
+        internal static PackageInfo Info(Assembly app)
+        {
+            var root = AppResources.For(app).Manifest()?.Root;
+            var ns = AppResources.AndroidNs;
+            return new PackageInfo
+            {
+                PackageName = (string)root?.Attribute("package") ?? app.GetName().Name,
+                VersionCode = int.TryParse((string)root?.Attribute(ns + "versionCode"), out var code) ? code : 1,
+                VersionName = (string)root?.Attribute(ns + "versionName") ?? "1.0",
+            };
+        }
+    }
+
+    [System.Flags]
+    public enum PackageInfoFlags
+    {
+        Activities = 1,
+    }
+}

@@ -1,0 +1,66 @@
+// Stand-in for Android.Content.Res.Resources and Configuration: strings and colours looked up in the app's values files, in the configured language.
+using System;
+using System.Reflection;
+using Android.StandIn;
+using Android.Util;
+
+namespace Android.Content.Res
+{
+    public class Configuration : Java.Lang.Object
+    {
+        public Java.Util.Locale Locale { get; set; }
+    }
+
+    public class Resources : Java.Lang.Object
+    {
+        /// <summary>The app's configuration; UpdateConfiguration on any context changes it for every screen, as on a device.</summary>
+        static Configuration current = new Configuration();
+
+        readonly AppResources app;
+
+        public Resources(Assembly assembly) { app = AppResources.For(assembly); }
+
+        public Configuration Configuration => current;
+
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
+
+        public void UpdateConfiguration(Configuration config, DisplayMetrics metrics)
+        {
+            if (config != null) current = config;
+        }
+
+        internal AppResources App => app;
+
+        /// <summary>A string by id; a colour id gives its "#AARRGGBB" text, as Android does.</summary>
+        public string GetString(int id)
+        {
+            var language = current.Locale?.Language;
+            var name = app.Name("String", id);
+            if (name != null) return app.Value("string", name, language) ?? throw new NotFoundException("String resource " + name);
+            name = app.Name("Color", id);
+            if (name != null)
+            {
+                var c = Android.Graphics.Color.ParseColor(app.Value("color", name, language));
+                return "#" + ((uint)c.ToArgb).ToString("x8");
+            }
+            throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
+        }
+
+        public string GetString(int id, params Java.Lang.Object[] formatArgs) => string.Format(GetString(id), formatArgs);
+
+        internal static void ResetConfiguration() => current = new Configuration();
+
+        public class NotFoundException : Exception
+        {
+            public NotFoundException(string message) : base(message) { }
+        }
+    }
+}
+
+namespace Android.Util
+{
+    public class DisplayMetrics : Java.Lang.Object
+    {
+        public float Density { get; set; } = 1;
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for Android.Views.LayoutInflater: builds views from the app's layout XML, finding each view class by its tag and each id in the app's Resource class.
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Android.Content;
+using Android.StandIn;
+
+namespace Android.Views
+{
+    public class LayoutInflater : Java.Lang.Object
+    {
+        readonly Context context;
+
+        public LayoutInflater(Context context) { this.context = context; }
+
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
+        public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
+
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+        {
+            var app = context.Resources.App;
+            var name = app.Name("Layout", resource) ?? throw new ArgumentException("No layout resource 0x" + resource.ToString("x"));
+            var xml = app.File("layout", name) ?? throw new ArgumentException("No layout file " + name);
+            var view = Build(xml.Root, app);
+            if (root != null && attachToRoot) { root.AddView(view); return root; }
+            return view;
+        }
+
+        View Build(XElement element, AppResources app)
+        {
+            var type = ViewType(element.Name.LocalName) ?? throw new ArgumentException("No view class for <" + element.Name.LocalName + ">");
+            var view = (View)Activator.CreateInstance(type, context);
+            var ns = AppResources.AndroidNs;
+            var id = (string)element.Attribute(ns + "id");
+            if (id != null) view.Id = app.Id("Id", id.Substring(id.IndexOf('/') + 1));
+            switch ((string)element.Attribute(ns + "visibility"))
+            {
+                case "gone": view.Visibility = ViewStates.Gone; break;
+                case "invisible": view.Visibility = ViewStates.Invisible; break;
+            }
+            if (view is Android.Widget.TextView text)
+            {
+                text.Text = Text((string)element.Attribute(ns + "text"), app);
+                text.Hint = Text((string)element.Attribute(ns + "hint"), app);
+            }
+            if (view is ViewGroup group)
+                foreach (var child in element.Elements()) group.AddView(Build(child, app));
+            return view;
+        }
+
+        string Text(string value, AppResources app) =>
+            value != null && value.StartsWith("@string/") ? context.Resources.GetString(app.Id("String", value.Substring(8))) : value;
+
+        static Type ViewType(string tag)
+        {
+            var android = typeof(View).Assembly;
+            if (!tag.Contains('.'))
+                return android.GetType("Android.Widget." + tag) ?? android.GetType("Android.Views." + tag);
+            return android.GetTypes().FirstOrDefault(t => string.Equals(t.FullName, tag, StringComparison.OrdinalIgnoreCase) && typeof(View).IsAssignableFrom(t));
+        }
+    }
+}

@@ -1,0 +1,94 @@
+// Stand-in for the Android.Widget views the apps use: text, fields, buttons, images, progress, layouts.
+using System;
+using Android.Content;
+using Android.Text;
+using Android.Views;
+
+namespace Android.Widget
+{
+    public class TextView : View
+    {
+        string text = "";
+
+        public TextView(Context context) : base(context) { }
+
+        public string Text
+        {
+            get => text;
+            set
+            {
+                var before = text;
+                text = value ?? "";
+                if (before == text) return;
+                TextChanged?.Invoke(this, new TextChangedEventArgs(text, 0, before.Length, text.Length));
+                AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs());
+            }
+        }
+
+        public Java.Lang.ICharSequence TextFormatted
+        {
+            get => new Spanned(text);
+            set => Text = value?.ToString();
+        }
+
+        public string Hint { get; set; }
+        public InputTypes InputType { get; set; }
+        public Android.Graphics.Color TextColor { get; private set; }
+
+        public event EventHandler<TextChangedEventArgs> TextChanged;
+        public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
+
+        public void SetTextColor(Android.Graphics.Color color) => TextColor = color;
+    }
+
+    public class EditText : TextView
+    {
+        public EditText(Context context) : base(context) { }
+
+        public int SelectionStart { get; private set; }
+
+        public void SetSelection(int index) => SelectionStart = index;
+
+        public void SetCursorVisible(bool visible) { }
+    }
+
+    public class Button : TextView
+    {
+        public Button(Context context) : base(context) { }
+    }
+
+    public class ImageView : View
+    {
+        public ImageView(Context context) : base(context) { }
+
+        /// <summary>The drawable shown, by resource id.</summary>
+        public int ImageResource { get; private set; }
+
+        public void SetImageResource(int resId) => ImageResource = resId;
+    }
+
+    public class ProgressBar : View
+    {
+        public ProgressBar(Context context) : base(context) { }
+    }
+
+    public class LinearLayout : ViewGroup
+    {
+        public LinearLayout(Context context) : base(context) { }
+    }
+
+    public class FrameLayout : ViewGroup
+    {
+        public FrameLayout(Context context) : base(context) { }
+    }
+
+    public class RelativeLayout : ViewGroup
+    {
+        public RelativeLayout(Context context) : base(context) { }
+    }
+
+    public class ScrollView : FrameLayout
+    {
+        public ScrollView(Context context) : base(context) { }
+    }
+}
