@@ -52,6 +52,7 @@ namespace AndroidHost
                 return true;
             });
             FormsScreen.Register();
+            ActivityScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>
@@ -98,7 +99,8 @@ namespace AndroidHost
         }
 
         const string Help = "commands: show, back, dialog BUTTON, allow, deny, wait MS, network on|off, start CLASS [key=value ...], quit;\n" +
-            "Forms pages: tap NAME|TEXT, row LIST INDEX (or GROUP.INDEX), flyout; see README for the rest";
+            "Forms pages: tap NAME|TEXT, row LIST INDEX (or GROUP.INDEX), flyout;\n" +
+            "Android screens: click ID|TEXT, type ID TEXT, row [LIST] INDEX, swipe [PAGER] [back], up; see README for the rest";
 
         public static int Main(string[] args)
         {

@@ -25,7 +25,7 @@ namespace App4.AVLViewShared.Service
             try
             {
                 Dictionary<string, object> resultMap = null;
-                Uri uri = new Uri(Constants.WebServiceUrl + String.Format("getAllExpirySubscriptionsForMobile?lang={0}", SharedUtilityFunctions.lang));
+                Uri uri = new Uri(Constants.WebServiceUrl + String.Format("getAllExpirySubscriptions?lang={0}", SharedUtilityFunctions.lang));
                 var request = new HttpRequestMessage(HttpMethod.Get, uri);
                 httpClient = new HttpClient();
                 httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
