@@ -70,12 +70,12 @@ namespace AvlServer
             app.On("/mobile_switchCountry", r => SetPlan(r, p => (string)p["countryCode"] == r.Q("countryCode")));
         }
 
-        /// <summary>Wrong user or password: {} (no user, no organisations). A user of several
+        /// <summary>Wrong user or password: an empty reply, which the clients read as a failed sign-in. A user of several
         /// organisations who names none of them gets only org_unit, to pick one.</summary>
         static object SignIn(Req r, string uname, string password, string org)
         {
             var u = r.Store.UserByName(uname);
-            if (u == null || (string)u["password"] != password) return new JsonObject();
+            if (u == null || (string)u["password"] != password) return "";
             var orgs = u["orgs"].AsArray().Select(o => (string)o).ToList();
             if (!orgs.Contains(org))
             {
