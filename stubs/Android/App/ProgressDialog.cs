@@ -6,7 +6,6 @@ namespace Android.App
     public enum ProgressDialogStyle
     {
         Spinner = 0,
-        Horizontal = 1,
     }
 
     public class ProgressDialog : AlertDialog

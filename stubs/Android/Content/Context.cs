@@ -22,7 +22,6 @@ namespace Android.Content
         public const string ConnectivityService = "connectivity";
         public const string VibratorService = "vibrator";
         public const string InputMethodService = "input_method";
-        public const string LayoutInflaterService = "layout_inflater";
 
         /// <summary>The app assembly whose resources this context reads.</summary>
         internal virtual Assembly AppAssembly => GetType().Assembly;
@@ -49,8 +48,6 @@ namespace Android.Content
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
-        public ISharedPreferences GetSharedPreferences(string name, int mode) => SharedPreferences.Get(name);
-
         public virtual Java.Lang.Object GetSystemService(string name)
         {
             switch (name)
@@ -58,7 +55,6 @@ namespace Android.Content
                 case ConnectivityService: return new Android.Net.ConnectivityManager();
                 case VibratorService: return new Android.OS.Vibrator();
                 case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
-                case LayoutInflaterService: return new Android.Views.LayoutInflater(this);
                 default: return null;
             }
         }

@@ -12,25 +12,15 @@ namespace Android.Content
 
     public interface ISharedPreferences
     {
-        IDictionary<string, object> All { get; }
-        bool Contains(string key);
         string GetString(string key, string defValue);
-        int GetInt(string key, int defValue);
-        long GetLong(string key, long defValue);
-        bool GetBoolean(string key, bool defValue);
         ISharedPreferencesEditor Edit();
     }
 
     public interface ISharedPreferencesEditor
     {
         ISharedPreferencesEditor PutString(string key, string value);
-        ISharedPreferencesEditor PutInt(string key, int value);
-        ISharedPreferencesEditor PutLong(string key, long value);
-        ISharedPreferencesEditor PutBoolean(string key, bool value);
         ISharedPreferencesEditor Remove(string key);
-        ISharedPreferencesEditor Clear();
         void Apply();
-        bool Commit();
     }
 
     /// <summary>One preferences file; edits land when the editor applies or commits them.</summary>
@@ -50,13 +40,7 @@ namespace Android.Content
             }
         }
 
-        public IDictionary<string, object> All { get { lock (values) return new Dictionary<string, object>(values); } }
-        public bool Contains(string key) { lock (values) return values.ContainsKey(key); }
-        T Get<T>(string key, T defValue) { lock (values) return values.TryGetValue(key, out var v) ? (T)v : defValue; }
-        public string GetString(string key, string defValue) => Get(key, defValue);
-        public int GetInt(string key, int defValue) => Get(key, defValue);
-        public long GetLong(string key, long defValue) => Get(key, defValue);
-        public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
+        public string GetString(string key, string defValue) { lock (values) return values.TryGetValue(key, out var v) ? (string)v : defValue; }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         class Editor : Java.Lang.Object, ISharedPreferencesEditor
@@ -66,20 +50,13 @@ namespace Android.Content
 
             public Editor(SharedPreferences file) { this.file = file; }
 
-            ISharedPreferencesEditor Put(string key, object value) { edits.Add(v => v[key] = value); return this; }
-            public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-            public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-            public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
-            public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
+            public ISharedPreferencesEditor PutString(string key, string value) { edits.Add(v => v[key] = value); return this; }
             public ISharedPreferencesEditor Remove(string key) { edits.Add(v => v.Remove(key)); return this; }
-            public ISharedPreferencesEditor Clear() { edits.Add(v => v.Clear()); return this; }
-            public void Apply() => Commit();
 
-            public bool Commit()
+            public void Apply()
             {
                 lock (file.values) foreach (var edit in edits) edit(file.values);
                 edits.Clear();
-                return true;
             }
         }
     }

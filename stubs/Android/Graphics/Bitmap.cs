@@ -1,9 +1,7 @@
-// Stand-in for Android.Graphics.Bitmap: a picture's size.
+// Stand-in for Android.Graphics.Bitmap (a type the models hold).
 namespace Android.Graphics
 {
     public class Bitmap : Java.Lang.Object
     {
-        public int Width { get; set; }
-        public int Height { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the java.lang, java.util and java.text classes the apps call: Runnable, Locale, DecimalFormat.
+// Stand-in for the java.lang, java.util and java.text classes the apps call: Runnable, Locale, DecimalFormat (made, not used).
 using System;
 
 namespace Java.Lang
@@ -40,10 +40,6 @@ namespace Java.Text
 {
     public class DecimalFormat : Java.Lang.Object
     {
-        readonly string pattern;
-
-        public DecimalFormat(string pattern) { this.pattern = pattern; }
-
-        public string Format(double number) => number.ToString(pattern, System.Globalization.CultureInfo.InvariantCulture);
+        public DecimalFormat(string pattern) { }
     }
 }

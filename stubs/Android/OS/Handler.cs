@@ -11,14 +11,10 @@ namespace Android.OS
             Host.Loop.PostDelayed(runnable.Run, TimeSpan.FromMilliseconds(delayMillis));
             return true;
         }
-
-        public bool PostDelayed(Action action, long delayMillis) => PostDelayed(new Java.Lang.Runnable(action), delayMillis);
     }
 
     public class Vibrator : Java.Lang.Object
     {
-        public bool HasVibrator => false;
-
         public void Vibrate(long milliseconds) { }
     }
 

@@ -20,7 +20,4 @@ namespace Android.Runtime
     {
         public static T JavaCast<T>(this IJavaObject instance) where T : class, IJavaObject => (T)instance;
     }
-
-    [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
-    public sealed class GeneratedEnumAttribute : Attribute { }
 }

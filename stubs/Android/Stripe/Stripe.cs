@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin Stripe component: no card network here; a token only names the card data it was made from.
+// Stand-in for the Xamarin Stripe component: no card network here; a token is a local id that no payment accepts.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,7 +22,6 @@ namespace Stripe
     public class Token
     {
         public string Id { get; set; }
-        public Card Card { get; set; }
     }
 
     public static class StripeClient
@@ -30,6 +29,6 @@ namespace Stripe
         public static string DefaultPublishableKey { get; set; }
 
         public static Task<Token> CreateToken(Card card, CancellationToken? token) =>
-            Task.FromResult(new Token { Id = "tok_" + Guid.NewGuid().ToString("N"), Card = card });
+            Task.FromResult(new Token { Id = "tok_" + Guid.NewGuid().ToString("N") });
     }
 }

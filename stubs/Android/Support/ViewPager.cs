@@ -7,8 +7,6 @@ namespace Android.Support.V4.View
 {
     public abstract class PagerAdapter : Java.Lang.Object
     {
-        public const int PositionUnchanged = -1;
-
         public abstract int Count { get; }
 
         public abstract bool IsViewFromObject(Android.Views.View view, Java.Lang.Object obj);
@@ -54,12 +52,10 @@ namespace Android.Support.V4.View
                 current = value;
                 page = adapter.InstantiateItem(this, current);
                 PageScrolled?.Invoke(this, new PageScrolledEventArgs(current, 0, 0));
-                PageSelected?.Invoke(this, new PageSelectedEventArgs(current));
             }
         }
 
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
-        public event EventHandler<PageSelectedEventArgs> PageSelected;
 
         public class PageScrolledEventArgs : EventArgs
         {
@@ -67,12 +63,6 @@ namespace Android.Support.V4.View
             public int Position { get; }
             public float PositionOffset { get; }
             public int PositionOffsetPixels { get; }
-        }
-
-        public class PageSelectedEventArgs : EventArgs
-        {
-            public PageSelectedEventArgs(int position) { Position = position; }
-            public int Position { get; }
         }
     }
 }

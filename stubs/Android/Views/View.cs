@@ -16,7 +16,6 @@ namespace Android.Views
     public enum Keycode
     {
         Enter = 66,
-        Back = 4,
     }
 
     public enum KeyEventActions
@@ -120,11 +119,6 @@ namespace Android.Views
         public virtual void RemoveView(View child)
         {
             if (children.Remove(child)) child.Parent = null;
-        }
-
-        public void RemoveAllViews()
-        {
-            foreach (var c in children.ToList()) RemoveView(c);
         }
 
         public override View FindViewById(int id) => Tree().FirstOrDefault(v => v.Id == id);

@@ -20,10 +20,6 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
-
-        public event EventHandler DataSetChanged;
-
-        public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter

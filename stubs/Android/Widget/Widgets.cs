@@ -76,19 +76,4 @@ namespace Android.Widget
     {
         public LinearLayout(Context context) : base(context) { }
     }
-
-    public class FrameLayout : ViewGroup
-    {
-        public FrameLayout(Context context) : base(context) { }
-    }
-
-    public class RelativeLayout : ViewGroup
-    {
-        public RelativeLayout(Context context) : base(context) { }
-    }
-
-    public class ScrollView : FrameLayout
-    {
-        public ScrollView(Context context) : base(context) { }
-    }
 }

@@ -19,8 +19,6 @@ namespace Android.Content.PM
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => Info(app);
 
-        public PackageInfo GetPackageInfo(string packageName, int flags) => Info(app);
-
         internal static PackageInfo Info(Assembly app)
         {
             var root = AppResources.For(app).Manifest()?.Root;

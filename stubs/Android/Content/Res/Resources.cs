@@ -22,6 +22,8 @@ namespace Android.Content.Res
 
         public Configuration Configuration => current;
 
+        static Resources() { Host.Resetting += () => current = new Configuration(); }
+
         public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 
         public void UpdateConfiguration(Configuration config, DisplayMetrics metrics)
@@ -46,10 +48,6 @@ namespace Android.Content.Res
             throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
         }
 
-        public string GetString(int id, params Java.Lang.Object[] formatArgs) => string.Format(GetString(id), formatArgs);
-
-        internal static void ResetConfiguration() => current = new Configuration();
-
         public class NotFoundException : Exception
         {
             public NotFoundException(string message) : base(message) { }
@@ -61,6 +59,5 @@ namespace Android.Util
 {
     public class DisplayMetrics : Java.Lang.Object
     {
-        public float Density { get; set; } = 1;
     }
 }
