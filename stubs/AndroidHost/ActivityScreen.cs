@@ -1,5 +1,6 @@
 // Part of the device stand-in: shows an activity's views as text and lets the user click, type, pick list rows, swipe pages and press Up.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Android.App;
@@ -88,19 +89,19 @@ namespace AndroidHost
         static void Write(View view, int depth, AppResources res, StringBuilder text)
         {
             var id = view.Id != 0 ? res.Name("Id", view.Id) : null;
-            var line = new StringBuilder();
-            if (id != null) line.Append(id).Append(' ');
-            if (id != null || view is TextView) line.Append(view.GetType().Name);
+            var parts = new List<string>();
+            if (id != null) parts.Add(id);
+            if (id != null || view is TextView) parts.Add(view.GetType().Name);
             if (view is TextView t)
             {
-                line.Append(" \"").Append(t.Text).Append('"');
-                if (t.Text == "" && !string.IsNullOrEmpty(t.Hint)) line.Append(" (hint: ").Append(t.Hint).Append(')');
+                parts.Add("\"" + t.Text + "\"");
+                if (t.Text == "" && !string.IsNullOrEmpty(t.Hint)) parts.Add("(hint: " + t.Hint + ")");
             }
-            if (view is ImageView image && image.ImageResource != 0) line.Append(" [").Append(res.Name("Drawable", image.ImageResource)).Append(']');
-            if (view.Visibility != ViewStates.Visible) line.Append(" (").Append(view.Visibility.ToString().ToLowerInvariant()).Append(')');
-            if (view is ViewPager pager && pager.Adapter != null) line.Append(" page ").Append(pager.CurrentItem + 1).Append('/').Append(pager.Adapter.Count);
-            bool shown = line.Length > 0;
-            if (shown) text.Append(' ', depth * 2).Append(line).AppendLine();
+            if (view is ImageView image && image.ImageResource != 0) parts.Add("[" + res.Name("Drawable", image.ImageResource) + "]");
+            if (view.Visibility != ViewStates.Visible) parts.Add("(" + view.Visibility.ToString().ToLowerInvariant() + ")");
+            if (view is ViewPager pager && pager.Adapter != null) parts.Add("page " + (pager.CurrentItem + 1) + "/" + pager.Adapter.Count);
+            bool shown = parts.Count > 0;
+            if (shown) text.Append(' ', depth * 2).AppendLine(string.Join(" ", parts));
             if (view.Visibility != ViewStates.Visible) return;
             if (view is ListView list)
                 for (int i = 0; i < list.Count; i++)

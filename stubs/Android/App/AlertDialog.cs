@@ -15,6 +15,8 @@ namespace Android.App
     {
         public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
 
+        /// <summary>The context that shows the dialog; the dialog goes when that activity does.</summary>
+        public Context Owner { get; internal set; }
         public string Title { get; set; }
         public string Message { get; set; }
         public bool Cancelable { get; set; } = true;
@@ -84,7 +86,7 @@ namespace Android.App
         {
             readonly AlertDialog dialog = new AlertDialog();
 
-            public Builder(Context context) { }
+            public Builder(Context context) { dialog.Owner = context; }
 
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }

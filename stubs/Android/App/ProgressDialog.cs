@@ -10,7 +10,7 @@ namespace Android.App
 
     public class ProgressDialog : AlertDialog
     {
-        public ProgressDialog(Context context) { }
+        public ProgressDialog(Context context) { Owner = context; }
 
         public ProgressDialogStyle Style { get; private set; }
 

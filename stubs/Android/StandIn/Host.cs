@@ -177,6 +177,7 @@ namespace Android.StandIn
         {
             activity.MarkFinishing();
             Activities.Remove(activity);
+            Dialogs.RemoveAll(d => d.Owner == activity);
             if (activity.State >= Activity.LifeState.Resumed) activity.PerformPause();
             if (activity.State >= Activity.LifeState.Started) activity.PerformStop();
             if (activity.State >= Activity.LifeState.Created) activity.PerformDestroy();

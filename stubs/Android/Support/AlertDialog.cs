@@ -11,9 +11,9 @@ namespace Android.Support.V7.App
         {
             readonly AlertDialog dialog = new AlertDialog();
 
-            public Builder(Context context) { }
+            public Builder(Context context) { dialog.Owner = context; }
 
-            public Builder(Context context, int themeResId) { }
+            public Builder(Context context, int themeResId) { dialog.Owner = context; }
 
             public Builder SetTitle(string title) { dialog.Title = title; return this; }
             public Builder SetMessage(string message) { dialog.Message = message; return this; }
