@@ -29,6 +29,8 @@ namespace AvlServer
             app.On("/pwdOtpsendEmail", r =>
             {
                 r.Store.Outbox.Add($"To: {r.User["user"]["email"]}\nFrom: {r.Q("fromEmail")}\nName: {r.Q("firstname")}\n{r.Q("msg")}");
+                // The service's console is the mailbox a person reads the OTP from.
+                Console.WriteLine("Mail sent:\n" + r.Store.Outbox[^1]);
                 return "S";
             });
             // Any non-empty reply counts as verified on the client, so a wrong code answers "".
