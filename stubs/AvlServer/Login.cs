@@ -29,6 +29,8 @@ namespace AvlServer
             app.On("/pwdOtpsendEmail", r =>
             {
                 r.Store.Outbox.Add($"To: {r.User["user"]["email"]}\nFrom: {r.Q("fromEmail")}\nName: {r.Q("firstname")}\n{r.Q("msg")}");
+                // The service's console is the mailbox a person reads the OTP from.
+                Console.WriteLine("Mail sent:\n" + r.Store.Outbox[^1]);
                 return "S";
             });
             // Any non-empty reply counts as verified on the client, so a wrong code answers "".
@@ -70,13 +72,13 @@ namespace AvlServer
             app.On("/mobile_switchCountry", r => SetPlan(r, p => (string)p["countryCode"] == r.Q("countryCode")));
         }
 
-        /// <summary>Wrong user or password: {} (no user, no organisations). A user of several
+        /// <summary>Wrong user or password: an empty reply, which the clients read as a failed sign-in. A user of several
         /// organisations who names none of them gets only org_unit, to pick one. org_unit shows
         /// each organisation's previous sign-in.</summary>
         static object SignIn(Req r, string uname, string password, string org)
         {
             var u = r.Store.UserByName(uname);
-            if (u == null || (string)u["password"] != password) return new JsonObject();
+            if (u == null || (string)u["password"] != password) return "";
             var orgs = u["orgs"].AsArray().Select(o => (string)o).ToList();
             if (!orgs.Contains(org))
             {

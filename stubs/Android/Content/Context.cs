@@ -1,11 +1,15 @@
 // Stand-in for Android.Content.Context: the services an activity reaches through itself.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Android.App;
+using Android.Content.PM;
+using Android.Content.Res;
 using Android.StandIn;
 
 namespace Android.Content
 {
-    public abstract partial class Context : Java.Lang.Object
+    public abstract class Context : Java.Lang.Object
     {
         public virtual Context ApplicationContext => this;
 
@@ -18,10 +22,55 @@ namespace Android.Content
             Host.Broadcasts.Add(intent);
             BroadcastReceiver.Deliver(this, intent);
         }
+
+        public const string ConnectivityService = "connectivity";
+        public const string VibratorService = "vibrator";
+        public const string InputMethodService = "input_method";
+        public const string TelephonyService = "phone";
+        public const string PowerService = "power";
+
+        /// <summary>The app assembly whose resources this context reads.</summary>
+        internal virtual Assembly AppAssembly => GetType().Assembly;
+
+        static readonly Dictionary<Assembly, Resources> resources = new Dictionary<Assembly, Resources>();
+
+        public virtual Resources Resources
+        {
+            get
+            {
+                lock (resources)
+                {
+                    if (!resources.TryGetValue(AppAssembly, out var r)) resources[AppAssembly] = r = new Resources(AppAssembly);
+                    return r;
+                }
+            }
+        }
+
+        public string GetString(int resId) => Resources.GetString(resId);
+
+        public string PackageName => PackageManager.Info(AppAssembly).PackageName;
+
+        public PackageManager PackageManager => new PackageManager(AppAssembly);
+
+        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
+
+        public virtual Java.Lang.Object GetSystemService(string name)
+        {
+            switch (name)
+            {
+                case ConnectivityService: return new Android.Net.ConnectivityManager();
+                case VibratorService: return new Android.OS.Vibrator();
+                case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
+                case TelephonyService: return new Android.Telephony.TelephonyManager();
+                case PowerService: return new Android.OS.PowerManager();
+                default: return null;
+            }
+        }
     }
 
     public class ContextWrapper : Context
     {
+        public Context BaseContext => this;
     }
 }
 
