@@ -54,6 +54,8 @@ namespace AndroidHost
             FormsScreen.Register();
             GameScreen.Register();
             LocationCommand.Register();
+            MenuCommands.Register();
+            PushCommands.Register();
             ActivityScreen.Register();
         }
 

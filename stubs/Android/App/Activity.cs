@@ -47,7 +47,7 @@ namespace Android.App
         internal void PerformCreate() { State = LifeState.Created; Application.UseAppOf(this); OnCreate(null); }
         internal void PerformStart() { State = LifeState.Started; OnStart(); }
         internal void PerformRestart() { OnRestart(); PerformStart(); PerformResume(); }
-        internal void PerformResume() { State = LifeState.Resumed; OnResume(); }
+        internal void PerformResume() { State = LifeState.Resumed; OnResume(); if (optionsMenu == null) Host.Loop.PostDelayed(() => _ = OptionsMenu, TimeSpan.Zero); }
         internal void PerformPause() { if (State != LifeState.Resumed) return; State = LifeState.Paused; OnPause(); }
         internal void PerformStop() { if (State < LifeState.Started) return; State = LifeState.Stopped; OnStop(); }
         internal void PerformDestroy() { State = LifeState.Destroyed; OnDestroy(); }
@@ -111,6 +111,40 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode) => Host.RequestPermissions(this, permissions, requestCode);
 
         public bool ShouldShowRequestPermissionRationale(string permission) => Host.ShouldShowRationale(permission);
+
+        public virtual MenuInflater MenuInflater => new MenuInflater(this);
+
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+
+        IMenu optionsMenu;
+
+        /// <summary>The action bar's menu, made by OnCreateOptionsMenu after the activity resumes (or when first asked for).</summary>
+        public IMenu OptionsMenu
+        {
+            get
+            {
+                if (optionsMenu == null && State >= LifeState.Created && !IsFinishing)
+                {
+                    optionsMenu = new Android.StandIn.Menu();
+                    OnCreateOptionsMenu(optionsMenu);
+                }
+                return optionsMenu;
+            }
+        }
+
+        public void InvalidateOptionsMenu()
+        {
+            optionsMenu = null;
+            Host.Loop.PostDelayed(() => _ = OptionsMenu, TimeSpan.Zero);
+        }
+
+        public FragmentManager FragmentManager { get; }
+
+        public Android.Content.ComponentName ComponentName => new Android.Content.ComponentName(this, GetType());
+
+        public Activity() { FragmentManager = new FragmentManager(this); }
     }
 
     public class ActionBar : Java.Lang.Object

@@ -11,7 +11,7 @@ namespace Android.App
         public int Which { get; }
     }
 
-    public class AlertDialog : Java.Lang.Object
+    public class AlertDialog : Dialog
     {
         public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
 

@@ -28,6 +28,8 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string TelephonyService = "phone";
         public const string PowerService = "power";
+        public const string SearchService = "search";
+        public const string NotificationService = "notification";
 
         /// <summary>The app assembly whose resources this context reads.</summary>
         internal virtual Assembly AppAssembly => GetType().Assembly;
@@ -63,6 +65,8 @@ namespace Android.Content
                 case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
                 case TelephonyService: return new Android.Telephony.TelephonyManager();
                 case PowerService: return new Android.OS.PowerManager();
+                case SearchService: return new Android.App.SearchManager();
+                case NotificationService: return new Android.App.NotificationManager();
                 default: return null;
             }
         }

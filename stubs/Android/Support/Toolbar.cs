@@ -22,5 +22,21 @@ namespace Android.Support.V7.Widget
         public class NavigationClickEventArgs : EventArgs
         {
         }
+
+        public Android.Views.IMenu Menu { get; } = new Android.StandIn.Menu();
+
+        public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
+
+        public void InflateMenu(int resId) => new Android.Views.MenuInflater(Context).Inflate(resId, Menu);
+
+        /// <summary>The user taps an item of the toolbar's own menu.</summary>
+        public void PerformMenuItemClick(Android.Views.IMenuItem item) => MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(true, item));
+
+        public class MenuItemClickEventArgs : EventArgs
+        {
+            public MenuItemClickEventArgs(bool handled, Android.Views.IMenuItem item) { Handled = handled; Item = item; }
+            public bool Handled { get; set; }
+            public Android.Views.IMenuItem Item { get; }
+        }
     }
 }

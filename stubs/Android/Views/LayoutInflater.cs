@@ -43,6 +43,7 @@ namespace Android.Views
                 text.Text = Text((string)element.Attribute(ns + "text"), app);
                 text.Hint = Text((string)element.Attribute(ns + "hint"), app);
             }
+            view.ReadAttributes(element, app);
             if (view is ViewGroup group)
                 foreach (var child in element.Elements()) group.AddView(Build(child, app));
             return view;
@@ -51,7 +52,7 @@ namespace Android.Views
         string Text(string value, AppResources app) =>
             value != null && value.StartsWith("@string/") ? context.Resources.GetString(app.Id("String", value.Substring(8))) : value;
 
-        static Type ViewType(string tag)
+        internal static Type ViewType(string tag)
         {
             var android = typeof(View).Assembly;
             if (!tag.Contains('.'))

@@ -86,6 +86,9 @@ namespace Android.Views
 
         public virtual View FindViewById(int id) => Id == id ? this : null;
 
+        /// <summary>A view class reads its own attributes from the layout XML here.</summary>
+        internal virtual void ReadAttributes(System.Xml.Linq.XElement element, Android.StandIn.AppResources app) { }
+
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
         /// <summary>This view and the views inside it, in layout order.</summary>
