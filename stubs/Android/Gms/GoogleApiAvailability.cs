@@ -16,10 +16,3 @@ namespace Android.Gms.Common
         public bool IsUserResolvableError(int errorCode) => errorCode == ConnectionResult.ServiceMissing;
     }
 }
-
-namespace Android.Gms.Maps.Model
-{
-    public class Marker : Java.Lang.Object
-    {
-    }
-}
