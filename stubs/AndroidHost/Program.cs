@@ -57,6 +57,7 @@ namespace AndroidHost
             MenuCommands.Register();
             PushCommands.Register();
             ActivityScreen.Register();
+            MapCommands.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>
