@@ -3,13 +3,17 @@ using System;
 using Android.Content;
 using Android.StandIn;
 
-namespace Android.App
+namespace Android.Content
 {
     public class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which) { Which = which; }
         public int Which { get; }
     }
+}
+
+namespace Android.App
+{
 
     public class AlertDialog : Dialog
     {

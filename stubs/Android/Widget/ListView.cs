@@ -55,9 +55,39 @@ namespace Android.Widget
         protected void RaiseItemClick(View row, int position, long id) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
     }
 
-    public class ListView : AdapterView
+    public enum ScrollState { Idle = 0, TouchScroll = 1, Fling = 2 }
+
+    /// <summary>A scrolling list; this device shows every row at once, so it never scrolls.</summary>
+    public class AbsListView : AdapterView
+    {
+        public AbsListView(Context context) : base(context) { }
+
+        public event EventHandler<ScrollStateChangedEventArgs> ScrollStateChanged;
+
+        public bool IsScrollContainer => false;
+
+        public class ScrollStateChangedEventArgs : EventArgs
+        {
+            public ScrollStateChangedEventArgs(AbsListView view, ScrollState scrollState) { View = view; ScrollState = scrollState; }
+            public AbsListView View { get; }
+            public ScrollState ScrollState { get; }
+        }
+    }
+
+    public class ListView : AbsListView
     {
         public ListView(Context context) : base(context) { }
+
+        View emptyView;
+
+        /// <summary>Shown instead of the list while the adapter has no rows (set after the adapter, as the screens do).</summary>
+        public View EmptyView
+        {
+            get => emptyView;
+            set { emptyView = value; if (value != null) value.Visibility = Count == 0 ? ViewStates.Visible : ViewStates.Gone; }
+        }
+
+        public int LastVisiblePosition => Count - 1;
 
         public IListAdapter Adapter { get; set; }
 
