@@ -103,6 +103,8 @@ namespace Android.App
         /// <summary>Destroys this activity and makes it anew with the same intent (after a configuration change).</summary>
         public void Recreate() => Host.Recreate(this);
 
+        public ComponentName ComponentName => new ComponentName(PackageName, GetType().FullName);
+
         public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
 
         public Permission CheckSelfPermission(string permission) =>

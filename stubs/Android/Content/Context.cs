@@ -28,6 +28,7 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string TelephonyService = "phone";
         public const string PowerService = "power";
+        public const string SearchService = "search";
 
         /// <summary>The app assembly whose resources this context reads.</summary>
         internal virtual Assembly AppAssembly => GetType().Assembly;
@@ -48,6 +49,12 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
 
+        public ContentResolver ContentResolver => new ContentResolver();
+
+        /// <summary>The app's own folder of that type, under the host user's local application data.</summary>
+        public Java.IO.File GetExternalFilesDir(string type) =>
+            new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), PackageName, "files", type));
+
         public string PackageName => PackageManager.Info(AppAssembly).PackageName;
 
         public PackageManager PackageManager => new PackageManager(AppAssembly);
@@ -63,6 +70,7 @@ namespace Android.Content
                 case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();
                 case TelephonyService: return new Android.Telephony.TelephonyManager();
                 case PowerService: return new Android.OS.PowerManager();
+                case SearchService: return new SearchManager();
                 default: return null;
             }
         }

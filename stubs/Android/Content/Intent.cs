@@ -20,6 +20,13 @@ namespace Android.Content
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionPick = "android.intent.action.PICK";
+        public const string ActionChooser = "android.intent.action.CHOOSER";
+        public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
+        public const string ExtraIntent = "android.intent.extra.INTENT";
+
+        /// <summary>Lets the user pick the app for <paramref name="target"/>.</summary>
+        public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).PutExtra(ExtraIntent, target);
 
         public Intent() { }
 
@@ -41,12 +48,20 @@ namespace Android.Content
 
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 
+        public string Type { get; private set; }
+
+        public Intent SetType(string type) { Type = type; return this; }
+
+        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
+
         public Intent PutExtra(string key, string value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, int value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, long value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, bool value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, double value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, IParcelable value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, string[] value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, Java.Lang.Object value) { Extras.Put(key, value); return this; }
 
         public string GetStringExtra(string key) => Extras.GetString(key);
         public int GetIntExtra(string key, int defaultValue) => Extras.GetInt(key, defaultValue);

@@ -10,6 +10,7 @@ namespace Android.Graphics
         public static Color DarkGray => new Color(unchecked((int)0xFF444444));
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Black => new Color(unchecked((int)0xFF000000));
+        public static Color Green => new Color(unchecked((int)0xFF00FF00));
         public static Color Transparent => new Color(0);
 
         public static Color ParseColor(string text) =>

@@ -19,6 +19,15 @@ namespace Android.Net
 
 namespace Java.IO
 {
+    using System.Linq;
+
+    public interface ISerializable { }
+
+    public class FileNotFoundException : System.IO.IOException
+    {
+        public FileNotFoundException(string message) : base(message) { }
+    }
+
     public class File : Java.Lang.Object
     {
         public File(string path) { AbsolutePath = path; }
@@ -30,6 +39,16 @@ namespace Java.IO
         public string Name => System.IO.Path.GetFileName(AbsolutePath);
         public bool Exists() => System.IO.File.Exists(AbsolutePath) || System.IO.Directory.Exists(AbsolutePath);
         public bool Mkdirs() { System.IO.Directory.CreateDirectory(AbsolutePath); return true; }
+        public bool IsDirectory => System.IO.Directory.Exists(AbsolutePath);
+        public string[] List() => IsDirectory ? System.IO.Directory.GetFileSystemEntries(AbsolutePath).Select(System.IO.Path.GetFileName).ToArray() : null;
+        public long Length() => System.IO.File.Exists(AbsolutePath) ? new System.IO.FileInfo(AbsolutePath).Length : 0;
+
+        public bool Delete()
+        {
+            if (!System.IO.File.Exists(AbsolutePath)) return false;
+            System.IO.File.Delete(AbsolutePath);
+            return true;
+        }
         public override string ToString() => AbsolutePath;
     }
 }

@@ -103,7 +103,7 @@ namespace Android.StandIn
         internal static void StartFrom(Activity caller, Intent intent, int requestCode)
         {
             StartedIntents.Add(intent);
-            if (intent.ActivityType == null) return;
+            if (intent.ActivityType == null) { Pictures.Request(caller, intent, requestCode); return; }
             Loop.PostDelayed(() => Deliver(caller, intent, requestCode), TimeSpan.Zero);
         }
 

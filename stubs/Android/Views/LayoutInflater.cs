@@ -38,6 +38,7 @@ namespace Android.Views
                 case "gone": view.Visibility = ViewStates.Gone; break;
                 case "invisible": view.Visibility = ViewStates.Invisible; break;
             }
+            view.LayoutParameters = new ViewGroup.LayoutParams(Size((string)element.Attribute(ns + "layout_width")), Size((string)element.Attribute(ns + "layout_height")));
             if (view is Android.Widget.TextView text)
             {
                 text.Text = Text((string)element.Attribute(ns + "text"), app);
@@ -47,6 +48,12 @@ namespace Android.Views
                 foreach (var child in element.Elements()) group.AddView(Build(child, app));
             return view;
         }
+
+        /// <summary>A layout size in pixels: match_parent, wrap_content, or NNdp / NNpx.</summary>
+        int Size(string value) =>
+            value == null || value == "wrap_content" ? ViewGroup.LayoutParams.WrapContent
+            : value == "match_parent" || value == "fill_parent" ? ViewGroup.LayoutParams.MatchParent
+            : (int)(float.Parse(value.TrimEnd('d', 'p', 'x'), System.Globalization.CultureInfo.InvariantCulture) * (value.EndsWith("dp") ? context.Resources.DisplayMetrics.Density : 1));
 
         string Text(string value, AppResources app) =>
             value != null && value.StartsWith("@string/") ? context.Resources.GetString(app.Id("String", value.Substring(8))) : value;

@@ -55,7 +55,7 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
 
-        public bool HasClickHandler => Click != null;
+        public bool HasClickHandler => Click != null || clickListener != null;
 
         public bool IsFocused => (Context as Android.App.Activity)?.CurrentFocus == this;
 
@@ -65,7 +65,7 @@ namespace Android.Views
 
         public bool RequestFocus()
         {
-            if (Context is Android.App.Activity activity) activity.CurrentFocus = this;
+            if (Context is Android.App.Activity activity) MoveFocus(activity, this);
             return true;
         }
 
@@ -73,7 +73,7 @@ namespace Android.Views
 
         public void ClearFocus()
         {
-            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) activity.CurrentFocus = null;
+            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) MoveFocus(activity, null);
         }
 
         /// <summary>The user taps the view.</summary>
@@ -81,7 +81,8 @@ namespace Android.Views
         {
             if (!Enabled) return false;
             Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
+            clickListener?.OnClick(this);
+            return HasClickHandler;
         }
 
         public virtual View FindViewById(int id) => Id == id ? this : null;
@@ -100,7 +101,7 @@ namespace Android.Views
         }
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         readonly List<View> children = new List<View>();
 

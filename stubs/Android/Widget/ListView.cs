@@ -20,6 +20,9 @@ namespace Android.Widget
         public abstract Java.Lang.Object GetItem(int position);
         public abstract long GetItemId(int position);
         public abstract View GetView(int position, View convertView, ViewGroup parent);
+        public virtual int GetItemViewType(int position) => 0;
+        public virtual int ViewTypeCount => 1;
+        public void NotifyDataSetChanged() { }
     }
 
     public abstract class BaseAdapter<T> : BaseAdapter
@@ -33,7 +36,7 @@ namespace Android.Widget
         }
     }
 
-    public class AdapterView : ViewGroup
+    public partial class AdapterView : ViewGroup
     {
         public AdapterView(Context context) : base(context) { }
 
@@ -55,15 +58,21 @@ namespace Android.Widget
         protected void RaiseItemClick(View row, int position, long id) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
     }
 
-    public class ListView : AdapterView
+    public class ListView : AbsListView
     {
+        IListAdapter adapter;
+
         public ListView(Context context) : base(context) { }
 
-        public IListAdapter Adapter { get; set; }
+        public IListAdapter Adapter
+        {
+            get => adapter;
+            set { adapter = value; UpdateEmptyView(); }
+        }
 
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
 
-        public int Count => Adapter?.Count ?? 0;
+        public override int Count => Adapter?.Count ?? 0;
 
         public Java.Lang.Object GetItemAtPosition(int position) => Adapter?.GetItem(position);
 
@@ -75,6 +84,13 @@ namespace Android.Widget
         {
             if (position < 0 || position >= Count) throw new ArgumentOutOfRangeException(nameof(position), "The list has " + Count + " rows");
             RaiseItemClick(GetRow(position), position, Adapter.GetItemId(position));
+        }
+
+        /// <summary>The user presses and holds a row.</summary>
+        public bool PerformItemLongClick(int position)
+        {
+            if (position < 0 || position >= Count) throw new ArgumentOutOfRangeException(nameof(position), "The list has " + Count + " rows");
+            return RaiseItemLongClick(GetRow(position), position, Adapter.GetItemId(position));
         }
     }
 }

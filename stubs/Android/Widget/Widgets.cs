@@ -64,7 +64,12 @@ namespace Android.Widget
         /// <summary>The drawable shown, by resource id.</summary>
         public int ImageResource { get; private set; }
 
-        public void SetImageResource(int resId) => ImageResource = resId;
+        public void SetImageResource(int resId) { ImageResource = resId; Drawable = null; }
+
+        /// <summary>The picture shown when it is a bitmap (SetImageBitmap), else null.</summary>
+        public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
+
+        public void SetImageBitmap(Android.Graphics.Bitmap bm) { Drawable = new Android.Graphics.Drawables.BitmapDrawable(bm); ImageResource = 0; }
     }
 
     public class ProgressBar : View

@@ -11,6 +11,10 @@ namespace Android.Content.PM
         public string VersionName { get; internal set; }
     }
 
+    public class ResolveInfo : Java.Lang.Object
+    {
+    }
+
     public class PackageManager : Java.Lang.Object
     {
         readonly Assembly app;
@@ -18,6 +22,10 @@ namespace Android.Content.PM
         internal PackageManager(Assembly app) { this.app = app; }
 
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => Info(app);
+
+        /// <summary>The host answers camera requests (with a picture file it is given), so a camera app is there.</summary>
+        public System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) =>
+            intent.Action == Android.Provider.MediaStore.ActionImageCapture ? new[] { new ResolveInfo() } : new ResolveInfo[0];
 
         internal static PackageInfo Info(Assembly app)
         {
@@ -36,5 +44,6 @@ namespace Android.Content.PM
     public enum PackageInfoFlags
     {
         Activities = 1,
+        MatchDefaultOnly = 0x10000,
     }
 }

@@ -59,5 +59,9 @@ namespace Android.Util
 {
     public class DisplayMetrics : Java.Lang.Object
     {
+        /// <summary>The device's screen: 1080 x 1920 pixels at 3 pixels a dp.</summary>
+        public float Density => 3f;
+        public int WidthPixels => 1080;
+        public int HeightPixels => 1920;
     }
 }
