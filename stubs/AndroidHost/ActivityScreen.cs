@@ -98,7 +98,7 @@ namespace AndroidHost
                 if (t.Text == "" && !string.IsNullOrEmpty(t.Hint)) parts.Add("(hint: " + t.Hint + ")");
             }
             if (view is ImageView image && image.ImageResource != 0) parts.Add("[" + res.Name("Drawable", image.ImageResource) + "]");
-            if (view is ImageView pictured && pictured.Drawable is Android.Graphics.Drawables.BitmapDrawable shown) parts.Add("[picture " + shown.Bitmap.Width + "x" + shown.Bitmap.Height + "]");
+            if (view is ImageView pictured && pictured.Drawable is Android.Graphics.Drawables.BitmapDrawable picture) parts.Add("[picture " + picture.Bitmap.Width + "x" + picture.Bitmap.Height + "]");
             if (view.Visibility != ViewStates.Visible) parts.Add("(" + view.Visibility.ToString().ToLowerInvariant() + ")");
             if (view is ViewPager pager && pager.Adapter != null) parts.Add("page " + (pager.CurrentItem + 1) + "/" + pager.Adapter.Count);
             bool shown = parts.Count > 0;

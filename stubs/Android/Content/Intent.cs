@@ -26,7 +26,12 @@ namespace Android.Content
         public const string ExtraIntent = "android.intent.extra.INTENT";
 
         /// <summary>Lets the user pick the app for <paramref name="target"/>.</summary>
-        public static Intent CreateChooser(Intent target, string title) => new Intent(ActionChooser).PutExtra(ExtraIntent, target);
+        public static Intent CreateChooser(Intent target, string title)
+        {
+            var chooser = new Intent(ActionChooser);
+            chooser.Extras.Put(ExtraIntent, target);
+            return chooser;
+        }
 
         public Intent() { }
 
@@ -61,7 +66,8 @@ namespace Android.Content
         public Intent PutExtra(string key, double value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, IParcelable value) { Extras.Put(key, value); return this; }
         public Intent PutExtra(string key, string[] value) { Extras.Put(key, value); return this; }
-        public Intent PutExtra(string key, Java.Lang.Object value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, Android.Net.Uri value) { Extras.Put(key, value); return this; }
+        public Intent PutExtra(string key, Java.IO.ISerializable value) { Extras.Put(key, value); return this; }
 
         public string GetStringExtra(string key) => Extras.GetString(key);
         public int GetIntExtra(string key, int defaultValue) => Extras.GetInt(key, defaultValue);
