@@ -103,6 +103,8 @@ namespace Android.App
         /// <summary>Destroys this activity and makes it anew with the same intent (after a configuration change).</summary>
         public void Recreate() => Host.Recreate(this);
 
+        public ComponentName ComponentName => new ComponentName(PackageName, GetType().FullName);
+
         public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
 
         public Permission CheckSelfPermission(string permission) =>
@@ -141,8 +143,6 @@ namespace Android.App
         }
 
         public FragmentManager FragmentManager { get; }
-
-        public Android.Content.ComponentName ComponentName => new Android.Content.ComponentName(this, GetType());
 
         public Activity() { FragmentManager = new FragmentManager(this); }
     }

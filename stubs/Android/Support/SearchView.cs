@@ -42,12 +42,3 @@ namespace Android.App
         public SearchableInfo GetSearchableInfo(Android.Content.ComponentName componentName) => null;
     }
 }
-
-namespace Android.Content
-{
-    public class ComponentName : Java.Lang.Object
-    {
-        public ComponentName(Context context, Type type) { ClassName = type.FullName; }
-        public string ClassName { get; }
-    }
-}
