@@ -114,6 +114,14 @@ namespace Android.App
 
         public bool ShouldShowRequestPermissionRationale(string permission) => Host.ShouldShowRationale(permission);
 
+        /// <summary>The user is leaving for Home; this device has no Home key, so nothing calls it.</summary>
+        protected virtual void OnUserLeaveHint() { }
+
+        public virtual void OnPictureInPictureModeChanged(bool isInPictureInPictureMode, Android.Content.Res.Configuration newConfig) { }
+
+        /// <summary>This device shows no picture-in-picture window.</summary>
+        public bool EnterPictureInPictureMode(PictureInPictureParams parameters) => false;
+
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
 
         public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
@@ -147,6 +155,15 @@ namespace Android.App
         public Activity() { FragmentManager = new FragmentManager(this); }
     }
 
+    public class PictureInPictureParams : Java.Lang.Object
+    {
+        public class Builder : Java.Lang.Object
+        {
+            public Builder SetAspectRatio(Android.Util.Rational ratio) => this;
+            public PictureInPictureParams Build() => new PictureInPictureParams();
+        }
+    }
+
     public class ActionBar : Java.Lang.Object
     {
         public bool IsShowing { get; private set; } = true;
@@ -169,6 +186,7 @@ namespace Android.App
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public string Name { get; set; }
         public bool Exported { get; set; }
+        public bool SupportsPictureInPicture { get; set; }
     }
 }
 

@@ -32,7 +32,7 @@ namespace Android.App
             picker.Minute = minute;
         }
 
-        public override string ToString() => base.ToString() + $" time {picker.Hour:00}:{picker.Minute:00}";
+        public override string ToString() => $"Time picker {picker.Hour:00}:{picker.Minute:00} [OK] [Cancel]";
 
         public interface IOnTimeSetListener
         {
