@@ -14,11 +14,9 @@ using App4.Screens;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Service;
 using App4.AVLViewShared.Model;
-using Calendar = Android.Icu.Util.Calendar;
 using System.Globalization;
 using Android.Support.V7.Widget;
 using SearchView = Android.Support.V7.Widget.SearchView;
-using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Support.Design.Widget;
 

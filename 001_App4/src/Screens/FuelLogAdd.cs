@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Database;
 using Android.Graphics;
-using Android.Graphics.Pdf;
 using Android.Media;
 using Android.OS;
 using Android.Provider;
@@ -27,6 +26,7 @@ using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Service;
 using App4.ModelAdapter;
 using App4.Utils;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {

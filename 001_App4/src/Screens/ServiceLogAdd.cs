@@ -6,7 +6,6 @@ using Android.Support.Design.Widget;
 using Android.Support.V7.App;
 using Android.Views;
 using Android.Widget;
-using App4.AVLViewShared.BaseClass;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Service;

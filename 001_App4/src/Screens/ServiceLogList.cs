@@ -12,7 +12,6 @@ using Android.OS;
 using Android.Runtime;
 using Android.Support.Design.Widget;
 using Android.Support.V4.View;
-using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using Android.Views;
@@ -23,7 +22,6 @@ using App4.AVLViewShared.Model;
 using App4.ModelAdapter;
 using App4.Utils;
 
-using Xamarin.Essentials;
 
 namespace App4.Screens
 {

@@ -17,6 +17,7 @@ using Android.Widget;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using App4.Utils;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {

@@ -6,15 +6,12 @@ using Android.OS;
 using Android.Runtime;
 using Android.Support.V7.App;
 using Android.Util;
-using Android.Webkit;
 using Android.Support.V7.Widget;
 using App4.ModelAdapter;
 using App4.AVLViewShared.Model;
 using App4.Utils;
 using App4.AVLViewShared.Data;
-using AVLViewShared;
 using Android.Graphics.Drawables;
-using Android.Views.Animations;
 using Android.Graphics.Drawables;
 using Android.Graphics;
 using Android.Provider;
@@ -25,7 +22,6 @@ using Android.Widget;
 using System.Globalization;
 using Android.Net;
 using Newtonsoft.Json;
-using static Android.Support.V7.Widget.RecyclerView;
 using Android.Views.InputMethods;
 using SearchView = Android.Support.V7.Widget.SearchView;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
@@ -33,7 +29,6 @@ using App4.AVLViewShared.Service;
 using App4.AVLViewShared;
 using Android.Preferences;
 using DialogFragment = Android.App.DialogFragment;
-using Stripe;
 
 namespace App4.Screens
 {

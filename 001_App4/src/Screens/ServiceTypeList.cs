@@ -12,6 +12,7 @@ using App4.ModelAdapter;
 using App4.AVLViewShared.Data;
 using Android.Content;
 using App4.Utils;
+using Result = Android.App.Result;
 using App4.AVLViewShared.Model;
 using Android.Views;
 using System.Linq;

@@ -16,13 +16,11 @@ using Android.Content.PM;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using App4.ModelAdapter;
 using App4.Utils;
-using OxyPlot.Xamarin.Android;
+using Result = Android.App.Result;
 using Newtonsoft.Json;
 using App4.AVLViewShared.Services;
-using Org.Apache.Http.Protocol;
 using Android.Support.V4.View;
 
 namespace App4.Screens

@@ -6,7 +6,7 @@ using Android.OS;
 namespace Android.App
 {
     /// <summary>Base of the dialogs; every dialog this device shows is an AlertDialog.</summary>
-    public class Dialog : Java.Lang.Object
+    public partial class Dialog : Java.Lang.Object
     {
     }
 

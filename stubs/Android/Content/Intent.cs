@@ -14,6 +14,8 @@ namespace Android.Content
         ClearTask = 0x00008000,
         SingleTop = 0x20000000,
         NoHistory = 0x40000000,
+        GrantReadUriPermission = 0x00000001,
+        GrantWriteUriPermission = 0x00000002,
     }
 
     public class Intent : Java.Lang.Object

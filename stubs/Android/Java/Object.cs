@@ -7,5 +7,9 @@ namespace Java.Lang
     {
         public IntPtr Handle => IntPtr.Zero;
         public virtual void Dispose() { }
+
+        public static implicit operator Object(string value) => new Android.Runtime.JavaObject(value);
+        public static implicit operator Object(int value) => new Android.Runtime.JavaObject(value);
+        public static explicit operator string(Object value) => (string)(value as Android.Runtime.JavaObject)?.Instance;
     }
 }

@@ -57,6 +57,8 @@ namespace Android.Support.V4.View
 
         public event EventHandler<PageScrolledEventArgs> PageScrolled;
 
+        public void StopNestedScroll() { }
+
         public class PageScrolledEventArgs : EventArgs
         {
             public PageScrolledEventArgs(int position, float offset, int offsetPixels) { Position = position; PositionOffset = offset; PositionOffsetPixels = offsetPixels; }

@@ -20,7 +20,18 @@ namespace Android.Views
 
         public void RequestLayout() { }
 
-        public void SetOnClickListener(IOnClickListener listener) => clickListener = listener;
+        /// <summary>Sets the click listener; null also drops the Click handlers, as on a device.</summary>
+        public void SetOnClickListener(IOnClickListener listener)
+        {
+            clickListener = listener;
+            if (listener == null) Click = null;
+        }
+
+        /// <summary>Only clearing is used: null drops the LongClick handlers.</summary>
+        public void SetOnLongClickListener(IOnLongClickListener listener)
+        {
+            if (listener == null) LongClick = null;
+        }
 
         /// <summary>The user presses and holds the view.</summary>
         public bool PerformLongClick()
@@ -43,6 +54,11 @@ namespace Android.Views
         public interface IOnClickListener
         {
             void OnClick(View v);
+        }
+
+        public interface IOnLongClickListener
+        {
+            bool OnLongClick(View v);
         }
 
         public class FocusChangeEventArgs : EventArgs

@@ -51,6 +51,9 @@ namespace Android.Widget
         public int LastVisiblePosition => Count - 1;
         public bool IsScrollContainer => true;
         public int VerticalScrollbarWidth => 0;
+        public int DividerHeight { get; set; }
+
+        public void SetScrollContainer(bool isScrollContainer) { }
 
         /// <summary>Shown in place of the list while the list has no rows.</summary>
         public View EmptyView
