@@ -111,7 +111,7 @@ namespace AndroidHost
                 for (int i = 0; i < group.ChildCount; i++) Write(group.GetChildAt(i), shown ? depth + 1 : depth, res, text);
         }
 
-        static string Row(View row, AppResources res) => string.Join(" | ", row.Tree().Where(Shown).Select(v =>
+        static string Row(View row, AppResources res) => row == null ? "(no view)" : string.Join(" | ", row.Tree().Where(Shown).Select(v =>
             v is TextView t ? t.Text : v is ImageView i && i.ImageResource != 0 ? "[" + res.Name("Drawable", i.ImageResource) + "]" : null).Where(s => !string.IsNullOrEmpty(s)));
     }
 }

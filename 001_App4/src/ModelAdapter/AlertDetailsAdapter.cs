@@ -166,9 +166,9 @@ namespace App4.ModelAdapter
                 }
                 else
                 {
-                    // From Android P onward the string is parsed as is with the current culture.
-                    // An empty string throws here and falls to the catch.
-                    DateTime date = Convert.ToDateTime(fuelLogDateStr);
+                    // From Android P onward the day-first date part is read as such. An empty
+                    // string throws here and falls to the catch.
+                    DateTime date = DateTime.ParseExact(fuelLogDateStr.Split(' ')[0], "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     string dateDisplay = date.ToString("dddd, dd", CultureInfo.InvariantCulture);
                     holder1.txtDate.Text = dateDisplay;
                 }

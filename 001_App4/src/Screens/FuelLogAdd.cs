@@ -142,7 +142,7 @@ namespace App4.Screens
                     }
                     else
                     {
-                        dt = Convert.ToDateTime(strDate);
+                        dt = DateTime.ParseExact(strDate.Split(' ')[0], "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     }
                     // The date is shown as "MMM dd, yyyy" in the invariant culture, the same
                     // format used by the date picker callback.
