@@ -79,12 +79,18 @@ namespace AndroidHost
             return true;
         }
 
-        public static string Describe(Activity activity)
+        public static string Describe(Activity activity) => Describe(activity.ContentView);
+
+        /// <summary>Views as text: id, type, text, state, list rows.</summary>
+        public static string Describe(View root)
         {
             var text = new StringBuilder();
-            Write(activity.ContentView, 0, Res(activity), text);
+            Write(root, 0, Res(Host.Current), text);
             return text.ToString();
         }
+
+        /// <summary>The id name of a view of the current activity's app.</summary>
+        public static string IdName(View v) => Res(Host.Current).Name("Id", v.Id);
 
         static void Write(View view, int depth, AppResources res, StringBuilder text)
         {
@@ -112,6 +118,6 @@ namespace AndroidHost
         }
 
         static string Row(View row, AppResources res) => row == null ? "(no view)" : string.Join(" | ", row.Tree().Where(Shown).Select(v =>
-            v is TextView t ? t.Text : v is ImageView i && i.ImageResource != 0 ? "[" + res.Name("Drawable", i.ImageResource) + "]" : null).Where(s => !string.IsNullOrEmpty(s)));
+            v is CompoundButton c && c.Text == "" ? (c.Checked ? "[x]" : "[ ]") : v is TextView t ? t.Text : v is ImageView i && i.ImageResource != 0 ? "[" + res.Name("Drawable", i.ImageResource) + "]" : null).Where(s => !string.IsNullOrEmpty(s)));
     }
 }

@@ -56,6 +56,7 @@ namespace AndroidHost
             LocationCommand.Register();
             MenuCommands.Register();
             PushCommands.Register();
+            PictureCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
         }

@@ -1569,11 +1569,11 @@ namespace App4.Screens
                 // Item 0 here corresponds to the first entry in the chooser list.
                 if (e.Which == 0)
                 {
-                    GetPhotoFromLibrary();
+                    GetPhotoFromCamera();
                 }
                 else
                 {
-                    GetPhotoFromCamera();
+                    GetPhotoFromLibrary();
                 }
             }
             catch (Exception)

@@ -152,11 +152,10 @@ namespace App4.Screens
                         string descRes = renewalType.periodic_service_desc == null ? "" : renewalType.periodic_service_desc.ToString();
                         intent.PutExtra("EXTRA_RTYPE_DESC", descRes);
                         intent.PutExtra("EXTRA_COST", renewalType.renewa_cost.ToString());
-                        // The edit screen parses this value as "yyyy-MM-dd", so service_due_date's
-                        // ToString must produce that form.
-                        string validDt = renewalType.service_due_date == null ? "" : renewalType.service_due_date.ToString();
+                        // The edit screen parses this value as "yyyy-MM-dd".
+                        string validDt = renewalType.service_due_date == null ? "" : renewalType.service_due_date.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         intent.PutExtra("EXTRA_VALID_DT", validDt);
-                        string validF = renewalType.start_renewal_date == null ? "" : renewalType.start_renewal_date.ToString();
+                        string validF = renewalType.start_renewal_date == null ? "" : renewalType.start_renewal_date.Value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
                         intent.PutExtra("EXTRA_VALID_F", validF);
                         string email = renewalType.email == null ? "" : renewalType.email.ToString();
                         intent.PutExtra("EXTRA_EMAIL", email);

@@ -449,7 +449,7 @@ namespace App4.Screens
                 // odometerValueDouble. The same pattern applies to the engine hours below.
                 string odo_val = item.odometerValue == null ? "" : item.odometerValueDouble + "";
                 dialogIntent.PutExtra("EXTRA_ODO", odo_val);
-                string labdat = item.lastServiceDate == null ? "" : item.lastServiceDate + "";
+                string labdat = item.lastServiceDate == null ? "" : item.lastServiceDate.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 dialogIntent.PutExtra("EXTRA_LAST_SERV_DATE", labdat);
                 string eng_val = item.engineHrValue == null ? "" : item.engineHrValueDouble + "";
                 dialogIntent.PutExtra("EXTRA_ENG_HR", eng_val);                

@@ -306,7 +306,7 @@ namespace App4.Screens
                 intent.PutExtra("EXTRA_ENG_HR", engine_hr);
                 var odo = (vehicleSchedule.serviceDueMileage == null) ? "" : vehicleSchedule.serviceDueMileageDouble.ToString();
                 intent.PutExtra("EXTRA_ODO", odo);
-                var due_date = (vehicleSchedule.serviceDueDate == null) ? "" : vehicleSchedule.serviceDueDate.ToString();
+                var due_date = (vehicleSchedule.serviceDueDate == null) ? "" : vehicleSchedule.serviceDueDate.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 intent.PutExtra("EXTRA_SERV_DUE_DATE", due_date);
                 intent.PutExtra("EXTRA_ENG_HR_THRESHOLD", vehicleSchedule.engineHr_threshold.ToString());
                 intent.PutExtra("EXTRA_REMN_DIST", vehicleSchedule.reminderDistanceDouble.ToString());

@@ -30,6 +30,14 @@ namespace Android.App
         string[] items;
         int checkedItem = -1;
         EventHandler<DialogClickEventArgs> itemHandler;
+        bool closeOnPick;
+
+        /// <summary>A plain list of choices: picking one closes the dialog and raises the handler with its index.</summary>
+        public void SetListItems(string[] items, EventHandler<DialogClickEventArgs> handler)
+        {
+            SetItems(items, -1, handler);
+            closeOnPick = true;
+        }
 
         /// <summary>A list of choices (one checked); clicking one raises the handler with its index.</summary>
         public void SetItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
@@ -73,6 +81,7 @@ namespace Android.App
             if (item >= 0)
             {
                 checkedItem = item;
+                if (closeOnPick) Dismiss();
                 itemHandler?.Invoke(this, new DialogClickEventArgs(item));
                 return;
             }
