@@ -1,0 +1,105 @@
+// Tests of the fuel log screens on the device stand-in against the service stand-in.
+using System.IO;
+using System.Linq;
+using Android.Graphics;
+using Android.StandIn;
+using App4.Screens;
+using Xunit;
+
+namespace App4.Tests.Logs
+{
+    public class FuelLogTests : LogsTest
+    {
+        [Fact]
+        public void ListShowsTheRefuelsAndSearchNarrowsThem()
+        {
+            Start<FuelLogList>();
+            WaitForText("Reading at 45010.4 km");
+            Assert.Contains("Reading at 44790 km", Screen);
+            Do("search 45010");
+            Assert.DoesNotContain("44790", Screen);
+            Do("row 1");
+            var edit = WaitFor<FuelLogAdd>();
+            Assert.Equal("38.2", Text(Resource.Id.edt_liters_text));
+            Assert.Equal("[Delete]", edit.OptionsMenu.ToString());
+        }
+
+        [Fact]
+        public void SubmitStoresTheEntryWithItsBillAndUpdatesTheOdometer()
+        {
+            Start<FuelLogAdd>();
+            Do("type edt_liters_text 40");
+            Do("type edt_price_liter_text 100");
+            Do("type edt_odometer_text 45300");
+            Assert.Equal("4000", Text(Resource.Id.edt_amount_text));
+            Do("click img_bill");
+            Do("allow");
+            Do("click img_bill");
+            Do("dialog Take photo");
+            Do("picture " + Picture());
+            Assert.Contains("img_bill ImageView [picture", Screen);
+            Do("click submitbtn");
+            Assert.Contains("current reading of 45210.5", WaitForDialog());
+            Do("dialog Yes");
+            WaitFor<FuelLogList>();
+            WaitForText("Reading at 45300 km");
+            var vehicle = Store.All("vehicles").First(v => (long)v["vehicleID"] == 101);
+            Assert.Equal(45300, (double)vehicle["odometer"]);
+            Assert.Single(Store.All("fuelEntries").Last()["bills"].AsArray());
+        }
+
+        [Fact]
+        public void MissingFieldGetsItsMessage()
+        {
+            Start<FuelLogAdd>();
+            Do("type edt_liters_text 40");
+            Do("click submitbtn");
+            Assert.Contains(S(Resource.String.err_missing_amount), WaitForDialog());
+        }
+
+        [Fact]
+        public void DeleteAfterConfirmationRemovesTheEntry()
+        {
+            Start<FuelLogList>();
+            WaitForText("Reading at 45010.4 km");
+            Do("row 1");
+            WaitFor<FuelLogAdd>();
+            Do("menu Delete");
+            Assert.Contains(S(Resource.String.msg_remove_fuellog), WaitForDialog());
+            Do("dialog Yes");
+            WaitFor<FuelLogList>();
+            WaitForText("Reading at 44790 km");
+            Assert.DoesNotContain("45010.4", Screen);
+        }
+
+        [Fact]
+        public void BillSavedToThePhoneIsAJpegInThePicturesFolder()
+        {
+            Start<FuelLogAdd>();
+            Do("click img_bill");
+            Do("allow");
+            Do("click img_bill");
+            Do("dialog Choose from gallery");
+            Do("picture " + Picture());
+            Do("click img_bill");
+            Do("hold viewPager");
+            var folder = System.IO.Path.Combine(Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures).Path, "FuelBills");
+            var before = Directory.Exists(folder) ? Directory.GetFiles(folder) : new string[0];
+            Do("click layout_save");
+            var saved = Directory.GetFiles(folder).Except(before).Single();
+            Assert.NotNull(BitmapFactory.DecodeFile(saved));
+            File.Delete(saved);
+            Assert.Contains(S(Resource.String.text_downloadto_phone), Host.Toasts);
+        }
+
+        /// <summary>A camera's JPEG picture of a bill.</summary>
+        static string Picture()
+        {
+            var bill = Bitmap.CreateBitmap(640, 480, Bitmap.Config.Argb8888);
+            new Canvas(bill).DrawARGB(255, 230, 230, 210);
+            var path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "bill.jpg");
+            using (var file = File.Create(path)) bill.Compress(Bitmap.CompressFormat.Jpeg, 90, file);
+            return path;
+        }
+    }
+}
