@@ -1,0 +1,91 @@
+// Tests of the service log, service reminder and renewal reminder screens on the device stand-in against the service stand-in.
+using System.Linq;
+using App4.Screens;
+using Xunit;
+
+namespace App4.Tests.Logs
+{
+    public class ServiceTests : LogsTest
+    {
+        [Fact]
+        public void ServiceLogStoresPickedTypesAndDeleteRemovesIt()
+        {
+            Start<ServiceLogList>();
+            WaitForText("Tyre rotation");
+            Do("click fab");
+            WaitFor<ServiceLogAdd>();
+            Do("click edServType");
+            WaitFor<ServiceTypeList_mul>();
+            Do("tick 2");
+            Do("tick 3");
+            Do("click btnSubmit");
+            WaitFor<ServiceLogAdd>();
+            Assert.Equal("Brake inspection,Air filter", Text(Resource.Id.edServType));
+            Do("type txtServOdo_text 45210.5");
+            Do("type txtServAmount_text 800");
+            Do("click btnSubmit");
+            WaitFor<ServiceLogList>();
+            WaitForText("Brake inspection, Air filter | Serviced on");
+            Do("row 1");
+            WaitFor<ServiceLogAdd>();
+            Do("menu Delete");
+            WaitForDialog();
+            Do("dialog Yes");
+            WaitFor<ServiceLogList>();
+            WaitForText("Tyre rotation");
+            Assert.DoesNotContain("Brake inspection", Screen);
+        }
+
+        [Fact]
+        public void RemindersShowOverdueOnesAndAddAndDeleteOne()
+        {
+            Start<ServiceReminderList>();
+            WaitForText("Overdue since");
+            Assert.StartsWith("row 0: " + S(Resource.String.alert_status_overdue), Screen.Split('\n').Select(l => l.Trim()).First(l => l.StartsWith("row 0")));
+            Do("click fabServRemList");
+            WaitFor<ServiceReminderAdd>();
+            Do("click txtServType_text");
+            WaitFor<ServiceTypeList>();
+            Do("row 1");
+            WaitFor<ServiceReminderAdd>();
+            Assert.Equal("65210.5", Text(Resource.Id.txtodometer_text));
+            Do("click schSms");
+            Do("click btnSubmit");
+            WaitFor<ServiceReminderList>();
+            WaitForText("Tyre rotation");
+            var added = Store.All("reminders").Single(m => (string)m["serviceId"] == "2");
+            Assert.Equal(65210.5, (double)added["dueMileage"]);
+            Assert.Equal("S", (string)added["sms"]);
+            Do("row " + Screen.Split('\n').Select(l => l.Trim()).First(l => l.Contains("Tyre rotation")).Split(':')[0].Substring(4));
+            WaitFor<ServiceReminderAdd>();
+            Do("menu Delete");
+            WaitForDialog();
+            Do("dialog Yes");
+            WaitFor<ServiceReminderList>();
+            WaitForText("Oil change");
+            Assert.DoesNotContain("Tyre rotation", Screen);
+        }
+
+        [Fact]
+        public void MarkingAReminderDoneStoresTheServiceAndTheOdometer()
+        {
+            Start<ServiceReminderList>();
+            WaitForText("Overdue since");
+            Do("hold lvServRemndr 1");
+            Do("menu Done");
+            WaitFor<ServiceReminderDone>();
+            Do("type txtInput_Serv_Done_Odometer_text 45500");
+            Do("type txtInput_Serv_Done_ServiceAmount_text 300");
+            Do("click txtInput_Serv_Done_NextApplyOn_text");
+            Do("date 2027-06-01");
+            Do("click btnSubmitPayment");
+            WaitForDialog();
+            Do("dialog " + S(Resource.String.label_update_odometer));
+            WaitFor<ServiceReminderList>();
+            WaitForText("Brake inspection");
+            Assert.DoesNotContain("Overdue since", Screen);
+            Assert.Contains(Store.All("services"), s => (string)s["serviceIds"] == "3" && (double)s["odometer"] == 45500);
+            Assert.Equal(45500, (double)Store.All("vehicles").First(v => (long)v["vehicleID"] == 101)["odometer"]);
+        }
+    }
+}
