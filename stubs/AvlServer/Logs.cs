@@ -231,12 +231,13 @@ namespace AvlServer
             };
         }
 
+        /// <summary>Sets a vehicle's renewal of one type; a valid-until date before the valid-from date is refused.</summary>
         static object SaveRenewal(Req r)
         {
             var v = r.Vehicle("vehicleId");
             string sid = r.Q("periodicServiceId").Trim();
             DateTime? next = Store.Date(r.Q("nextRenewDate")), start = Store.Date(r.Q("startRenewDate"));
-            if (v == null || next == null || start == null || !r.Store.All("renewalTypes").Any(t => (string)t["id"] == sid)) return "E";
+            if (v == null || next == null || start == null || next < start || !r.Store.All("renewalTypes").Any(t => (string)t["id"] == sid)) return "E";
             var n = r.Of("renewals", v).FirstOrDefault(x => (string)x["serviceId"] == sid);
             if (n == null) r.Store.Data["renewals"].AsArray().Add(n = new JsonObject { ["vehicleId"] = (long)v["vehicleID"], ["serviceId"] = sid });
             n["next"] = Store.Iso(next.Value);
