@@ -92,6 +92,25 @@ namespace App4.Tests.Logs
             Assert.Contains(S(Resource.String.text_downloadto_phone), Host.Toasts);
         }
 
+        [Fact]
+        public void LitresPriceAndAmountFillEachOtherWhenAFieldIsLeft()
+        {
+            string Leave(string liters, string price, string amount)
+            {
+                Start<FuelLogAdd>();
+                Do("type edt_liters_text " + liters);
+                Do("type edt_price_liter_text " + price);
+                Do("type edt_amount_text " + amount);
+                Do("type edt_odometer_text 45300");
+                return Text(Resource.Id.edt_liters_text) + " " + Text(Resource.Id.edt_price_liter_text) + " " + Text(Resource.Id.edt_amount_text);
+            }
+            Assert.Equal("40 102.5 4100", Leave("40", "", "4100"));
+            Assert.Equal("40 125 5000", Leave("", "125", "5000"));
+            Assert.Equal("333.33 3 1000", Leave("1", "3", "1000"));
+            Assert.Equal("999.99 100 200000", Leave("", "100", "200000"));
+            Assert.Contains(S(Resource.String.err_overallfuelprice), WaitForDialog());
+        }
+
         /// <summary>A camera's JPEG picture of a bill.</summary>
         static string Picture()
         {

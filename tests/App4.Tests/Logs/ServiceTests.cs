@@ -67,6 +67,20 @@ namespace App4.Tests.Logs
         }
 
         [Fact]
+        public void RemindersOverdueByDateOrDistanceAreListedFirst()
+        {
+            Store.All("reminders").First(m => (string)m["serviceId"] == "1")["dueMileage"] = 45000.0;
+            Start<ServiceReminderList>();
+            WaitForText("Oil change");
+            var rows = Screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("row ")).Select(l => l.Substring(l.IndexOf(':') + 1).Trim()).ToList();
+            int firstMonth = rows.FindIndex(r => r.StartsWith("December"));
+            Assert.Equal(S(Resource.String.alert_status_overdue), rows[0]);
+            Assert.Contains(rows.Take(firstMonth), r => r.StartsWith("Oil change") && r.Contains("Due on"));
+            Assert.Contains(rows.Take(firstMonth), r => r.StartsWith("Brake inspection") && r.Contains("Overdue since"));
+            Assert.Equal(2, rows.Count(r => r.StartsWith("Oil change")));
+        }
+
+        [Fact]
         public void MarkingAReminderDoneStoresTheServiceAndTheOdometer()
         {
             Start<ServiceReminderList>();
