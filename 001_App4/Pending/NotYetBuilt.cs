@@ -6,11 +6,11 @@ using Android.Support.V7.App;
 
 namespace App4.Screens
 {
-    [Activity] public class Dashboard : AppCompatActivity { }
-    [Activity] public class Vehicle_Info_Init : AppCompatActivity { }
     [Activity] public class RegisterUser : AppCompatActivity { }
-    [Activity] public class Alerts_new : AppCompatActivity { }
-    [Activity] public class vehiclelist_alerts : AppCompatActivity { }
     [Activity] public class MapInfoLive : AppCompatActivity { }
     [Activity] public class ExpiredPage : AppCompatActivity { }
+    [Activity] public class FuelLogAdd : AppCompatActivity { }
+    [Activity] public class ServiceLogAdd : AppCompatActivity { }
+    [Activity] public class ServiceReminderList : AppCompatActivity { }
+    [Activity] public class RenewalReminderList : AppCompatActivity { }
 }

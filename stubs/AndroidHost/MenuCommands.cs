@@ -84,7 +84,7 @@ namespace AndroidHost
             foreach (var nav in Views(activity).OfType<NavigationView>())
             {
                 var drawer = Views(activity).OfType<DrawerLayout>().FirstOrDefault(d => d.Tree().Contains(nav));
-                text.AppendLine("Drawer" + (drawer == null ? "" : drawer.IsDrawerOpen(Android.Support.V4.View.GravityCompat.Start) ? " (open)" : " (closed)") + ": " + nav.Menu);
+                text.AppendLine("Drawer" + (drawer == null ? "" : drawer.IsDrawerOpen(GravityCompat.Start) ? " (open)" : " (closed)") + ": " + nav.Menu);
             }
             return text.ToString();
         }

@@ -9,6 +9,8 @@ using System.Collections.Generic;
 using AndroidContent = Android.Content;
 using App4.AVLViewShared.Model;
 
+using MyPlans = App4.AVLViewShared.Model.MyPlans;
+
 namespace App4.ModelAdapter
 {
     /// <summary>

@@ -12,7 +12,6 @@ using Android.Support.Design.Widget;
 using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Views;
-using Android.Webkit;
 using Android.Widget;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Service;
@@ -20,7 +19,6 @@ using System.Threading.Tasks;
 using App4.AVLViewShared.Model;
 using App4.ModelAdapter;
 using System.Globalization;
-using Android.Icu.Text;
 using AlertDialog = Android.Support.V7.App.AlertDialog;
 
 namespace App4.Screens
@@ -356,7 +354,7 @@ namespace App4.Screens
                 }
                 else
                 {
-                    var intent = new Intent(this, typeof(Alerts));
+                    var intent = new Intent(this, typeof(Alerts_new));
                     intent.PutExtra("EXTRA_ORIGIN", gparent);
                     Finish();
                     StartActivity(intent);
@@ -375,7 +373,7 @@ namespace App4.Screens
             }
             else
             {
-                var intent = new Intent(this, typeof(Alerts));
+                var intent = new Intent(this, typeof(Alerts_new));
                 intent.PutExtra("EXTRA_ORIGIN", gparent);
                 Finish();
                 StartActivity(intent);
@@ -591,7 +589,7 @@ namespace App4.Screens
                 {
                     if (SharedUtilityFunctions.gCurrentVehicle != null)
                     {
-                        var intent = new Intent(this, typeof(Alerts));
+                        var intent = new Intent(this, typeof(Alerts_new));
                         intent.PutExtra("EXTRA_ORIGIN", "ALERTDET");
                         Finish();
                         StartActivity(intent);

@@ -23,13 +23,11 @@ using Android.Preferences;
 
 using App4.AVLViewShared.Data;
 using App4.ModelAdapter;
-using App4.ViewModel;
 using App4.AVLViewShared.Service;
 using App4.AVLViewShared.Model;
 using App4.Utils;
 using Exception = System.Exception;
 using Android.Runtime;
-using Android.Renderscripts;
 using Application = Android.App.Application;
 
 namespace App4.Screens
@@ -671,7 +669,7 @@ namespace App4.Screens
             if (origin == "INFOVIEW")
             {
                 var intent = this.Intent;
-                SetResult(Result.Ok, intent);
+                SetResult(Android.App.Result.Ok, intent);
                 Finish();
             }
             else
@@ -721,7 +719,7 @@ namespace App4.Screens
             if (origin == "INFOVIEW")
             {
                 var intent = this.Intent;
-                SetResult(Result.Ok, intent);
+                SetResult(Android.App.Result.Ok, intent);
                 Finish();
             }
             else
@@ -741,12 +739,12 @@ namespace App4.Screens
     /// </summary>
     class BroadcastReceiver_new : BroadcastReceiver
     {
-        public EventHandler<BroadcastEventArgs> Receive { get; set; }
+        public EventHandler<BroadcastEventArgs_new> Receive { get; set; }
 
         public override void OnReceive(Context context, Intent intent)
         {
             if (Receive != null)
-                Receive(context, new BroadcastEventArgs(intent));
+                Receive(context, new BroadcastEventArgs_new(intent));
         }
     }
 

@@ -16,13 +16,10 @@ using Android.Content.PM;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using Android.Support.V7.Widget;
-using Android.Support.V7.Widget.Helper;
 using App4.ModelAdapter;
 using App4.Utils;
-using OxyPlot.Xamarin.Android;
 using Newtonsoft.Json;
 using App4.AVLViewShared.Services;
-using Org.Apache.Http.Protocol;
 
 namespace App4.Screens
 {
@@ -31,13 +28,13 @@ namespace App4.Screens
     {
         string origin;
         private ProgressDialog mProgressDialog;
-        List<MyPlans> mySubCntry;
+        List<App4.AVLViewShared.Model.MyPlans> mySubCntry;
         private ListView lvSubCntry;
         SubscriptionCountryAdapter adapter;
         Button btnDone;
         TextView btnCancel;
         LinearLayout llCancel;
-        List<MyPlans> distinctCountryList;
+        List<App4.AVLViewShared.Model.MyPlans> distinctCountryList;
 
 
         protected override void OnCreate(Bundle savedInstanceState)
@@ -228,7 +225,7 @@ namespace App4.Screens
         {
             try
             {
-                var obj = lvSubCntry.GetItemAtPosition(e.Position).Cast<MyPlans>();
+                var obj = lvSubCntry.GetItemAtPosition(e.Position).Cast<App4.AVLViewShared.Model.MyPlans>();
                 if (obj != null && distinctCountryList != null && distinctCountryList.Count != 0)
                 {
                     for (int i = 0; i < distinctCountryList.Count; i++)

@@ -1,7 +1,7 @@
 using Android.App;
 using Android.Content;
 using Firebase.Iid;
-using App4.CyteZoShared.Data;
+using App4.AVLViewShared.Data;
 using Android.Preferences;
 
 namespace App4.Screens

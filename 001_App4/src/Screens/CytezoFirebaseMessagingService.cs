@@ -4,7 +4,7 @@ using Android.Content;
 using Android.OS;
 using Firebase.Messaging;
 using System.Linq;
-using App4.CyteZoShared.Data;
+using App4.AVLViewShared.Data;
 using Android.Provider;
 using Android.Support.V4.App;
 using Android.Preferences;

@@ -144,7 +144,7 @@ namespace App4.Screens
 
         public override bool OnCreateOptionsMenu(IMenu menu)
         {
-            MenuInflater.Inflate(Resource.Menu.btnıstoolbar, menu);
+            MenuInflater.Inflate(Resource.Menu.btnistoolbar, menu);
             return true;
         }
 

@@ -21,18 +21,13 @@ using Android.Preferences;
 using Android.Views.InputMethods;
 using System.Threading;
 using Android.Graphics.Drawables;
-using Android.Bluetooth;
 using Android.Telephony;
 using Android.Provider;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
-using Android.Support.V4.Content;
 using Android.Graphics;
 using Java.Lang;
-using Android.Graphics.Drawables.Shapes;
 using Java.Util;
-using Calendar = Java.Util.Calendar;
-using Android.Text.Style;
 using Android.Text;
 using Java.Interop;
 using System.Threading.Tasks;
@@ -40,9 +35,6 @@ using Android.Locations;
 using Android.Support.V4.View;
 using System.Net.Mail;
 using String = System.String;
-using OxyPlot.Series;
-using Android.Graphics.Pdf;
-using Org.Apache.Http;
 using Android.Support.Design.Widget;
 using Newtonsoft.Json;
 
@@ -217,7 +209,7 @@ namespace App4.Screens
             if (origin == "INFOVIEW")
             {
                 Intent intent = this.Intent;
-                SetResult(Result.Ok, intent);
+                SetResult(Android.App.Result.Ok, intent);
                 Finish();
             }
             else
@@ -970,9 +962,6 @@ namespace App4.Screens
                 // With no loaded list only the empty view is set, leaving the adapter as is.
                 lstVehicle.EmptyView = this.FindViewById(Resource.Id.relMsg);
             }
-        }
-        private void OnItemAppearing(object sender, ItemEventArgs e)
-        {
         }
         #endregion
     }

@@ -1,5 +1,6 @@
 // Stand-in for Android.App.Activity: the lifecycle the host drives and the calls an activity makes on itself.
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -141,6 +142,12 @@ namespace Android.App
         }
 
         public FragmentManager FragmentManager { get; }
+
+        /// <summary>Finishes this activity and those below it in the task.</summary>
+        public void FinishAffinity()
+        {
+            foreach (var a in Host.Activities.TakeWhile(a => a != this).Append(this).ToList()) a.Finish();
+        }
 
         public Android.Content.ComponentName ComponentName => new Android.Content.ComponentName(this, GetType());
 

@@ -11,6 +11,7 @@ namespace Android.Graphics
         public static Color White => new Color(unchecked((int)0xFFFFFFFF));
         public static Color Black => new Color(unchecked((int)0xFF000000));
         public static Color Transparent => new Color(0);
+        public static Color Red => new Color(unchecked((int)0xFFFF0000));
 
         public static Color ParseColor(string text) =>
             new Color(unchecked((int)uint.Parse((text.Length == 7 ? "FF" : "") + text.TrimStart('#'), System.Globalization.NumberStyles.HexNumber)));

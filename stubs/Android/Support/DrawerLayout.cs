@@ -18,16 +18,16 @@ namespace Android.Support.V4.Widget
 
         public void SetScrimColor(Android.Graphics.Color color) { }
     }
-}
 
-namespace Android.Support.V4.View
-{
     public static class GravityCompat
     {
         public const int Start = 0x800003;
         public const int End = 0x800005;
     }
+}
 
+namespace Android.Support.V4.View
+{
     public static class MenuItemCompat
     {
         public static Android.Views.View GetActionView(Android.Views.IMenuItem item) => item.ActionView;

@@ -16,6 +16,8 @@ namespace Android.Support.V7.Widget
 
         public void SetNavigationIcon(int resId) => NavigationIcon = resId;
 
+        public void SetTitleTextColor(int color) { }
+
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
 
