@@ -104,6 +104,8 @@ namespace Android.App
         /// <summary>Destroys this activity and makes it anew with the same intent (after a configuration change).</summary>
         public void Recreate() => Host.Recreate(this);
 
+        public ComponentName ComponentName => new ComponentName(PackageName, GetType().FullName);
+
         public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
 
         public Permission CheckSelfPermission(string permission) =>
@@ -112,6 +114,14 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode) => Host.RequestPermissions(this, permissions, requestCode);
 
         public bool ShouldShowRequestPermissionRationale(string permission) => Host.ShouldShowRationale(permission);
+
+        /// <summary>The user is leaving for Home; this device has no Home key, so nothing calls it.</summary>
+        protected virtual void OnUserLeaveHint() { }
+
+        public virtual void OnPictureInPictureModeChanged(bool isInPictureInPictureMode, Android.Content.Res.Configuration newConfig) { }
+
+        /// <summary>This device shows no picture-in-picture window.</summary>
+        public bool EnterPictureInPictureMode(PictureInPictureParams parameters) => false;
 
         public virtual MenuInflater MenuInflater => new MenuInflater(this);
 
@@ -149,9 +159,16 @@ namespace Android.App
             foreach (var a in Host.Activities.TakeWhile(a => a != this).Append(this).ToList()) a.Finish();
         }
 
-        public Android.Content.ComponentName ComponentName => new Android.Content.ComponentName(this, GetType());
-
         public Activity() { FragmentManager = new FragmentManager(this); }
+    }
+
+    public class PictureInPictureParams : Java.Lang.Object
+    {
+        public class Builder : Java.Lang.Object
+        {
+            public Builder SetAspectRatio(Android.Util.Rational ratio) => this;
+            public PictureInPictureParams Build() => new PictureInPictureParams();
+        }
     }
 
     public class ActionBar : Java.Lang.Object
@@ -176,6 +193,7 @@ namespace Android.App
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public string Name { get; set; }
         public bool Exported { get; set; }
+        public bool SupportsPictureInPicture { get; set; }
     }
 }
 

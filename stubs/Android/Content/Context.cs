@@ -50,6 +50,12 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
 
+        public ContentResolver ContentResolver => new ContentResolver();
+
+        /// <summary>The app's own folder of that type, under the host user's local application data.</summary>
+        public Java.IO.File GetExternalFilesDir(string type) =>
+            new Java.IO.File(System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), PackageName, "files", type));
+
         public string PackageName => PackageManager.Info(AppAssembly).PackageName;
 
         public PackageManager PackageManager => new PackageManager(AppAssembly);

@@ -1,4 +1,4 @@
-// Stand-in for the design library's FloatingActionButton: an image button.
+// Stand-in for the design library's FloatingActionButton: a round image button.
 using Android.Content;
 
 namespace Android.Support.Design.Widget

@@ -1,9 +1,10 @@
-// Stand-in for Android.Widget.FrameLayout: a view group.
+// Stand-in for Android.Widget.FrameLayout: a group that stacks its children.
 using Android.Content;
+using Android.Views;
 
 namespace Android.Widget
 {
-    public class FrameLayout : Android.Views.ViewGroup
+    public class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context) : base(context) { }
     }
