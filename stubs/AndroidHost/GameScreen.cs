@@ -34,7 +34,7 @@ namespace AndroidHost
             Program.On("drag", a => Touch(a[0], a[1], a.Length > 2 ? int.Parse(a[2]) : 8));
             Program.On("down", a => Down(a[0]));
             Program.On("move", a => Move(a[0], a.Length > 1 ? int.Parse(a[1]) : 8));
-            Program.On("up", a => Up());
+            Program.On("up", a => View(Android.StandIn.Host.Current) != null && Up());
             Program.On("speak", a => Speak(a.Length > 0 ? int.Parse(a[0]) : 60));
         }
 

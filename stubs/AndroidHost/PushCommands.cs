@@ -1,5 +1,6 @@
 // Part of the device stand-in: a push message reaches the app's messaging service, a new push token is issued, and posted notifications are shown and tapped.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Android.App;
@@ -17,7 +18,13 @@ namespace AndroidHost
             Program.On("push", a =>
             {
                 var service = (FirebaseMessagingService)Activator.CreateInstance(AppService(typeof(FirebaseMessagingService)));
-                service.OnMessageReceived(new RemoteMessage(a.Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p[1])));
+                // key=value pairs; a word without '=' continues the value before it (push vid=101-1 message=Over speed).
+                var data = new Dictionary<string, string>();
+                string key = null;
+                foreach (var word in a)
+                    if (word.Contains('=')) { var kv = word.Split('=', 2); data[key = kv[0]] = kv[1]; }
+                    else data[key] += " " + word;
+                service.OnMessageReceived(new RemoteMessage(data));
                 return true;
             });
             Program.On("token", a =>
