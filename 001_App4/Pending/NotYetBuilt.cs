@@ -12,5 +12,4 @@ namespace App4.Screens
     [Activity] public class Alerts_new : AppCompatActivity { }
     [Activity] public class vehiclelist_alerts : AppCompatActivity { }
     [Activity] public class MapInfoLive : AppCompatActivity { }
-    [Activity] public class ExpiredPage : AppCompatActivity { }
 }

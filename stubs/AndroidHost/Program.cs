@@ -55,6 +55,7 @@ namespace AndroidHost
             GameScreen.Register();
             LocationCommand.Register();
             ActivityScreen.Register();
+            WebViewScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>

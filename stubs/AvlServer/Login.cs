@@ -88,7 +88,7 @@ namespace AvlServer
             var orgList = Orgs(r, u);
             var logins = u["logins"] as JsonObject ?? (JsonObject)(u["logins"] = new JsonObject());
             logins[org] = Store.Fmt(DateTime.Now, "dd-MMM-yyyy hh:mm tt");
-            var subs = Payments.Subscriptions(u);
+            var subs = Payments.Subscriptions(r.Store, u);
             int paid = subs.Count(s => (string)s["expStatus"] == "N");
             var user = (JsonObject)u["user"].DeepClone();
             user["dburl"] = org;

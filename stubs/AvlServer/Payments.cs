@@ -13,8 +13,8 @@ namespace AvlServer
         {
             app.On("/getAllExpirySubscriptions", r => new JsonObject
             {
-                ["subscriptions"] = new JsonArray(Subscriptions(r.User).Where(s => (string)s["expStatus"] == "Y").ToArray<JsonNode>()),
-                ["hasvalidsubscription"] = Subscriptions(r.User).Any(s => (string)s["expStatus"] == "N") ? "Y" : "N",
+                ["subscriptions"] = new JsonArray(Subscriptions(r.Store, r.User).Where(s => (string)s["expStatus"] == "Y").ToArray<JsonNode>()),
+                ["hasvalidsubscription"] = Subscriptions(r.Store, r.User).Any(s => (string)s["expStatus"] == "N") ? "Y" : "N",
             });
             app.On("/mobile_getRateDetails_v1", r =>
             {
@@ -31,7 +31,7 @@ namespace AvlServer
             });
             app.On("/getVehicleListBySubscriptionIdForMobile", r =>
             {
-                var s = Subscriptions(r.User).FirstOrDefault(x => (string)x["subscriptionId"] == r.Q("subscriptionCode"));
+                var s = Subscriptions(r.Store, r.User).FirstOrDefault(x => (string)x["subscriptionId"] == r.Q("subscriptionCode"));
                 if (s == null) return null;
                 return new
                 {
@@ -58,7 +58,13 @@ namespace AvlServer
             }, method: "POST");
             app.On("/stripe/doPaymentProcessStripe", r =>
             {
-                Declined(r, (string)JsonNode.Parse(r.Body == "" ? "{}" : r.Body)["subscriptionId"]);
+                var id = (string)JsonNode.Parse(r.Body == "" ? "{}" : r.Body)["subscriptionId"];
+                if (r.Store.PaymentsAccepted && Sub(r, id) != null)
+                {
+                    r.Store.MarkPaid(id);
+                    return new { status = "S", chargeStatus = "succeeded", renewStatus = "S", invoiceStatus = "invoice_" + id + ".pdf" };
+                }
+                Declined(r, id);
                 return new { status = "E", chargeStatus = "failed", renewStatus = "E", invoiceStatus = "" };
             }, method: "POST");
             // The InstaMojo page the app's WebView posts a StripePayment to (userDet = pvtToken).
@@ -81,11 +87,13 @@ namespace AvlServer
             }, method: "POST");
         }
 
-        /// <summary>The Subscription models of a user. The stand-in takes no payment, so every
-        /// subscription is expired unless a test marked it paid (Store.MarkPaid).</summary>
-        public static List<JsonObject> Subscriptions(JsonObject user) => user["subscriptions"].AsArray().Select(x =>
+        /// <summary>The Subscription models of a user, countryId as the country's two-letter code the
+        /// screens compare. The stand-in takes no payment, so every subscription is expired unless a test
+        /// marked it paid (Store.MarkPaid).</summary>
+        public static List<JsonObject> Subscriptions(Store store, JsonObject user) => user["subscriptions"].AsArray().Select(x =>
         {
             var s = (JsonObject)x.DeepClone();
+            s["countryId"] = (string)store.All("countries").FirstOrDefault(c => c["countryId"].ToString() == (string)s["countryId"])?["countryCodeAlpha2"];
             bool paid = (bool?)s["paid"] == true;
             s["endDt"] = Store.Fmt(Store.At(s, "end"), "yyyy-MM-dd HH:mm:ss");
             s["expStatus"] = paid ? "N" : "Y";

@@ -60,6 +60,12 @@ namespace AvlServer
 
         public Session SessionOf(string token) => token != null && sessions.TryGetValue(token, out var s) ? s : null;
 
+        /// <summary>For tests only: from now on card payments of the user's own subscriptions are
+        /// accepted (and mark them paid); otherwise every payment is declined.</summary>
+        public bool PaymentsAccepted { get; private set; }
+
+        public void AcceptPayments() => PaymentsAccepted = true;
+
         /// <summary>For tests only: marks a subscription paid for a year from today.</summary>
         public void MarkPaid(string subscriptionId)
         {

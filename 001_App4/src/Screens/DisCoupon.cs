@@ -6,13 +6,9 @@ using Android.Content.Res;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Support.V4.Content;
 using Android.Support.V7.Widget;
 using Android.Support.V7.App;
 using Android.Text;
-using Android.Text.Format;
-using Android.Text.Method;
-using Android.Text.Style;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
@@ -176,6 +172,7 @@ namespace App4.Screens
                 btnApply.Click += btnApply_Click;
                 btnPlaceOrder.Click += btnPlaceOrder_Click;
                 txt_dis_apply.Click += Txt_Dis_Apply_Click;
+                FindViewById<TextView>(Resource.Id.txt_change_period).Click += Txt_Change_Period_Click;
                 // Invisible, not Gone, so the applied-coupon row keeps its space and the layout
                 // does not shift when a coupon is applied.
                 pnlDiscountApplied.Visibility = ViewStates.Invisible;
@@ -192,6 +189,22 @@ namespace App4.Screens
         {
             pnlDiscountCoupon.Visibility = ViewStates.Visible;
             pnlDiscountApply.Visibility = ViewStates.Gone;
+        }
+
+        /// <summary>
+        /// Opens RateList with the subscription's rates; the chosen one comes back with request code 2.
+        /// </summary>
+        async void Txt_Change_Period_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                SharedUtilityFunctions.gObjectPaymentRates = await new RenewalController().getRateDetails(Convert.ToInt64(SharedUtilityFunctions.gSubscriptions[mypayments.renewIndex].subscriptionId));
+                StartActivityForResult(new Intent(this, typeof(RateList)), 2);
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.Message);
+            }
         }
 
         /// <summary>

@@ -10,21 +10,16 @@ using Newtonsoft.Json;
 using App4.AVLViewShared.Data;
 using App4.ModelAdapter;
 using App4.AVLViewShared.Model;
-using App4.AVLViewShared.DataBase.SQLite;
 using App4.AVLViewShared;
 using Android.Preferences;
 using System.Collections.Generic;
 using App4.Utils;
 using Android.Text;
-using Android.Support.Design.Widget;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Views;
-using Badge;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
-using Android.Views.Animations;
-using AVLViewShared;
-using static Android.Graphics.Paint;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {
@@ -255,6 +250,7 @@ namespace App4.Screens
                 lvExpired.SetScrollContainer(true);
 
                 ll_vehiclelist.Click += Ll_Vehiclelist_Click;
+                FindViewById<TextView>(Resource.Id.txt_logout).Click += (s, e) => Logout();
             }
             catch (Exception ex)
             {

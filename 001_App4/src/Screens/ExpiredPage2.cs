@@ -9,7 +9,6 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using App4.AVLViewShared.Data;
-using App4.AVLViewShared.Interface.Implementation;
 using App4.AVLViewShared.Service;
 using App4.Utils;
 

@@ -15,7 +15,6 @@ using Android.Util;
 using App4.AVLViewShared.Service;
 
 using Android.Preferences;
-using PCLStorage;
 using System.Collections.Generic;
 using Android.Views.InputMethods;
 using System.Linq;
@@ -56,9 +55,9 @@ namespace App4.Screens
 
                 // renewIndex of -1 means no subscription is selected, so the button keeps its
                 // layout text instead of the amount due.
-                if (Data.mypayments.renewIndex != -1)
+                if (AVLViewShared.Data.mypayments.renewIndex != -1)
                 {
-                    ((TextView)btnNext).Text =  Resources.GetString(Resource.String.lblDueTotal) + " " + Data.mypayments.payableTotal;
+                    ((TextView)btnNext).Text =  Resources.GetString(Resource.String.lblDueTotal) + " " + AVLViewShared.Data.mypayments.payableTotal;
                 }
             }
             catch (Exception ex)
@@ -200,12 +199,12 @@ namespace App4.Screens
 
                     // The server list can hold the literal text "null" instead of a real null, so
                     // it is normalised here before the renewal uses stripeId.
-                    if (Data.SharedUtilityFunctions.gSubscriptions[Data.mypayments.renewIndex].stripeId != null && Data.SharedUtilityFunctions.gSubscriptions[Data.mypayments.renewIndex].stripeId == "null")
-                        Data.SharedUtilityFunctions.gSubscriptions[Data.mypayments.renewIndex].stripeId = null;
+                    if (AVLViewShared.Data.SharedUtilityFunctions.gSubscriptions[AVLViewShared.Data.mypayments.renewIndex].stripeId != null && AVLViewShared.Data.SharedUtilityFunctions.gSubscriptions[AVLViewShared.Data.mypayments.renewIndex].stripeId == "null")
+                        AVLViewShared.Data.SharedUtilityFunctions.gSubscriptions[AVLViewShared.Data.mypayments.renewIndex].stripeId = null;
 
                     Card _card = new Card();
-                    _card.addressLine1 = Data.mypayments.bill_addr;
-                    _card.addressCountry = Data.mypayments.bill_country;
+                    _card.addressLine1 = AVLViewShared.Data.mypayments.bill_addr;
+                    _card.addressCountry = AVLViewShared.Data.mypayments.bill_country;
                     _card.name = edt_bill_cardname.Text.Trim();
                     _card.cvcCheck = edt_bill_ccv.Text.Trim();
                     _card.expMonth = select_month.ToString();

@@ -12,7 +12,6 @@ using Android.Text;
 using Android.Views;
 using Android.Widget;
 using App4.AVLViewShared.Data;
-using App4.AVLViewShared.Interface.Implementation;
 using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Service;
 using App4.ModelAdapter;

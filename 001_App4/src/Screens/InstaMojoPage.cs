@@ -6,7 +6,7 @@ using Android.Support.V7.App;
 using Newtonsoft.Json;
 using App4.CyteZoShared.Service;
 using Android.Webkit;
-using App4.CyteZoShared.Data;
+using App4.AVLViewShared.Data;
 using System.Linq;
 using Android.Support.V7.Widget;
 using Android.Content;

@@ -12,12 +12,11 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using App4.AVLViewShared.Data;
-using App4.AVLViewShared.Interface.Implementation;
 using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Service;
-using App4.Classes;
 using App4.ModelAdapter;
 using App4.Utils;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {

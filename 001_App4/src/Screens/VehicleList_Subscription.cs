@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Newtonsoft.Json.Linq;
-using Xamarin.Essentials;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
 using App4.ModelAdapter;

@@ -12,6 +12,9 @@ namespace App4.Utils
 
         public static string WebServiceUrlUser => Setting("APP4_WEBSERVICE_URL_USER", "http://127.0.0.1:5080/user/");
 
+        /// <summary>The InstaMojo payment page the app posts a renewal to (the service's own stand-in page).</summary>
+        public static string instaMojoUrl => WebServiceUrl + "instamojo";
+
         static string Setting(string name, string fallback)
         {
             var value = Environment.GetEnvironmentVariable(name);

@@ -54,6 +54,7 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
+        public event EventHandler<TouchEventArgs> Touch;
 
         public bool HasClickHandler => Click != null;
 
@@ -62,6 +63,8 @@ namespace Android.Views
         public void SetBackgroundResource(int resid) => BackgroundResource = resid;
 
         public void SetPadding(int left, int top, int right, int bottom) { }
+
+        public void SetScrollContainer(bool isScrollContainer) { }
 
         public bool RequestFocus()
         {
@@ -98,6 +101,13 @@ namespace Android.Views
             public Keycode KeyCode { get; }
             public KeyEvent Event { get; }
         }
+
+        public class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
+            public bool Handled { get; set; }
+            public MotionEvent Event { get; }
+        }
     }
 
     public class ViewGroup : View
@@ -133,6 +143,7 @@ namespace Android.Views.InputMethods
     {
         None = 0,
         ImplicitOnly = 1,
+        NotAlways = 2,
     }
 
     /// <summary>The device has no on-screen keyboard; the host types into fields directly.</summary>

@@ -52,6 +52,8 @@ namespace Android.Widget
             public long Id { get; }
         }
 
+        public virtual Java.Lang.Object GetItemAtPosition(int position) => null;
+
         protected void RaiseItemClick(View row, int position, long id) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
     }
 
@@ -63,9 +65,14 @@ namespace Android.Widget
 
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
 
+        public Android.Graphics.Drawables.Drawable Selector { get; set; }
+
+        /// <summary>The view shown instead of the list while it has no rows.</summary>
+        public View EmptyView { get; set; }
+
         public int Count => Adapter?.Count ?? 0;
 
-        public Java.Lang.Object GetItemAtPosition(int position) => Adapter?.GetItem(position);
+        public override Java.Lang.Object GetItemAtPosition(int position) => Adapter?.GetItem(position);
 
         /// <summary>The row view the adapter makes for a position.</summary>
         public View GetRow(int position) => Adapter.GetView(position, null, this);

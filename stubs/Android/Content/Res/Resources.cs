@@ -48,6 +48,10 @@ namespace Android.Content.Res
             throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
         }
 
+        /// <summary>The id of a named resource of a type ("drawable", "string", ...), or 0 when the app has none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) =>
+            app.Id(char.ToUpperInvariant(defType[0]) + defType.Substring(1), name);
+
         public class NotFoundException : Exception
         {
             public NotFoundException(string message) : base(message) { }
