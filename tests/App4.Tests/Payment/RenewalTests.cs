@@ -118,6 +118,24 @@ namespace App4.Tests.Payment
         }
 
         [Fact]
+        public void ExpiredCouponIsRefusedAndRemovingACouponRestoresTheUntaxedTotal()
+        {
+            Renew(1);
+            Assert.Equal(Android.Views.ViewStates.Gone, Host.Current.FindViewById(Resource.Id.pnl_Tax).Visibility);
+            Click(Resource.Id.txt_dis_apply);
+            Type(Resource.Id.edt_coupon_code, "OLD5");
+            Click(Resource.Id.btnApply);
+            Assert.Contains(S(Resource.String.invalid_coupon), WaitForDialog());
+            Do("dialog OK");
+            Click(Resource.Id.txt_dis_apply);
+            Type(Resource.Id.edt_coupon_code, "WELCOME10");
+            Click(Resource.Id.btnApply);
+            Until(() => Text(Resource.Id.txt_total_amount) == "8.10 USD");
+            Click(Resource.Id.ll_close);
+            Assert.Equal("9.00 USD", Text(Resource.Id.txt_total_amount));
+        }
+
+        [Fact]
         public void RateListReturnsTheChosenRate()
         {
             Renew(0);
