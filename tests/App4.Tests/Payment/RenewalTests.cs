@@ -48,6 +48,7 @@ namespace App4.Tests.Payment
             Click(Resource.Id.btnNext);
         }
 
+        /// <summary>Clicks, types and taps rows straight on the views (the host's verbs let half a second pass each).</summary>
         static void Click(int id)
         {
             Assert.True(Host.Current.FindViewById(id).PerformClick());
