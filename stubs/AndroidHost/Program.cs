@@ -54,7 +54,10 @@ namespace AndroidHost
             FormsScreen.Register();
             GameScreen.Register();
             LocationCommand.Register();
+            MenuCommands.Register();
+            PushCommands.Register();
             ActivityScreen.Register();
+            MapCommands.Register();
             WebViewScreen.Register();
         }
 

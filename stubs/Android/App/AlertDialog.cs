@@ -3,15 +3,19 @@ using System;
 using Android.Content;
 using Android.StandIn;
 
-namespace Android.App
+namespace Android.Content
 {
     public class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which) { Which = which; }
         public int Which { get; }
     }
+}
 
-    public class AlertDialog : Java.Lang.Object
+namespace Android.App
+{
+
+    public class AlertDialog : Dialog
     {
         public const int ButtonPositive = -1, ButtonNegative = -2, ButtonNeutral = -3;
 

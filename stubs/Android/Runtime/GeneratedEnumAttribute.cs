@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Android's GeneratedEnumAttribute: marks a parameter whose enum the binding generated.
+// Stand-in for Android.Runtime.GeneratedEnumAttribute: marks a parameter whose type is a bound Java enum.
 using System;
 
 namespace Android.Runtime

@@ -54,9 +54,8 @@ namespace Android.Views
 
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
-        public event EventHandler<TouchEventArgs> Touch;
 
-        public bool HasClickHandler => Click != null;
+        public bool HasClickHandler => Click != null || clickListener != null;
 
         public bool IsFocused => (Context as Android.App.Activity)?.CurrentFocus == this;
 
@@ -68,7 +67,7 @@ namespace Android.Views
 
         public bool RequestFocus()
         {
-            if (Context is Android.App.Activity activity) activity.CurrentFocus = this;
+            if (Context is Android.App.Activity activity) MoveFocus(activity, this);
             return true;
         }
 
@@ -76,7 +75,7 @@ namespace Android.Views
 
         public void ClearFocus()
         {
-            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) activity.CurrentFocus = null;
+            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) MoveFocus(activity, null);
         }
 
         /// <summary>The user taps the view.</summary>
@@ -84,10 +83,14 @@ namespace Android.Views
         {
             if (!Enabled) return false;
             Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
+            clickListener?.OnClick(this);
+            return HasClickHandler;
         }
 
         public virtual View FindViewById(int id) => Id == id ? this : null;
+
+        /// <summary>A view class reads its own attributes from the layout XML here.</summary>
+        internal virtual void ReadAttributes(System.Xml.Linq.XElement element, Android.StandIn.AppResources app) { }
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
@@ -101,16 +104,9 @@ namespace Android.Views
             public Keycode KeyCode { get; }
             public KeyEvent Event { get; }
         }
-
-        public class TouchEventArgs : EventArgs
-        {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
-            public bool Handled { get; set; }
-            public MotionEvent Event { get; }
-        }
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         readonly List<View> children = new List<View>();
 

@@ -1,4 +1,4 @@
-// Stand-in for Android.Widget.RelativeLayout: a view group; the device stand-in does no layout.
+// Stand-in for Android.Widget.RelativeLayout: a group that places its children relative to each other.
 using Android.Content;
 using Android.Views;
 
