@@ -8,5 +8,4 @@ namespace App4.Screens
 {
     [Activity] public class RegisterUser : AppCompatActivity { }
     [Activity] public class MapInfoLive : AppCompatActivity { }
-    [Activity] public class ExpiredPage : AppCompatActivity { }
 }

@@ -16,7 +16,9 @@ namespace Android.Support.V7.Widget
 
         public void SetNavigationIcon(int resId) => NavigationIcon = resId;
 
-        public void SetTitleTextColor(int color) { }
+        public Android.Graphics.Color TitleTextColor { get; private set; }
+
+        public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
 
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());

@@ -63,6 +63,8 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom) { }
 
+        public void SetScrollContainer(bool isScrollContainer) { }
+
         public bool RequestFocus()
         {
             if (Context is Android.App.Activity activity) MoveFocus(activity, this);
@@ -137,6 +139,7 @@ namespace Android.Views.InputMethods
     {
         None = 0,
         ImplicitOnly = 1,
+        NotAlways = 2,
     }
 
     /// <summary>The device has no on-screen keyboard; the host types into fields directly.</summary>

@@ -55,6 +55,8 @@ namespace Android.Widget
             public long Id { get; }
         }
 
+        public virtual Java.Lang.Object GetItemAtPosition(int position) => null;
+
         protected void RaiseItemClick(View row, int position, long id) => ItemClick?.Invoke(this, new ItemClickEventArgs(this, row, position, id));
     }
 
@@ -72,9 +74,11 @@ namespace Android.Widget
 
         public Android.Graphics.Drawables.Drawable Divider { get; set; }
 
+        public Android.Graphics.Drawables.Drawable Selector { get; set; }
+
         public override int Count => Adapter?.Count ?? 0;
 
-        public Java.Lang.Object GetItemAtPosition(int position) => Adapter?.GetItem(position);
+        public override Java.Lang.Object GetItemAtPosition(int position) => Adapter?.GetItem(position);
 
         /// <summary>The row view the adapter makes for a position.</summary>
         public View GetRow(int position) => Adapter.GetView(position, null, this);
