@@ -1,11 +1,10 @@
-// Test-only helper: signed in as demo, with vehicle 101 as the current one and its odometer known, as the vehicle list and the live map leave them.
+// Test-only helper: signed in as demo, vehicle 101 picked in the vehicle list, and its odometer known as the live map leaves it.
 using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.StandIn;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Service;
-using App4.AVLViewShared.Services;
 using App4.Screens;
 using App4.Tests.Tracking;
 using Xunit;
@@ -22,7 +21,11 @@ namespace App4.Tests.Logs
             Do("type edt_password demo123");
             Do("click btnConfirm");
             WaitFor<ExpiredPage>();
-            SharedUtilityFunctions.gCurrentVehicle = Task.Run(() => AVLViewAPI.GetDashBoard()).Result.o_report.First(v => v.vehicleID == 101);
+            Start<VehicleList_new>(("EXTRA_ORIGIN", "FUEL_ADD"));
+            WaitForText("Truck 1");
+            Do("row 0");
+            WaitFor<FuelLogAdd>();
+            Assert.Equal(101, SharedUtilityFunctions.gCurrentVehicle.vehicleID);
             SharedUtilityFunctions.gOdometer = Task.Run(() => VehicleAPI.getVehicleInfoLiteNew()).Result.odometer_reading;
         }
 
