@@ -46,6 +46,9 @@ namespace App4.Tests.Logs
             var vehicle = Store.All("vehicles").First(v => (long)v["vehicleID"] == 101);
             Assert.Equal(45300, (double)vehicle["odometer"]);
             Assert.Single(Store.All("fuelEntries").Last()["bills"].AsArray());
+            Do("row 1");
+            WaitFor<FuelLogAdd>();
+            WaitForText("img_bill ImageView [picture");
         }
 
         [Fact]
