@@ -93,6 +93,8 @@ namespace AndroidHost
 
         static bool Up()
         {
+            // Android screens have an "up" of their own (the toolbar's Up button).
+            if (View(Android.StandIn.Host.Current) == null) return false;
             Commander.TouchUp(touchAt);
             return Run(1);
         }
