@@ -54,7 +54,11 @@ namespace AndroidHost
             FormsScreen.Register();
             GameScreen.Register();
             LocationCommand.Register();
+            MenuCommands.Register();
+            PushCommands.Register();
             ActivityScreen.Register();
+            MapCommands.Register();
+            WebViewScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>

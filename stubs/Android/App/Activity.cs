@@ -47,7 +47,7 @@ namespace Android.App
         internal void PerformCreate() { State = LifeState.Created; Application.UseAppOf(this); OnCreate(null); }
         internal void PerformStart() { State = LifeState.Started; OnStart(); }
         internal void PerformRestart() { OnRestart(); PerformStart(); PerformResume(); }
-        internal void PerformResume() { State = LifeState.Resumed; OnResume(); }
+        internal void PerformResume() { State = LifeState.Resumed; OnResume(); if (optionsMenu == null) Host.Loop.PostDelayed(() => _ = OptionsMenu, TimeSpan.Zero); }
         internal void PerformPause() { if (State != LifeState.Resumed) return; State = LifeState.Paused; OnPause(); }
         internal void PerformStop() { if (State < LifeState.Started) return; State = LifeState.Stopped; OnStop(); }
         internal void PerformDestroy() { State = LifeState.Destroyed; OnDestroy(); }
@@ -103,6 +103,8 @@ namespace Android.App
         /// <summary>Destroys this activity and makes it anew with the same intent (after a configuration change).</summary>
         public void Recreate() => Host.Recreate(this);
 
+        public ComponentName ComponentName => new ComponentName(PackageName, GetType().FullName);
+
         public void RunOnUiThread(Action action) => Host.Loop.PostDelayed(action, TimeSpan.Zero);
 
         public Permission CheckSelfPermission(string permission) =>
@@ -111,6 +113,55 @@ namespace Android.App
         public void RequestPermissions(string[] permissions, int requestCode) => Host.RequestPermissions(this, permissions, requestCode);
 
         public bool ShouldShowRequestPermissionRationale(string permission) => Host.ShouldShowRationale(permission);
+
+        /// <summary>The user is leaving for Home; this device has no Home key, so nothing calls it.</summary>
+        protected virtual void OnUserLeaveHint() { }
+
+        public virtual void OnPictureInPictureModeChanged(bool isInPictureInPictureMode, Android.Content.Res.Configuration newConfig) { }
+
+        /// <summary>This device shows no picture-in-picture window.</summary>
+        public bool EnterPictureInPictureMode(PictureInPictureParams parameters) => false;
+
+        public virtual MenuInflater MenuInflater => new MenuInflater(this);
+
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+
+        IMenu optionsMenu;
+
+        /// <summary>The action bar's menu, made by OnCreateOptionsMenu after the activity resumes (or when first asked for).</summary>
+        public IMenu OptionsMenu
+        {
+            get
+            {
+                if (optionsMenu == null && State >= LifeState.Created && !IsFinishing)
+                {
+                    optionsMenu = new Android.StandIn.Menu();
+                    OnCreateOptionsMenu(optionsMenu);
+                }
+                return optionsMenu;
+            }
+        }
+
+        public void InvalidateOptionsMenu()
+        {
+            optionsMenu = null;
+            Host.Loop.PostDelayed(() => _ = OptionsMenu, TimeSpan.Zero);
+        }
+
+        public FragmentManager FragmentManager { get; }
+
+        public Activity() { FragmentManager = new FragmentManager(this); }
+    }
+
+    public class PictureInPictureParams : Java.Lang.Object
+    {
+        public class Builder : Java.Lang.Object
+        {
+            public Builder SetAspectRatio(Android.Util.Rational ratio) => this;
+            public PictureInPictureParams Build() => new PictureInPictureParams();
+        }
     }
 
     public class ActionBar : Java.Lang.Object
@@ -135,6 +186,7 @@ namespace Android.App
         public Android.Content.PM.LaunchMode LaunchMode { get; set; }
         public string Name { get; set; }
         public bool Exported { get; set; }
+        public bool SupportsPictureInPicture { get; set; }
     }
 }
 

@@ -55,7 +55,7 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<KeyEventArgs> KeyPress;
 
-        public bool HasClickHandler => Click != null;
+        public bool HasClickHandler => Click != null || clickListener != null;
 
         public bool IsFocused => (Context as Android.App.Activity)?.CurrentFocus == this;
 
@@ -63,9 +63,11 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom) { }
 
+        public void SetScrollContainer(bool isScrollContainer) { }
+
         public bool RequestFocus()
         {
-            if (Context is Android.App.Activity activity) activity.CurrentFocus = this;
+            if (Context is Android.App.Activity activity) MoveFocus(activity, this);
             return true;
         }
 
@@ -73,7 +75,7 @@ namespace Android.Views
 
         public void ClearFocus()
         {
-            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) activity.CurrentFocus = null;
+            if (Context is Android.App.Activity activity && activity.CurrentFocus == this) MoveFocus(activity, null);
         }
 
         /// <summary>The user taps the view.</summary>
@@ -81,10 +83,14 @@ namespace Android.Views
         {
             if (!Enabled) return false;
             Click?.Invoke(this, EventArgs.Empty);
-            return Click != null;
+            clickListener?.OnClick(this);
+            return HasClickHandler;
         }
 
         public virtual View FindViewById(int id) => Id == id ? this : null;
+
+        /// <summary>A view class reads its own attributes from the layout XML here.</summary>
+        internal virtual void ReadAttributes(System.Xml.Linq.XElement element, Android.StandIn.AppResources app) { }
 
         public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);
 
@@ -100,7 +106,7 @@ namespace Android.Views
         }
     }
 
-    public class ViewGroup : View
+    public partial class ViewGroup : View
     {
         readonly List<View> children = new List<View>();
 
@@ -133,6 +139,7 @@ namespace Android.Views.InputMethods
     {
         None = 0,
         ImplicitOnly = 1,
+        NotAlways = 2,
     }
 
     /// <summary>The device has no on-screen keyboard; the host types into fields directly.</summary>

@@ -48,6 +48,10 @@ namespace Android.Content.Res
             throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
         }
 
+        /// <summary>The id of a named resource of a type ("drawable", "string", ...), or 0 when the app has none.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage) =>
+            app.Id(char.ToUpperInvariant(defType[0]) + defType.Substring(1), name);
+
         public class NotFoundException : Exception
         {
             public NotFoundException(string message) : base(message) { }
@@ -59,5 +63,9 @@ namespace Android.Util
 {
     public class DisplayMetrics : Java.Lang.Object
     {
+        /// <summary>The device's screen: 1080 x 1920 pixels at 3 pixels a dp.</summary>
+        public float Density => 3f;
+        public int WidthPixels => 1080;
+        public int HeightPixels => 1920;
     }
 }
