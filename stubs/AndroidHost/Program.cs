@@ -56,6 +56,7 @@ namespace AndroidHost
             LocationCommand.Register();
             MenuCommands.Register();
             PushCommands.Register();
+            CamCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
         }

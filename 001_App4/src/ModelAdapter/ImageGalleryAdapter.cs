@@ -9,8 +9,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Graphics;
 using System.IO;
-using Android.Text.Format;
-using App4.MediaAccess;
 using App4.AVLViewShared.Model;
 
 namespace App4.ModelAdapter

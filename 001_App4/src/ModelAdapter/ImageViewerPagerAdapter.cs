@@ -1,7 +1,6 @@
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Support.V4.Content;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;

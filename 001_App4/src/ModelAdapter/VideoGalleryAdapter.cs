@@ -2,15 +2,12 @@ using Android.Content;
 using Android.Graphics;
 using Android.Graphics.Drawables;
 using Android.Support.V7.Widget;
-using Android.Text.Format;
 using Android.Views;
 using Android.Widget;
-using App4.MediaAccess;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using static App4.Consts.Consts;
 using VideoView = Android.Widget.VideoView;
 using App4.AVLViewShared.Model;
 

@@ -1,5 +1,4 @@
 using Android.Graphics;
-using Android.Media;
 using Android.Views;
 using Android.Widget;
 using Java.IO;

@@ -10,9 +10,9 @@ using Amazon.CognitoIdentity;
 using Amazon;
 using Amazon.S3;
 using System;
+using System.Linq;
 using Android.Graphics;
 using App4.AVLViewShared.Data;
-using App4.AVLViewShared.Custom_Objects;
 
 namespace App4.Screens
 {
@@ -297,7 +297,7 @@ namespace App4.Screens
 
                 // The stream URL is the server's live path followed by the device IMEI; a missing
                 // EXTRA_IMEI gives a URL ending in "/live/".
-                mFilePath = "rtmp://203.0.113.19:1935/live/" + imei;
+                mFilePath = Constants.StreamUrl + imei;
 
             }
             catch(Exception s)
@@ -809,6 +809,7 @@ namespace App4.Screens
             SupportActionBar.SetDisplayShowHomeEnabled(true);
 
             toolbar.NavigationClick += toolbar_NavigationClick;
+            InitControls();
         }
 
         private void toolbar_NavigationClick(object sender, Android.Support.V7.Widget.Toolbar.NavigationClickEventArgs e)
@@ -819,6 +820,9 @@ namespace App4.Screens
         private void InitControls()
         {
             viewPager = FindViewById<Android.Support.V4.View.ViewPager>(Resource.Id.viewPagerImage);
+            // The pages are the pictures the camera gallery has downloaded.
+            adapter = new App4.ModelAdapter.ImageViewerPagerAdapter(this, System.IO.Directory.CreateDirectory(ApplicationContext.FilesDir + "/streamImg").GetFiles("*.jpg")
+                .Select(f => new App4.AVLViewShared.Model.GalleryImageItem { FilePath = f.FullName }).ToList());
             // The starting page defaults to 0 when no EXTRA_IMAGE_POS is passed.
             int startPos = Intent.GetIntExtra("EXTRA_IMAGE_POS", 0);
             viewPager.Adapter = adapter;

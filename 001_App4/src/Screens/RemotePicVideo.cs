@@ -26,40 +26,20 @@ using App4.ModelAdapter;
 
 using Newtonsoft.Json;
 
-using OxyPlot.Series;
 using Android.Graphics;
 using System.Collections.Generic;
-using OxyPlot;
-using OxyPlot.Axes;
-using OxyPlot.Annotations;
-using static Android.Content.PM.PackageInfoFlags;
 using File = Java.IO.File;
 using Android.Support.V4.Widget;
 using App4.Utils;
-using Android.Views.Animations;
-using Android.Support.V4.App;
-using Android.Support.V4.Content;
-using Android.Support.V7.Widget.Helper;
-using Android.Support.Constraints;
-using Android.Webkit;
 using Android.Net;
-using Android.Hardware;
-using Android.Transitions;
 
-using static Android.Media.MediaMetadataRetriever;
-using Android.Media;
 using System.IO.Compression;
-using static Android.Provider.Settings;
 using  App4.AVLViewShared;
 using App4.Screens;
 using Android.Graphics.Drawables;
 using System.Collections;
 using Newtonsoft.Json.Linq;
 using Amazon.CognitoIdentity;
-using OxyPlot.Xamarin.Android;
-using Android.Support.V4.Graphics.Drawable;
-using MediaPlayer=Android.Media.MediaPlayer;
-using StreamVideo=Com.Pedro.Vlc.VlcListener;
 using App4.Utils;
 
 namespace App4.Screens

@@ -17,5 +17,15 @@ namespace App4.Utils
             var value = Environment.GetEnvironmentVariable(name);
             return string.IsNullOrEmpty(value) ? fallback : (value.EndsWith("/") ? value : value + "/");
         }
+
+        /// <summary>The vehicles' camera storage: its bucket, and the Cognito identity pool that signs in to it.</summary>
+        public static string S3BUCKET = "streamavlview";
+        public static string AWS_KEY = "us-east-1:local";
+
+        /// <summary>The screen whose downloads may go on ("Remote" while the camera gallery is open).</summary>
+        public static string CurrentActivity { get; set; } = "";
+
+        /// <summary>The dash cameras' live streams, followed by the vehicle's IMEI.</summary>
+        public static string StreamUrl => Setting("APP4_STREAM_URL", "rtmp://127.0.0.1:1935/live/");
     }
 }

@@ -39,6 +39,7 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
 
         public virtual void OnBackPressed() => Finish();
 

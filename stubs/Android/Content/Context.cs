@@ -23,6 +23,7 @@ namespace Android.Content
             BroadcastReceiver.Deliver(this, intent);
         }
 
+        public const string LayoutInflaterService = "layout_inflater";
         public const string ConnectivityService = "connectivity";
         public const string VibratorService = "vibrator";
         public const string InputMethodService = "input_method";
@@ -62,10 +63,22 @@ namespace Android.Content
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
+        /// <summary>The app's private files: a folder named after the package in the user's local application data.</summary>
+        public Java.IO.File FilesDir
+        {
+            get
+            {
+                var dir = new Java.IO.File(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), PackageName, "files"));
+                dir.Mkdirs();
+                return dir;
+            }
+        }
+
         public virtual Java.Lang.Object GetSystemService(string name)
         {
             switch (name)
             {
+                case LayoutInflaterService: return new Android.Views.LayoutInflater(this);
                 case ConnectivityService: return new Android.Net.ConnectivityManager();
                 case VibratorService: return new Android.OS.Vibrator();
                 case InputMethodService: return new Android.Views.InputMethods.InputMethodManager();

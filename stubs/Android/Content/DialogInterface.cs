@@ -8,3 +8,18 @@ namespace Android.Content
         Neutral = -3,
     }
 }
+
+namespace Android.Content
+{
+    /// <summary>A dialog as its listeners see it.</summary>
+    public interface IDialogInterface
+    {
+        void Cancel();
+        void Dismiss();
+    }
+
+    public interface IDialogInterfaceOnClickListener
+    {
+        void OnClick(IDialogInterface dialog, int which);
+    }
+}

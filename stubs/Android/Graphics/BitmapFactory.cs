@@ -20,6 +20,9 @@ namespace Android.Graphics
 
         public static Bitmap DecodeByteArray(byte[] data, int offset, int length) => Decode(data[offset..(offset + length)], null);
 
+        /// <summary>The app's drawables are blank PNG placeholders, which this JPEG reader cannot read.</summary>
+        public static Bitmap DecodeResource(Android.Content.Res.Resources res, int id) => null;
+
         public static Bitmap DecodeFile(string pathName) => DecodeFile(pathName, null);
 
         public static Bitmap DecodeFile(string pathName, Options options) => File.Exists(pathName) ? Decode(File.ReadAllBytes(pathName), options) : null;

@@ -49,6 +49,14 @@ namespace Java.IO
             System.IO.File.Delete(AbsolutePath);
             return true;
         }
+
+        /// <summary>A new empty file in the system's temporary folder.</summary>
+        public static File CreateTempFile(string prefix, string suffix)
+        {
+            var file = new File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), prefix + System.Guid.NewGuid().ToString("N") + suffix));
+            System.IO.File.WriteAllBytes(file.AbsolutePath, System.Array.Empty<byte>());
+            return file;
+        }
         public override string ToString() => AbsolutePath;
     }
 }

@@ -1,11 +1,12 @@
 // Stand-in for the support library's AlertDialog: the same recorded dialog as Android.App.AlertDialog, with its own builder.
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content;
 
 namespace Android.Support.V7.App
 {
-    public class AlertDialog : Android.App.AlertDialog
+    public class AlertDialog : Android.App.AlertDialog, IDialogInterface
     {
         public new class Builder : Java.Lang.Object
         {
@@ -22,6 +23,16 @@ namespace Android.Support.V7.App
             public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(ButtonNegative, text, handler); return this; }
             public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton(ButtonNeutral, text, handler); return this; }
             public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler) { dialog.SetItems(items, checkedItem, handler); return this; }
+
+            /// <summary>Choices made by an adapter: each row's text is the first text its view shows.</summary>
+            public Builder SetSingleChoiceItems(Android.Widget.IListAdapter adapter, int checkedItem, IDialogInterfaceOnClickListener listener)
+            {
+                var items = new string[adapter.Count];
+                for (int i = 0; i < items.Length; i++)
+                    items[i] = adapter.GetView(i, null, null).Tree().OfType<Android.Widget.TextView>().Select(t => t.Text.Trim()).FirstOrDefault(t => t != "");
+                dialog.SetItems(items, checkedItem, (s, e) => listener.OnClick(dialog, e.Which));
+                return this;
+            }
             public AlertDialog Create() => dialog;
             public AlertDialog Show() { dialog.Show(); return dialog; }
         }

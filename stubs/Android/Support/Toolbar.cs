@@ -16,6 +16,10 @@ namespace Android.Support.V7.Widget
 
         public void SetNavigationIcon(int resId) => NavigationIcon = resId;
 
+        public Android.Graphics.Color TitleTextColor { get; private set; }
+
+        public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
+
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
 

@@ -14,6 +14,8 @@ namespace Android.Views
 
         public LayoutInflater(Context context) { this.context = context; }
 
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
         public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 
         public View Inflate(int resource, ViewGroup root, bool attachToRoot)

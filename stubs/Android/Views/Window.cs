@@ -32,9 +32,19 @@ namespace Android.Views
         AdjustPan = 0x20,
     }
 
+    [Flags]
+    public enum WindowManagerFlags
+    {
+        Fullscreen = 0x400,
+    }
+
     public class Window : Java.Lang.Object
     {
         public View DecorView { get; } = new View();
+
+        public WindowManagerFlags Flags { get; private set; }
+
+        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
     }
 
     public partial class View : Java.Lang.Object

@@ -70,6 +70,14 @@ namespace Android.Widget
         public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
 
         public void SetImageBitmap(Android.Graphics.Bitmap bm) { Drawable = new Android.Graphics.Drawables.BitmapDrawable(bm); ImageResource = 0; }
+
+        public void SetScaleType(ScaleType scaleType) { }
+
+        public sealed class ScaleType : Java.Lang.Object
+        {
+            ScaleType() { }
+            public static readonly ScaleType CenterCrop = new ScaleType();
+        }
     }
 
     public class ProgressBar : View

@@ -6,9 +6,17 @@ using Android.Util;
 
 namespace Android.Content.Res
 {
+    public enum Orientation
+    {
+        Undefined = 0,
+        Portrait = 1,
+        Landscape = 2,
+    }
+
     public class Configuration : Java.Lang.Object
     {
         public Java.Util.Locale Locale { get; set; }
+        public Orientation Orientation { get; set; } = Orientation.Portrait;
     }
 
     public class Resources : Java.Lang.Object
@@ -32,6 +40,13 @@ namespace Android.Content.Res
         }
 
         internal AppResources App => app;
+
+        /// <summary>A dimension from values/*.xml ("8dp", "12px") in whole pixels, at 3 pixels a dp.</summary>
+        public int GetDimensionPixelSize(int id)
+        {
+            var value = app.Value("dimen", app.Name("Dimension", id), current.Locale?.Language);
+            return (int)(float.Parse(value.TrimEnd('d', 'p', 'x', 's'), System.Globalization.CultureInfo.InvariantCulture) * (value.EndsWith("px") ? 1 : 3));
+        }
 
         /// <summary>A string by id; a colour id gives its "#AARRGGBB" text, as Android does.</summary>
         public string GetString(int id)
