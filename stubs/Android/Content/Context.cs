@@ -68,7 +68,7 @@ namespace Android.Content
         {
             get
             {
-                var dir = new Java.IO.File(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), PackageName, "files"));
+                var dir = new Java.IO.File(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), PackageName, "files"));
                 dir.Mkdirs();
                 return dir;
             }
