@@ -1,4 +1,4 @@
-// Stand-in for Android.Content.DialogButtonType: which button of a dialog.
+// Stand-in for Android.Content.DialogButtonType (which button of a dialog), IDialogInterface and its click listener.
 namespace Android.Content
 {
     public enum DialogButtonType
@@ -7,10 +7,7 @@ namespace Android.Content
         Negative = -2,
         Neutral = -3,
     }
-}
 
-namespace Android.Content
-{
     /// <summary>A dialog as its listeners see it.</summary>
     public interface IDialogInterface
     {

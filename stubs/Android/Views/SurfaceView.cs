@@ -14,12 +14,11 @@ namespace Android.Views
         public SurfaceView(Context context) : base(context) { }
 
         public ISurfaceHolder Holder => this;
-        public bool KeepScreenOn { get; private set; }
 
         public void Invalidate() { }
 
         void ISurfaceHolder.SetFixedSize(int width, int height) { }
 
-        void ISurfaceHolder.SetKeepScreenOn(bool screenOn) => KeepScreenOn = screenOn;
+        void ISurfaceHolder.SetKeepScreenOn(bool screenOn) { }
     }
 }
