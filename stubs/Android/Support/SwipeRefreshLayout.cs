@@ -1,11 +1,10 @@
-// Stand-in for the support library's SwipeRefreshLayout: the host's pull-down raises Refresh and shows the spinner until the app clears it.
+// Stand-in for the support library's SwipeRefreshLayout: the host pulls to refresh (raises Refresh); Refreshing shows the spinner.
 using System;
 using Android.Content;
-using Android.Views;
 
 namespace Android.Support.V4.Widget
 {
-    public class SwipeRefreshLayout : ViewGroup
+    public class SwipeRefreshLayout : Android.Views.ViewGroup
     {
         public SwipeRefreshLayout(Context context) : base(context) { }
 
@@ -15,7 +14,7 @@ namespace Android.Support.V4.Widget
 
         public void SetColorSchemeColors(params int[] colors) { }
 
-        /// <summary>The user pulls the content down.</summary>
+        /// <summary>The user pulls the list down.</summary>
         public void PerformRefresh()
         {
             Refreshing = true;
