@@ -7,7 +7,6 @@ using Android.Support.V7.App;
 namespace App4.Screens
 {
     [Activity] public class RegisterUser : AppCompatActivity { }
-    [Activity] public class MapInfoLive : AppCompatActivity { }
     [Activity] public class ExpiredPage : AppCompatActivity { }
     [Activity] public class FuelLogAdd : AppCompatActivity { }
     [Activity] public class ServiceLogAdd : AppCompatActivity { }

@@ -247,7 +247,7 @@ namespace App4.Screens
         }
 
         /// <summary>
-        /// Chooses the short notice by SharedUtilityFunctions.lang. "ar", "fr", "sp" and "ch" get
+        /// Chooses the short notice by SharedUtilityFunctions.lang. "ar", "fr", "es" and "zh" get
         /// their own text, and any other value, including null, falls back to English.
         /// </summary>
         private void DisplayText()
@@ -346,7 +346,7 @@ namespace App4.Screens
                     txtShort.TextFormatted = Html.FromHtml(txtFrance);
                 }
             }
-            else if (SharedUtilityFunctions.lang == "sp")
+            else if (SharedUtilityFunctions.lang == "es")
             {
                 if ((int)Build.VERSION.SdkInt >= 24)
                 {
@@ -357,7 +357,7 @@ namespace App4.Screens
                     txtShort.TextFormatted = Html.FromHtml(txtEspanol);
                 }
             }
-            else if (SharedUtilityFunctions.lang == "ch")
+            else if (SharedUtilityFunctions.lang == "zh")
             {
                 if ((int)Build.VERSION.SdkInt >= 24)
                 {
@@ -602,7 +602,7 @@ namespace App4.Screens
                     txtTerms.TextFormatted = Html.FromHtml(txtFrance);
                 }
             }
-            else if (SharedUtilityFunctions.lang == "sp")
+            else if (SharedUtilityFunctions.lang == "es")
             {
                 if ((int)Build.VERSION.SdkInt >= 24)
                 {
@@ -613,7 +613,7 @@ namespace App4.Screens
                     txtTerms.TextFormatted = Html.FromHtml(txtEspanol);
                 }
             }
-            else if (SharedUtilityFunctions.lang == "ch")
+            else if (SharedUtilityFunctions.lang == "zh")
             {
                 if ((int)Build.VERSION.SdkInt >= 24)
                 {

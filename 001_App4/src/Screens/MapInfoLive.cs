@@ -9,6 +9,7 @@ using Android.Widget;
 using App4.Utils;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
+using Result = Android.App.Result;
 using OxyPlot;
 using Android.Net;
 using App4.AVLViewShared.Service;
@@ -19,7 +20,6 @@ using App4.ModelAdapter;
 using System.Linq;
 using Android.Preferences;
 using Android.Support.V7.App;
-using App4.AVLViewShared.Resources;
 using Android.Text;
 using System.Globalization;
 using Android.Graphics.Drawables;
@@ -2815,7 +2815,7 @@ namespace App4.Screens
                     // The shared flag is cleared here because this activity is ending and
                     // OnPictureInPictureModeChanged may not fire for it.
                     SharedUtilityFunctions.inPipMode = false;
-                    Intent noInternet = new Intent(this, typeof(NoInternetPage));
+                    Intent noInternet = new Intent(this, typeof(ConnectionLostPage));
                     this.Finish();                    
                     StartActivity(noInternet);
 

@@ -16,6 +16,7 @@ using Newtonsoft.Json;
 using System.Text;
 using Android.Text;
 using App4.AVLViewShared.Model;
+using Result = Android.App.Result;
 using System.Threading.Tasks;
 using Android.Support.Design.Widget;
 using Android.Graphics.Drawables;
@@ -27,7 +28,6 @@ using Android;
 using System.Linq;
 using Android.Support.V4.App;
 using Android.Support.V4.Widget;
-using Android.Animation;
 using Android.Support.V4.Content;
 
 namespace App4.Screens

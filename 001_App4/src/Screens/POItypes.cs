@@ -10,6 +10,7 @@ using Android.Views;
 using Android.Widget;
 using App4;
 using App4.AVLViewShared.Model;
+using Result = Android.App.Result;
 using App4.AVLViewShared.Service;
 using App4.ModelAdapter;
 using App4.Utils;

@@ -8,6 +8,7 @@ using Android.Views;
 using Android.Widget;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Model;
+using Result = Android.App.Result;
 using App4.AVLViewShared.Service;
 using App4.Screens;
 using App4.Utils;

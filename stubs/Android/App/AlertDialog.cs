@@ -29,7 +29,15 @@ namespace Android.App
         internal readonly EventHandler<DialogClickEventArgs>[] Handlers = new EventHandler<DialogClickEventArgs>[3];
         string[] items;
         int checkedItem = -1;
+        bool closesOnItem;
         EventHandler<DialogClickEventArgs> itemHandler;
+
+        /// <summary>A list of items; clicking one closes the dialog and raises the handler with its index.</summary>
+        public void SetItems(string[] items, EventHandler<DialogClickEventArgs> handler)
+        {
+            SetItems(items, -1, handler);
+            closesOnItem = true;
+        }
 
         /// <summary>A list of choices (one checked); clicking one raises the handler with its index.</summary>
         public void SetItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
@@ -52,7 +60,7 @@ namespace Android.App
             Handlers[-which - 1] = handler;
         }
 
-        public void Show()
+        public override void Show()
         {
             IsShowing = true;
             if (!Host.Dialogs.Contains(this)) Host.Dialogs.Add(this);
@@ -72,7 +80,8 @@ namespace Android.App
             int item = items == null ? -1 : Array.FindIndex(items, t => string.Equals(t, text, StringComparison.OrdinalIgnoreCase));
             if (item >= 0)
             {
-                checkedItem = item;
+                if (closesOnItem) Dismiss();
+                else checkedItem = item;
                 itemHandler?.Invoke(this, new DialogClickEventArgs(item));
                 return;
             }

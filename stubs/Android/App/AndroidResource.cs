@@ -8,5 +8,11 @@ namespace Android
             /// <summary>The action bar's Home/Up button.</summary>
             public const int Home = 16908332;
         }
+
+        public static class Layout
+        {
+            /// <summary>A list row with one line of text.</summary>
+            public const int SimpleListItem1 = 17367043;
+        }
     }
 }

@@ -8,6 +8,7 @@ namespace Android.App
     /// <summary>Base of the dialogs; every dialog this device shows is an AlertDialog.</summary>
     public class Dialog : Java.Lang.Object
     {
+        public virtual void Show() { }
     }
 
     public class Fragment : Java.Lang.Object

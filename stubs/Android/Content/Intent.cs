@@ -20,6 +20,7 @@ namespace Android.Content
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionCall = "android.intent.action.CALL";
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";

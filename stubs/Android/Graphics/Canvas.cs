@@ -86,6 +86,14 @@ namespace Android.Graphics
             return true;
         }
 
+        public bool PostRotate(float degrees, float px, float py)
+        {
+            PostTranslate(-px, -py);
+            PostRotate(degrees);
+            PostTranslate(px, py);
+            return true;
+        }
+
         public void SetScale(float sx, float sy, float px, float py) => (a, b, c, d, e, f) = (sx, 0, px - sx * px, 0, sy, py - sy * py);
 
         public bool PostScale(float sx, float sy) { Post(sx, 0, 0, 0, sy, 0); return true; }
@@ -107,6 +115,8 @@ namespace Android.Graphics
         public Canvas(Bitmap bitmap) { target = bitmap; }
 
         public Matrix Matrix { get; set; } = new Matrix();
+
+        public void DrawColor(Color color) => DrawARGB((color >> 24) & 0xFF, (color >> 16) & 0xFF, (color >> 8) & 0xFF, color & 0xFF);
 
         public void DrawARGB(int a, int r, int g, int b)
         {

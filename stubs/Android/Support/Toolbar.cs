@@ -10,11 +10,11 @@ namespace Android.Support.V7.Widget
 
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
 
-        public int NavigationIcon { get; private set; }
+        public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
 
         public bool HasNavigation => NavigationClick != null;
 
-        public void SetNavigationIcon(int resId) => NavigationIcon = resId;
+        public void SetNavigationIcon(int resId) => NavigationIcon = new Android.Graphics.Drawables.Drawable();
 
         public void SetTitleTextColor(int color) { }
 

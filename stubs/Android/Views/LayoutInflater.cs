@@ -28,6 +28,7 @@ namespace Android.Views
 
         View Build(XElement element, AppResources app)
         {
+            if (element.Name.LocalName == "fragment") return Fragment(element, app);
             var type = ViewType(element.Name.LocalName) ?? throw new ArgumentException("No view class for <" + element.Name.LocalName + ">");
             var view = (View)Activator.CreateInstance(type, context);
             var ns = AppResources.AndroidNs;
@@ -48,6 +49,19 @@ namespace Android.Views
             if (view is ViewGroup group)
                 foreach (var child in element.Elements()) group.AddView(Build(child, app));
             return view;
+        }
+
+        /// <summary>A &lt;fragment&gt;: the fragment class it names is made and added to the activity under the tag's id; in the layout it is an empty frame.</summary>
+        View Fragment(XElement element, AppResources app)
+        {
+            var ns = AppResources.AndroidNs;
+            var className = (string)element.Attribute(ns + "name");
+            var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => string.Equals(t.FullName, className, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("No fragment class " + className);
+            var id = (string)element.Attribute(ns + "id");
+            var frame = new Android.Widget.FrameLayout(context) { Id = app.Id("Id", id.Substring(id.IndexOf('/') + 1)) };
+            ((Android.App.Activity)context).FragmentManager.BeginTransaction().Add(frame.Id, (Android.App.Fragment)Activator.CreateInstance(type), null).Commit();
+            return frame;
         }
 
         /// <summary>A layout size in pixels: match_parent, wrap_content, or NNdp / NNpx.</summary>

@@ -33,6 +33,7 @@ namespace Android.Views
 
     public class MotionEvent : Java.Lang.Object
     {
+        public float RawX { get; set; }
     }
 
     public partial class View
@@ -137,6 +138,14 @@ namespace Android.Views.InputMethods
     {
         None = 0,
         ImplicitOnly = 1,
+        NotAlways = 2,
+    }
+
+    public enum ShowFlags
+    {
+        None = 0,
+        Implicit = 1,
+        Forced = 2,
     }
 
     /// <summary>The device has no on-screen keyboard; the host types into fields directly.</summary>
@@ -145,5 +154,7 @@ namespace Android.Views.InputMethods
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
 
         public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, int flags) => false;
+
+        public bool ShowSoftInput(Android.Views.View view, ShowFlags flags) => false;
     }
 }

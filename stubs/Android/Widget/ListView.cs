@@ -97,7 +97,7 @@ namespace Android.Widget
 
 namespace Android.Graphics.Drawables
 {
-    public class Drawable : Java.Lang.Object
+    public partial class Drawable : Java.Lang.Object
     {
     }
 }

@@ -39,6 +39,15 @@ namespace Android.Widget
         public event EventHandler<AfterTextChangedEventArgs> AfterTextChanged;
 
         public void SetTextColor(Android.Graphics.Color color) => TextColor = color;
+
+        readonly Android.Graphics.Drawables.Drawable[] compoundDrawables = new Android.Graphics.Drawables.Drawable[4];
+
+        public Android.Graphics.Drawables.Drawable[] GetCompoundDrawables() => (Android.Graphics.Drawables.Drawable[])compoundDrawables.Clone();
+
+        public void SetCompoundDrawablesWithIntrinsicBounds(Android.Graphics.Drawables.Drawable left, Android.Graphics.Drawables.Drawable top, Android.Graphics.Drawables.Drawable right, Android.Graphics.Drawables.Drawable bottom)
+        {
+            compoundDrawables[0] = left; compoundDrawables[1] = top; compoundDrawables[2] = right; compoundDrawables[3] = bottom;
+        }
     }
 
     public class EditText : TextView
@@ -69,7 +78,18 @@ namespace Android.Widget
         /// <summary>The picture shown when it is a bitmap (SetImageBitmap), else null.</summary>
         public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
 
-        public void SetImageBitmap(Android.Graphics.Bitmap bm) { Drawable = new Android.Graphics.Drawables.BitmapDrawable(bm); ImageResource = 0; }
+        public void SetImageBitmap(Android.Graphics.Bitmap bm) { Drawable = bm == null ? null : new Android.Graphics.Drawables.BitmapDrawable(bm); ImageResource = 0; }
+
+        public Android.Graphics.Matrix ImageMatrix { get; set; }
+
+        public void SetScaleType(ScaleType scaleType) { }
+
+        public sealed class ScaleType : Java.Lang.Object
+        {
+            ScaleType() { }
+
+            public static readonly ScaleType Matrix = new ScaleType();
+        }
     }
 
     public class ProgressBar : View

@@ -33,6 +33,26 @@ namespace Android.Content.Res
 
         internal AppResources App => app;
 
+        /// <summary>An app resource's id by name and type ("drawable", "dimen", ...); the framework's own ("android") are not on this device, so they give 0.</summary>
+        public int GetIdentifier(string name, string defType, string defPackage)
+        {
+            if (defPackage == "android") return 0;
+            var kind = defType == "dimen" ? "Dimension" : char.ToUpperInvariant(defType[0]) + defType.Substring(1);
+            return app.Id(kind, name);
+        }
+
+        /// <summary>A dimension in pixels (dp and sp at the display's density).</summary>
+        public int GetDimensionPixelSize(int id)
+        {
+            var name = app.Name("Dimension", id) ?? throw new NotFoundException("Dimension resource ID #0x" + id.ToString("x"));
+            var text = app.Value("dimen", name, current.Locale?.Language);
+            var number = float.Parse(text.Substring(0, text.Length - 2), System.Globalization.CultureInfo.InvariantCulture);
+            return (int)Math.Round(text.EndsWith("px") ? number : number * DisplayMetrics.Density);
+        }
+
+        public Android.Graphics.Drawables.Drawable GetDrawable(int id) =>
+            app.Name("Drawable", id) != null ? new Android.Graphics.Drawables.Drawable() : throw new NotFoundException("Drawable resource ID #0x" + id.ToString("x"));
+
         /// <summary>A string by id; a colour id gives its "#AARRGGBB" text, as Android does.</summary>
         public string GetString(int id)
         {
