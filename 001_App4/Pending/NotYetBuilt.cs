@@ -8,8 +8,4 @@ namespace App4.Screens
 {
     [Activity] public class RegisterUser : AppCompatActivity { }
     [Activity] public class ExpiredPage : AppCompatActivity { }
-    [Activity] public class FuelLogAdd : AppCompatActivity { }
-    [Activity] public class ServiceLogAdd : AppCompatActivity { }
-    [Activity] public class ServiceReminderList : AppCompatActivity { }
-    [Activity] public class RenewalReminderList : AppCompatActivity { }
 }

@@ -57,6 +57,7 @@ namespace AndroidHost
             MenuCommands.Register();
             PushCommands.Register();
             CamCommands.Register();
+            PictureCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
         }

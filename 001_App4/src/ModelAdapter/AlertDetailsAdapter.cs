@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Opengl;
 using Android.OS;
 using Android.Preferences;
 using Android.Views;
@@ -11,25 +10,19 @@ using App4.Screens;
 using App4.AVLViewShared.Data;
 using App4.AVLViewShared.Service;
 using App4.AVLViewShared.Model;
-using Android.Icu.Util;
-using Calendar = Android.Icu.Util.Calendar;
 using Android.Text;
 using Java.Lang;
 using Android.Content.PM;
 using System.Globalization;
 using Android.Provider;
-using static Android.Provider.ContactsContract.CommonDataKinds;
-using static Android.Icu.Text.ListFormatter;
 using Java.Util;
 using SearchView = Android.Support.V7.Widget.SearchView;
 using Android.Support.Design.Widget;
-using Android.Support.V4.Widget;
 using Android.Support.V7.App;
 using Android.Support.V7.Widget;
 using static System.Net.WebRequestMethods;
 using Newtonsoft.Json;
 using System.Net;
-using Java.Net;
 using System.Net.Http;
 
 namespace App4.ModelAdapter
@@ -173,9 +166,9 @@ namespace App4.ModelAdapter
                 }
                 else
                 {
-                    // From Android P onward the string is parsed as is with the current culture.
-                    // An empty string throws here and falls to the catch.
-                    DateTime date = Convert.ToDateTime(fuelLogDateStr);
+                    // From Android P onward the day-first date part is read as such. An empty
+                    // string throws here and falls to the catch.
+                    DateTime date = DateTime.ParseExact(fuelLogDateStr.Split(' ')[0], "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     string dateDisplay = date.ToString("dddd, dd", CultureInfo.InvariantCulture);
                     holder1.txtDate.Text = dateDisplay;
                 }

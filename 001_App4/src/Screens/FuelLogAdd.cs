@@ -8,7 +8,6 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Database;
 using Android.Graphics;
-using Android.Graphics.Pdf;
 using Android.Media;
 using Android.OS;
 using Android.Provider;
@@ -27,6 +26,7 @@ using App4.AVLViewShared.Model;
 using App4.AVLViewShared.Service;
 using App4.ModelAdapter;
 using App4.Utils;
+using Result = Android.App.Result;
 
 namespace App4.Screens
 {
@@ -142,7 +142,7 @@ namespace App4.Screens
                     }
                     else
                     {
-                        dt = Convert.ToDateTime(strDate);
+                        dt = DateTime.ParseExact(strDate.Split(' ')[0], "dd/MM/yyyy", CultureInfo.InvariantCulture);
                     }
                     // The date is shown as "MMM dd, yyyy" in the invariant culture, the same
                     // format used by the date picker callback.
@@ -1569,11 +1569,11 @@ namespace App4.Screens
                 // Item 0 here corresponds to the first entry in the chooser list.
                 if (e.Which == 0)
                 {
-                    GetPhotoFromLibrary();
+                    GetPhotoFromCamera();
                 }
                 else
                 {
-                    GetPhotoFromCamera();
+                    GetPhotoFromLibrary();
                 }
             }
             catch (Exception)

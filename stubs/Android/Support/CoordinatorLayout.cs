@@ -1,14 +1,13 @@
-// Stand-in for the design library's CoordinatorLayout: a group whose children's layout sizes and top margins are kept.
+// Stand-in for the design library's CoordinatorLayout: a frame whose children's layout parameters carry margins.
 using Android.Content;
-using Android.Views;
 
 namespace Android.Support.Design.Widget
 {
-    public class CoordinatorLayout : ViewGroup
+    public class CoordinatorLayout : Android.Views.ViewGroup
     {
         public CoordinatorLayout(Context context) : base(context) { }
 
-        public new class LayoutParams : ViewGroup.LayoutParams
+        public new class LayoutParams : Android.Views.ViewGroup.LayoutParams
         {
             public LayoutParams(int width, int height) : base(width, height) { }
 
