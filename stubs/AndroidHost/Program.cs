@@ -60,6 +60,7 @@ namespace AndroidHost
             PictureCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
+            WebViewScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>
