@@ -7,8 +7,6 @@ namespace Android.Support.V7.Widget
 {
     public class RecyclerView : ViewGroup
     {
-        public const int NoPosition = -1;
-
         Adapter adapter;
         readonly List<ViewHolder> holders = new List<ViewHolder>();
 
@@ -32,7 +30,7 @@ namespace Android.Support.V7.Widget
             Bind();
         }
 
-        /// <summary>The item a row shows, or NoPosition for a view that is not a row.</summary>
+        /// <summary>The item a row shows, or -1 for a view that is not a row.</summary>
         public int GetChildAdapterPosition(View child) => holders.FindIndex(h => h.ItemView == child);
 
         /// <summary>Makes a row for each new item, binds every row to its item again, and drops rows past the end.</summary>
