@@ -6,10 +6,5 @@ using Android.Support.V7.App;
 
 namespace App4.Screens
 {
-    [Activity] public class Dashboard : AppCompatActivity { }
-    [Activity] public class Vehicle_Info_Init : AppCompatActivity { }
     [Activity] public class RegisterUser : AppCompatActivity { }
-    [Activity] public class Alerts_new : AppCompatActivity { }
-    [Activity] public class vehiclelist_alerts : AppCompatActivity { }
-    [Activity] public class MapInfoLive : AppCompatActivity { }
 }

@@ -56,6 +56,8 @@ namespace AndroidHost
             LocationCommand.Register();
             MenuCommands.Register();
             PushCommands.Register();
+            CamCommands.Register();
+            PictureCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
             WebViewScreen.Register();

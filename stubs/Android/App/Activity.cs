@@ -1,5 +1,6 @@
 // Stand-in for Android.App.Activity: the lifecycle the host drives and the calls an activity makes on itself.
 using System;
+using System.Linq;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
@@ -39,6 +40,7 @@ namespace Android.App
         protected virtual void OnStop() { }
         protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
+        public virtual void OnConfigurationChanged(Android.Content.Res.Configuration newConfig) { }
 
         public virtual void OnBackPressed() => Finish();
 
@@ -151,6 +153,12 @@ namespace Android.App
         }
 
         public FragmentManager FragmentManager { get; }
+
+        /// <summary>Finishes this activity and those below it in the task.</summary>
+        public void FinishAffinity()
+        {
+            foreach (var a in Host.Activities.TakeWhile(a => a != this).Append(this).ToList()) a.Finish();
+        }
 
         public Activity() { FragmentManager = new FragmentManager(this); }
     }

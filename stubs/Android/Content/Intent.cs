@@ -14,12 +14,15 @@ namespace Android.Content
         ClearTask = 0x00008000,
         SingleTop = 0x20000000,
         NoHistory = 0x40000000,
+        GrantReadUriPermission = 0x00000001,
+        GrantWriteUriPermission = 0x00000002,
     }
 
     public class Intent : Java.Lang.Object
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionCall = "android.intent.action.CALL";
         public const string ActionPick = "android.intent.action.PICK";
         public const string ActionChooser = "android.intent.action.CHOOSER";
         public const string ExtraMimeTypes = "android.intent.extra.MIME_TYPES";
