@@ -7,5 +7,4 @@ using Android.Support.V7.App;
 namespace App4.Screens
 {
     [Activity] public class RegisterUser : AppCompatActivity { }
-    [Activity] public class MapInfoLive : AppCompatActivity { }
 }

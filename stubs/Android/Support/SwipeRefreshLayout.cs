@@ -12,6 +12,8 @@ namespace Android.Support.V4.Widget
 
         public event EventHandler Refresh;
 
+        public void SetColorSchemeColors(params int[] colors) { }
+
         /// <summary>The user pulls the list down.</summary>
         public void PerformRefresh()
         {

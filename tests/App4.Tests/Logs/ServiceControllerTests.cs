@@ -29,7 +29,7 @@ namespace App4.Tests.Logs
                 while (queue.Count > 0)
                 {
                     HttpListenerContext context;
-                    try { context = listener.GetContext(); } catch (HttpListenerException) { return; }
+                    try { context = listener.GetContext(); } catch (Exception) { return; } // closed by the test
                     var (status, body) = queue.Dequeue();
                     context.Response.StatusCode = status;
                     var bytes = Encoding.UTF8.GetBytes(body);
