@@ -147,6 +147,7 @@ namespace App4.Screens
                     // The date is shown as "MMM dd, yyyy" in the invariant culture, the same
                     // format used by the date picker callback.
                     edtOdometerDate.Text = dt.ToString("MMM dd, yyyy", CultureInfo.InvariantCulture);
+                    selectedDate = dt;
                     string strTime = intent.GetStringExtra("EXTRA_TIME");
                     edtOdometerTime.Text = strTime.ToUpper();
                     string str_full = intent.GetStringExtra("EXTRA_FULL");

@@ -22,6 +22,13 @@ namespace App4.Tests.Logs
             var edit = WaitFor<FuelLogAdd>();
             Assert.Equal("38.2", Text(Resource.Id.edt_liters_text));
             Assert.Equal("[Delete]", edit.OptionsMenu.ToString());
+            Do("type edt_amount_text 3914");
+            Do("type edt_odometer_text 45010.4");
+            Do("click submitbtn");
+            WaitForDialog();
+            Do("dialog No");
+            WaitFor<FuelLogList>();
+            WaitForText(System.DateTime.Today.AddDays(-2).ToString("dddd, dd", System.Globalization.CultureInfo.InvariantCulture) + " | Reading at 45010.4 km @ Rs 103 per Litre | 38 Litre");
         }
 
         [Fact]
