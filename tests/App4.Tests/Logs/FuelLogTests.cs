@@ -35,6 +35,13 @@ namespace App4.Tests.Logs
         public void SubmitStoresTheEntryWithItsBillAndUpdatesTheOdometer()
         {
             Start<FuelLogAdd>();
+            var day = System.DateTime.Today.AddDays(-1);
+            Do("click edt_odometer_date_text");
+            Do("date " + day.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture));
+            Do("click edt_odometer_time_text");
+            Do("time 9:30");
+            Do("dialog OK");
+            Assert.Equal("09:30 AM", Text(Resource.Id.edt_odometer_time_text));
             Do("type edt_liters_text 40");
             Do("type edt_price_liter_text 100");
             Do("type edt_odometer_text 45300");
@@ -53,6 +60,7 @@ namespace App4.Tests.Logs
             var vehicle = Store.All("vehicles").First(v => (long)v["vehicleID"] == 101);
             Assert.Equal(45300, (double)vehicle["odometer"]);
             Assert.Single(Store.All("fuelEntries").Last()["bills"].AsArray());
+            Assert.Equal(day.AddHours(9.5), AvlServer.Store.At(Store.All("fuelEntries").Last()));
             Do("row 1");
             WaitFor<FuelLogAdd>();
             WaitForText("img_bill ImageView [picture");
