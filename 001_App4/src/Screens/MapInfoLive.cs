@@ -2803,7 +2803,7 @@ namespace App4.Screens
                     StartAnimation();
                     isOnAutoRefresh = true;
                 }
-                // With no network, the screen is finished and replaced by NoInternetPage.
+                // With no network, the screen is finished and replaced by ConnectionLostPage.
                 // inPipMode is reset first, because that page is shown full-size.
                 if (!GeneralUtil.IsNetWorkConnected(this))
                 {

@@ -1,0 +1,111 @@
+// Tests of the live map screen (MapInfoLive) and immobilising, signed in, with the vehicle picked from the vehicle list as the app does.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Gms.Maps;
+using Android.StandIn;
+using App4.AVLViewShared.Data;
+using App4.Screens;
+using Xunit;
+
+namespace App4.Tests.Maps
+{
+    public class LiveMapTests : Tracking.TrackingTest
+    {
+        JsonObject Vehicle(long id) => Store.All("vehicles").First(v => (long)v["vehicleID"] == id);
+
+        /// <summary>Signs in and opens the live map for a vehicle of the list (row 0: Truck 1 moving; row 1: Van 2 stopped).</summary>
+        internal static GoogleMap OpenLiveMap(int row)
+        {
+            Start<LoginPassword>(("EXTRA_USER_NAME", "demo"));
+            Do("type edt_password demo123");
+            Do("click btnConfirm");
+            WaitFor<ExpiredPage>();
+            Start<VehicleList_new>(("EXTRA_ORIGIN", "MAPVIEW"));
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lstVehicle).Count > 0, TimeSpan.FromSeconds(5)));
+            Do("row " + row);
+            var screen = WaitFor<MapInfoLive>();
+            Assert.True(Host.RunUntil(() => GoogleMap.Made.Any(m => m.Owner == screen && m.Markers.Any(k => k.Visible)), TimeSpan.FromSeconds(10)), AndroidHost.Program.Show());
+            return GoogleMap.Made.Last(m => m.Owner == screen);
+        }
+
+        [Fact]
+        public void LiveMapShowsTheVehicleRefreshesItAndSwitchesMapTypeAndTraffic()
+        {
+            var map = OpenLiveMap(0);
+            var marker = map.Markers.Single();
+            Assert.Equal((12.9756, 77.605), (marker.Position.Latitude, marker.Position.Longitude));
+            Assert.Equal(" 42 km/h", Text(Resource.Id.txt_curspeed));
+            Assert.Equal(S(Resource.String.moving), Text(Resource.Id.title_txt_veh_status));
+            Vehicle(101)["lat"] = 12.98;
+            Assert.True(Host.RunUntil(() => map.Markers.Any(m => Math.Abs(m.Position.Latitude - 12.98) < 1e-6), TimeSpan.FromSeconds(15)));
+            Do("click btn_map_info1");
+            Do("dialog " + S(Resource.String.hybrid));
+            Assert.Equal(GoogleMap.MapTypeHybrid, map.MapType);
+            Do("click btn_map_traffic");
+            Assert.True(map.TrafficEnabled);
+            Assert.Equal("Y", Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(Android.App.Application.Context).GetString("trafficEnabled", ""));
+        }
+
+        [Fact]
+        public void PanelShowsTripsUsageTemperaturesAndUpdatesTheOdometer()
+        {
+            OpenLiveMap(0);
+            Assert.Equal(" 62.4 km", Text(Resource.Id.txt_distance));
+            var usage = (OxyPlot.Series.PieSeries)Host.Current.FindViewById<OxyPlot.Xamarin.Android.PlotView>(Resource.Id.p_usages).Model.Series.Single();
+            Assert.Equal(new[] { 4.3, 0.45, 18.45 }, usage.Slices.Select(s => s.Value));
+            Assert.Contains("row 1: Cabin | 22", AndroidHost.Program.Show());
+            Do("click txt_odo_updateNow");
+            Do("type edtOdo 50000");
+            Do("click fabDone_odo");
+            Assert.True(Host.RunUntil(() => (double)Vehicle(101)["odometer"] == 50000, TimeSpan.FromSeconds(5)));
+            Do("click txt_odo_updateNow");
+            Do("type edtOdo");
+            Do("click fabDone_odo");
+            Assert.Contains(S(Resource.String.err_msg_null_odo), WaitForDialog());
+            Assert.Equal(50000.0, (double)Vehicle(101)["odometer"]);
+        }
+
+        [Fact]
+        public void LongPressOnAParkedVehicleSetsItsParkFence()
+        {
+            Vehicle(102)["ig"] = "N";
+            OpenLiveMap(1);
+            Do("map press 12.9352 77.6245");
+            Assert.Contains(S(Resource.String.Select_option), WaitForDialog());
+            Do("dialog " + S(Resource.String.deactivate_park_fence));
+            Assert.True(Host.RunUntil(() => (string)Vehicle(102)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
+            Assert.Equal(S(Resource.String.Deactivate), Text(Resource.Id.txt_parkfence));
+        }
+
+        [Fact]
+        public void ImmobiliseAsksForThePasswordThenSendsTheCommand()
+        {
+            OpenLiveMap(1);
+            Do("click txt_immobilise");
+            WaitFor<ImmobilizeConfirmNew>();
+            Do("click txtReadMore");
+            WaitFor<ImmobalisationTerms>();
+            Do("back");
+            Do("type txtLoginPwd demo123");
+            Do("click btnOk");
+            WaitForDialog();
+            Do("dialog " + S(Resource.String.popup_ok));
+            WaitFor<MapInfoLive>();
+            Assert.True(Host.RunUntil(() => (string)Vehicle(102)["immobalizationStatus"] == "I_P", TimeSpan.FromSeconds(5)));
+            Assert.True(Host.RunUntil(() => Text(Resource.Id.txt_time).Contains(DateTime.Now.ToString("yyyy")), TimeSpan.FromSeconds(10)), AndroidHost.Program.Show());
+        }
+
+        [Theory]
+        [InlineData("en", "You are about to raise a request")]
+        [InlineData("es", "Estás a punto de enviar")]
+        [InlineData("zh", "您即将提出远程停止此车辆")]
+        [InlineData("fr", "Vous êtes sur le point")]
+        public void ImmobiliseNoticeIsInTheUsersLanguage(string lang, string start)
+        {
+            SharedUtilityFunctions.lang = lang;
+            Start<ImmobilizeConfirmNew>(("EXTRA_VEH_NAME", "Truck 1"), ("EXTRA_IMM_ACTION", "I"));
+            Assert.StartsWith(start, Text(Resource.Id.txtShort).Trim());
+        }
+    }
+}
