@@ -45,6 +45,9 @@ namespace Android.Views
                 text.Text = Text((string)element.Attribute(ns + "text"), app);
                 text.Hint = Text((string)element.Attribute(ns + "hint"), app);
             }
+            var background = (string)element.Attribute(ns + "background");
+            if (background != null && background.StartsWith("@drawable/"))
+                view.Background = app.File("drawable", background.Substring(10))?.Root.Name.LocalName == "shape" ? new Android.Graphics.Drawables.GradientDrawable() : new Android.Graphics.Drawables.Drawable();
             view.ReadAttributes(element, app);
             if (view is ViewGroup group)
                 foreach (var child in element.Elements()) group.AddView(Build(child, app));

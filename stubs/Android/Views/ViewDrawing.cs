@@ -1,4 +1,4 @@
-// Stand-in for a view's touches, place, background and drawing: the host clicks and types, so it raises no touches; views are not laid out, so they sit at 0,0 with no background, and drawing leaves the canvas as it is.
+// Stand-in for a view's touches, place, background and drawing: the host clicks and types, so it raises no touches; views are not laid out, so they sit at 0,0, and drawing leaves the canvas as it is.
 using System;
 
 namespace Android.Views
