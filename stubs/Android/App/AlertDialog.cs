@@ -39,6 +39,8 @@ namespace Android.App
             closeOnPick = true;
         }
 
+        public void SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) => SetListItems(items, handler);
+
         /// <summary>A list of choices (one checked); clicking one raises the handler with its index.</summary>
         public void SetItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> handler)
         {
@@ -60,7 +62,7 @@ namespace Android.App
             Handlers[-which - 1] = handler;
         }
 
-        public void Show()
+        public override void Show()
         {
             IsShowing = true;
             if (!Host.Dialogs.Contains(this)) Host.Dialogs.Add(this);

@@ -31,7 +31,7 @@ namespace Android.App
 
         public T FindViewById<T>(int id) where T : View => ContentView?.FindViewById<T>(id);
 
-        public void Show()
+        public virtual void Show()
         {
             if (!Showing.Contains(this)) Showing.Add(this);
         }

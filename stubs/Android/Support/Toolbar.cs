@@ -10,15 +10,17 @@ namespace Android.Support.V7.Widget
 
         public event EventHandler<NavigationClickEventArgs> NavigationClick;
 
-        public int NavigationIcon { get; private set; }
+        public Android.Graphics.Drawables.Drawable NavigationIcon { get; set; }
 
         public bool HasNavigation => NavigationClick != null;
 
-        public void SetNavigationIcon(int resId) => NavigationIcon = resId;
+        public void SetNavigationIcon(int resId) => NavigationIcon = new Android.Graphics.Drawables.Drawable();
 
         public Android.Graphics.Color TitleTextColor { get; private set; }
 
         public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
+
+        public void SetTitleTextColor(int color) => TitleTextColor = new Android.Graphics.Color(color);
 
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());

@@ -101,7 +101,7 @@ namespace Android.Widget
 
 namespace Android.Graphics.Drawables
 {
-    public class Drawable : Java.Lang.Object
+    public partial class Drawable : Java.Lang.Object
     {
     }
 }
