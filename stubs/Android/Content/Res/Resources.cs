@@ -6,9 +6,16 @@ using Android.Util;
 
 namespace Android.Content.Res
 {
+    public enum Orientation
+    {
+        Portrait = 1,
+        Landscape = 2,
+    }
+
     public class Configuration : Java.Lang.Object
     {
         public Java.Util.Locale Locale { get; set; }
+        public Orientation Orientation { get; set; } = Orientation.Portrait;
     }
 
     public class Resources : Java.Lang.Object
