@@ -55,17 +55,22 @@ namespace App4.Screens
             Type next;
             switch (origin)
             {
-                case "MAPVIEW": next = typeof(MapInfoLive); break;
+                case "MAPVIEW":
+                case "INFOVIEW": next = typeof(MapInfoLive); break;
+                case "HISTORY": next = typeof(TripHistoryOptions); break;
+                case "ALERTS":
+                    SharedUtilityFunctions.alertCurrentVehicleId = SharedUtilityFunctions.gCurrentVehicle.vehicleID.ToString();
+                    SharedUtilityFunctions.alertCurrentVehicleName = SharedUtilityFunctions.gCurrentVehicle.vehicleName;
+                    next = typeof(Alerts_new);
+                    break;
                 case "FUEL_ADD": next = typeof(FuelLogAdd); break;
                 case "SERVICE_ADD": next = typeof(ServiceLogAdd); break;
                 case "SERVICE_REMINDER": next = typeof(ServiceReminderList); break;
                 case "RENEWAL_REMINDER": next = typeof(RenewalReminderList); break;
                 default: next = typeof(Vehicle_Info_Init); break;
             }
-            Intent intent = new Intent(this, next);
-            intent.PutExtra("EXTRA_ORIGIN", origin);
             Finish();
-            StartActivity(intent);
+            StartActivity(new Intent(this, next));
         }
     }
 }
