@@ -4,7 +4,6 @@ using System.Linq;
 using Android.App;
 using Android.StandIn;
 using App4.AVLViewShared.Data;
-using Organization = App4.AVLViewShared.Model.Organization;
 using App4.Screens;
 using App4.Tests.Tracking;
 using Xunit;
@@ -73,11 +72,15 @@ namespace App4.Tests.Hub
             OpenHub();
             Assert.DoesNotContain("[Switch account]", Screen);
             Assert.DoesNotContain("[Switch country]", Screen);
-            SharedUtilityFunctions.gOrgList = new System.Collections.Generic.List<Organization> { new Organization(), new Organization() };
-            SharedUtilityFunctions.gsubCountryList = new System.Collections.Generic.List<App4.AVLViewShared.Model.MyPlans> { new App4.AVLViewShared.Model.MyPlans(), new App4.AVLViewShared.Model.MyPlans() };
+            Start<LoginPassword>(("EXTRA_USER_NAME", "fleet"));
+            Do("type edt_password fleet123");
+            Do("click btnConfirm");
+            WaitFor<OrganizationPage>();
             Start<vehiclelist_alerts>();
             Do("menu Switch account");
             WaitFor<OrganizationPage>();
+            // Nothing in the app fills the country list; with two countries the item shows.
+            SharedUtilityFunctions.gsubCountryList = new System.Collections.Generic.List<App4.AVLViewShared.Model.MyPlans> { new App4.AVLViewShared.Model.MyPlans(), new App4.AVLViewShared.Model.MyPlans() };
             Start<vehiclelist_alerts>();
             Do("menu Switch country");
             WaitFor<CountrySwitcher>();
