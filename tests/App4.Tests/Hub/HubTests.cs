@@ -78,7 +78,7 @@ namespace App4.Tests.Hub
             WaitFor<OrganizationPage>();
             Start<vehiclelist_alerts>();
             Do("menu Switch account");
-            WaitFor<OrganizationPage>();
+            Assert.Equal(typeof(OrganizationPage), Host.StartedIntents.Last().ActivityType);
             // Nothing in the app fills the country list; with two countries the item shows.
             SharedUtilityFunctions.gsubCountryList = new System.Collections.Generic.List<App4.AVLViewShared.Model.MyPlans> { new App4.AVLViewShared.Model.MyPlans(), new App4.AVLViewShared.Model.MyPlans() };
             Start<vehiclelist_alerts>();
