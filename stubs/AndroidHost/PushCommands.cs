@@ -42,7 +42,7 @@ namespace AndroidHost
         }
 
         /// <summary>The app's service class that extends the given Firebase service.</summary>
-        public static Type AppService(Type baseType)
+        static Type AppService(Type baseType)
         {
             foreach (var file in System.IO.Directory.GetFiles(AppContext.BaseDirectory, "App4*.dll"))
                 System.Reflection.Assembly.Load(System.IO.Path.GetFileNameWithoutExtension(file));
