@@ -16,11 +16,11 @@ namespace Android.Support.V7.Widget
 
         public void SetNavigationIcon(int resId) => NavigationIcon = new Android.Graphics.Drawables.Drawable();
 
-        public void SetTitleTextColor(int color) { }
-
         public Android.Graphics.Color TitleTextColor { get; private set; }
 
         public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
+
+        public void SetTitleTextColor(int color) => TitleTextColor = new Android.Graphics.Color(color);
 
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());

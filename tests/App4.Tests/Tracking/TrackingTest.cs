@@ -34,7 +34,7 @@ namespace App4.Tests.Tracking
             UseService(Service.Urls.First());
         }
 
-        public void Dispose() => Task.Run(() => Service.StopAsync()).Wait();
+        public void Dispose() => Task.Run(async () => { await Service.StopAsync(); await Service.DisposeAsync(); }).Wait();
 
         /// <summary>Points the app at a service address (a closed port stands for the service being down).</summary>
         protected static void UseService(string url)
