@@ -16,7 +16,7 @@ namespace Android.StandIn
     /// </summary>
     public static class Host
     {
-        public static readonly UiLoop Loop = new UiLoop();
+        public static UiLoop Loop { get; private set; } = new UiLoop();
         public static Thread UiThread { get; private set; }
 
         /// <summary>The back stack, bottom first.</summary>
@@ -34,11 +34,11 @@ namespace Android.StandIn
 
         public static Activity Current => Activities.LastOrDefault(a => !a.IsFinishing);
 
-        /// <summary>Forgets every activity, dialog and record, as a fresh boot would.</summary>
+        /// <summary>Forgets every activity, dialog and record, as a fresh boot would; work the old run still posts goes to its old loop, which nothing runs.</summary>
         public static void Reset()
         {
+            Loop = new UiLoop();
             EnsureUiThread();
-            Loop.Clear();
             foreach (var a in Activities.ToList()) a.MarkFinishing();
             Activities.Clear();
             StartedIntents.Clear();

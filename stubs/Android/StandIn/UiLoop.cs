@@ -25,11 +25,6 @@ namespace Android.StandIn
             }
         }
 
-        public void Clear()
-        {
-            lock (gate) queue.Clear();
-        }
-
         /// <summary>Runs the earliest item that is due; false when none is.</summary>
         public bool RunOne()
         {

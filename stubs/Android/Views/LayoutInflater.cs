@@ -54,12 +54,12 @@ namespace Android.Views
             return view;
         }
 
-        /// <summary>A &lt;fragment&gt;: the fragment class it names is made and added to the activity under the tag's id; in the layout it is an empty frame.</summary>
+        /// <summary>A &lt;fragment&gt;: the fragment class it names (by its Java name, matched on the class name) is made and added to the activity under the tag's id; in the layout it is an empty frame.</summary>
         View Fragment(XElement element, AppResources app)
         {
             var ns = AppResources.AndroidNs;
             var className = (string)element.Attribute(ns + "name");
-            var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => string.Equals(t.FullName, className, StringComparison.OrdinalIgnoreCase))
+            var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => typeof(Android.App.Fragment).IsAssignableFrom(t) && t.Name == className.Substring(className.LastIndexOf('.') + 1))
                 ?? throw new ArgumentException("No fragment class " + className);
             var id = (string)element.Attribute(ns + "id");
             var frame = new Android.Widget.FrameLayout(context) { Id = app.Id("Id", id.Substring(id.IndexOf('/') + 1)) };

@@ -1,0 +1,121 @@
+// Tests of places and fences: AddPlace and POIAdd with the category list, the point picker (POIAddMap), FenceList, and the lost-network page.
+using System;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Android.Gms.Maps;
+using Android.StandIn;
+using App4.Screens;
+using Xunit;
+
+namespace App4.Tests.Maps
+{
+    public class PlacesTests : Tracking.TrackingTest
+    {
+        JsonObject Place(string name) => Store.All("places").FirstOrDefault(p => (string)p["name"] == name);
+
+        static GoogleMap MapOf(Android.App.Activity screen, int markers)
+        {
+            Assert.True(Host.RunUntil(() => GoogleMap.Made.Any(m => m.Owner == screen && m.Markers.Count >= markers), TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
+            return GoogleMap.Made.Last(m => m.Owner == screen);
+        }
+
+        /// <summary>From the live map: long press, "Save as a new place", then name and category, and Done.</summary>
+        static void AddPlaceFromLiveMap(string name)
+        {
+            Do("map press 12.9756 77.605");
+            WaitForDialog();
+            Do("dialog " + S(Resource.String.save_as_new_poi));
+            WaitFor<AddPlace>();
+            if (Host.PendingPermissionRequest != null) Do("allow");
+            MapOf(Host.Current, 1);
+            Do("type edt_poiname " + name);
+            Do("click edt_poiCategory");
+            WaitFor<POItypes>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            Do("row 1");
+            Assert.Equal("Warehouse", WaitFor<AddPlace>().FindViewById<Android.Widget.EditText>(Resource.Id.edt_poiCategory).Text);
+            Do("click fabDone");
+        }
+
+        [Fact]
+        public void AddPlaceSavesThePlaceAndRefusesANameInUse()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            AddPlaceFromLiveMap("Gate 2");
+            WaitFor<MapInfoLive>();
+            var saved = Place("Gate 2");
+            Assert.Equal((12.9756, 77.605, 2.0), ((double)saved["lat"], (double)saved["lon"], (double)saved["category"]));
+            AddPlaceFromLiveMap("head office");
+            Assert.Contains(S(Resource.String.place_name_already_exists), WaitForDialog());
+            Assert.IsType<AddPlace>(Host.Current);
+        }
+
+        [Fact]
+        public void PoiAddSavesThePlaceAndRefusesANameInUse()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            var screen = Start<POIAdd>(("EXTRA_ORIGIN", "INFOVIEW"), ("EXTRA_LAT", "12.95"), ("EXTRA_LON", "77.6"));
+            Assert.Equal("12.95,77.6", MapOf(screen, 1).Markers[0].Position.ToString());
+            Do("type edt_poiname Head office");
+            Do("click fabDone");
+            WaitFor<POItypes>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            Do("row 0");
+            WaitFor<POIAdd>();
+            Do("click fabDone");
+            Assert.Contains(S(Resource.String.place_name_already_exists), WaitForDialog());
+            Do("dialog OK");
+            Do("type edt_poiname Gate 3");
+            Do("click fabDone");
+            Assert.True(Host.RunUntil(() => Place("Gate 3") != null, TimeSpan.FromSeconds(5)));
+            Assert.Equal(12.95, (double)Place("Gate 3")["lat"]);
+        }
+
+        [Fact]
+        public void PointPickerReturnsTheDraggedPointAndRadiusAndItsAddressSearchFails()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            Do("map press 12.9756 77.605");
+            WaitForDialog();
+            Do("dialog " + S(Resource.String.save_as_new_poi));
+            WaitFor<AddPlace>();
+            if (Host.PendingPermissionRequest != null) Do("allow");
+            MapOf(Host.Current, 1);
+            Do("click edt_poiname_addr");
+            var map = MapOf(WaitFor<POIAddMap>(), 3);
+            Do("type searchTxt MG Road");
+            Assert.Contains("Unable to process at this moment!!!", Host.Toasts);
+            Do("map drag 0 12.97 77.6");
+            Assert.Equal("12.97,77.6", map.Circles.Single().Center.ToString());
+            Do("map drag 2 12.9707 77.6");
+            Assert.Equal(77.9, map.Circles.Single().Radius, 1);
+            Do("map drag 2 12.9718 77.6");
+            Assert.Equal(77.9, map.Circles.Single().Radius, 1);
+            Do("click fab_done");
+            var back = WaitFor<AddPlace>();
+            Assert.Equal("12.97,77.6", MapOf(back, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
+            Assert.Equal("MG Road", back.FindViewById<Android.Widget.EditText>(Resource.Id.edt_poiname_addr).Text);
+        }
+
+        [Fact]
+        public void FenceListOpensFromTheLiveMapAndTurnsAFenceOn()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            Do("click txt_geofence_viewDet");
+            WaitFor<FenceList>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvFenceList).Count == 2, TimeSpan.FromSeconds(5)));
+            var fences = Store.All("vehicles").First(v => (long)v["vehicleID"] == 101)["fences"].AsArray();
+            bool wasOn = fences.Any(f => (long)f == 1);
+            Do("row 0");
+            Assert.True(Host.RunUntil(() => fences.Any(f => (long)f == 1) != wasOn, TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void LiveMapWithoutNetworkOpensTheLostConnectionPage()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            Do("network off");
+            WaitFor<ConnectionLostPage>(10);
+        }
+    }
+}
