@@ -87,5 +87,16 @@ namespace App4.Tests.Maps
             Do("click llMonth");
             Assert.True(Host.RunUntil(() => !Pie().Slices.Select(s => s.Value).SequenceEqual(yesterday), TimeSpan.FromSeconds(5)));
         }
+
+        [Fact]
+        public void TripDetailsChartsHoldTheDailyDistanceAndFuel()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            Start<TripDetails>(("EXTRA_ORIGIN", "INFOVIEW"), ("EXTRA_DISTANCE", "62.4"), ("EXTRA_TRIPS", "2"));
+            double[] Columns() => ((ColumnSeries)Host.Current.FindViewById<OxyPlot.Xamarin.Android.PlotView>(Resource.Id.v_trip).Model.Series.Single()).Items.Select(c => c.Value).ToArray();
+            Assert.True(Host.RunUntil(() => Columns().Contains(62.4), TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
+            Do("click llFuel_txt");
+            Assert.Contains(7.1, Columns());
+        }
     }
 }
