@@ -56,8 +56,11 @@ namespace AndroidHost
             LocationCommand.Register();
             MenuCommands.Register();
             PushCommands.Register();
+            CamCommands.Register();
+            PictureCommands.Register();
             ActivityScreen.Register();
             MapCommands.Register();
+            WebViewScreen.Register();
         }
 
         /// <summary>Runs one typed command line; returns what went wrong, or null.</summary>

@@ -64,6 +64,8 @@ namespace Android.Views
 
         public void SetPadding(int left, int top, int right, int bottom) { }
 
+        public void SetScrollContainer(bool isScrollContainer) { }
+
         public bool RequestFocus()
         {
             if (Context is Android.App.Activity activity) MoveFocus(activity, this);

@@ -89,6 +89,7 @@ namespace Android.Widget
             ScaleType() { }
 
             public static readonly ScaleType Matrix = new ScaleType();
+            public static readonly ScaleType CenterCrop = new ScaleType();
         }
     }
 
