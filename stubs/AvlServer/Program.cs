@@ -26,7 +26,7 @@ namespace AvlServer
         /// <c>app.Services.GetRequiredService&lt;Store&gt;()</c>.</summary>
         public static WebApplication Create(string url, string seedPath = null)
         {
-            var builder = WebApplication.CreateSlimBuilder();
+            var builder = WebApplication.CreateSlimBuilder(new[] { "--hostBuilder:reloadConfigOnChange=false" });
             builder.Logging.SetMinimumLevel(LogLevel.Warning);
             builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, new Uri(url).Port));
             builder.Services.AddSingleton(new Store(seedPath ?? Path.Combine(AppContext.BaseDirectory, "seed.json")));

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using App4;
 using App4.TrackViewShared.Model;
-using App4.TrackViewShared.FileStorage;
 
 namespace App4.ModelAdapter
 {

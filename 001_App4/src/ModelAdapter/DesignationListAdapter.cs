@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
-using App4.TrackViewShared.FileStorage;
 using App4.TrackViewShared.Model;
 using System.Collections.Generic;
 

@@ -1,11 +1,9 @@
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using Android.Support.V7.View;
 using Android.Views;
 using Android.Widget;
 using App4;
-using App4.TrackViewShared.FileStorage;
 using App4.TrackViewShared.Model;
 using System.Collections.Generic;
 using System.Net.Http;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using App4.TrackViewShared.FileStorage;
 using App4.TrackViewShared.Model;
 using Android.Graphics;
 using Android.Runtime;

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using App4.Shared;
 using TrackViewShared.Model;
 
 

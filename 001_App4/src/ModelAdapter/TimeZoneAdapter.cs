@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Text.Method;
 using Android.Views;
 using Android.Widget;
 using App4.TrackViewShared.Model;
+using TimeZone = App4.TrackViewShared.Model.TimeZone;
 using Android.OS;
-using App4.Shared;
 
 
 namespace App4.ModelAdapter

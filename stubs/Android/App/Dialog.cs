@@ -50,6 +50,8 @@ namespace Android.Views
     [System.Flags]
     public enum GravityFlags
     {
+        Left = 0x03,
+        Right = 0x05,
         Center = 0x11,
         Top = 0x30,
         Bottom = 0x50,

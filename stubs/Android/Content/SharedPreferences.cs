@@ -13,6 +13,7 @@ namespace Android.Content
     public interface ISharedPreferences
     {
         string GetString(string key, string defValue);
+        long GetLong(string key, long defValue);
         ISharedPreferencesEditor Edit();
     }
 
@@ -41,6 +42,7 @@ namespace Android.Content
         }
 
         public string GetString(string key, string defValue) { lock (values) return values.TryGetValue(key, out var v) ? (string)v : defValue; }
+        public long GetLong(string key, long defValue) { lock (values) return values.TryGetValue(key, out var v) ? (long)v : defValue; }
         public ISharedPreferencesEditor Edit() => new Editor(this);
 
         class Editor : Java.Lang.Object, ISharedPreferencesEditor

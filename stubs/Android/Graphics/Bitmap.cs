@@ -44,6 +44,7 @@ namespace Android.Graphics
         public static Bitmap CreateScaledBitmap(Bitmap src, int dstWidth, int dstHeight, bool filter)
         {
             if (dstWidth <= 0 || dstHeight <= 0) throw new ArgumentException("width and height must be > 0");
+            if (src == null) throw new Java.Lang.NullPointerException();
             var result = new Bitmap(dstWidth, dstHeight);
             new Canvas(result).DrawBitmap(src, new Rect(0, 0, src.Width, src.Height), new Rect(0, 0, dstWidth, dstHeight), null);
             return result;

@@ -23,7 +23,7 @@ namespace Android.Graphics
         public float Bottom { get; }
     }
 
-    public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2 }
+    public enum PaintFlags { AntiAlias = 1, FilterBitmap = 2, StrikeThruText = 16 }
 
     public static class PorterDuff
     {

@@ -11,6 +11,11 @@ namespace Android.Support.V4.View
 
         public abstract bool IsViewFromObject(Android.Views.View view, Java.Lang.Object obj);
 
+        public const int PositionUnchanged = -1, PositionNone = -2;
+
+        /// <summary>Where an item now is after a data change; by default items keep their place.</summary>
+        public virtual int GetItemPosition(Java.Lang.Object obj) => PositionUnchanged;
+
         public virtual Java.Lang.Object InstantiateItem(ViewGroup container, int position) => InstantiateItem((Android.Views.View)container, position);
 
         [Obsolete]

@@ -5,6 +5,12 @@ namespace Android.Util
 {
     public static class Log
     {
+        public static int Debug(string tag, string msg)
+        {
+            Console.Error.WriteLine("D/" + tag + ": " + msg);
+            return 0;
+        }
+
         public static int Error(string tag, string msg)
         {
             Console.Error.WriteLine("E/" + tag + ": " + msg);

@@ -4,8 +4,19 @@ using Android.Views;
 
 namespace Android.Widget
 {
+    public enum LayoutRules { AlignParentLeft = 9, AlignParentRight = 11 }
+
     public class RelativeLayout : ViewGroup
     {
         public RelativeLayout(Context context) : base(context) { }
+
+        public new class LayoutParams : ViewGroup.LayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height) { }
+
+            public System.Collections.Generic.List<LayoutRules> Rules { get; } = new System.Collections.Generic.List<LayoutRules>();
+
+            public void AddRule(LayoutRules verb) => Rules.Add(verb);
+        }
     }
 }

@@ -40,6 +40,8 @@ namespace Android.Widget
 
         public void SetTextColor(Android.Graphics.Color color) => TextColor = color;
 
+        public Android.Graphics.PaintFlags PaintFlags { get; set; }
+
         readonly Android.Graphics.Drawables.Drawable[] compoundDrawables = new Android.Graphics.Drawables.Drawable[4];
 
         public Android.Graphics.Drawables.Drawable[] GetCompoundDrawables() => (Android.Graphics.Drawables.Drawable[])compoundDrawables.Clone();
@@ -82,6 +84,12 @@ namespace Android.Widget
 
         public Android.Graphics.Matrix ImageMatrix { get; set; }
 
+        public Android.Graphics.Color ColorFilter { get; private set; }
+
+        public void SetColorFilter(Android.Graphics.Color color) => ColorFilter = color;
+
+        public void SetAdjustViewBounds(bool adjustViewBounds) { }
+
         public void SetScaleType(ScaleType scaleType) { }
 
         public sealed class ScaleType : Java.Lang.Object
@@ -101,5 +109,12 @@ namespace Android.Widget
     public class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context) : base(context) { }
+
+        public new class LayoutParams : ViewGroup.LayoutParams
+        {
+            public LayoutParams(int width, int height) : base(width, height) { }
+
+            public GravityFlags Gravity { get; set; }
+        }
     }
 }

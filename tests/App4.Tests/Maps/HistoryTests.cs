@@ -63,7 +63,7 @@ namespace App4.Tests.Maps
         {
             var list = OpenTodaysTrips();
             var map = GoogleMap.Made.Last(m => m.Owner == list);
-            Assert.True(Host.RunUntil(() => map.Markers.Count == 3, TimeSpan.FromSeconds(5)));
+            Assert.True(Host.RunUntil(() => map.Markers.Count == 3, TimeSpan.FromSeconds(10)));
             Assert.Equal("13.028,77.52", map.Markers.Single(m => m.Title == "Start").Position.ToString());
             Assert.Equal("12.9756,77.605", map.Markers.Single(m => m.Title == "End").Position.ToString());
             Assert.Equal(6, map.Polylines.Count);

@@ -13,21 +13,30 @@ namespace TrackViewShared.Data
 {
     /// <summary>
     /// ITrackViewRestService over HTTP against Constants.WebServiceUrl. Only GetPersonnelByPersonId
-    /// is called by the app; the other members have no caller and are not implemented.
+    /// and GetPersonnel are called by the app; the other members have no caller and are not implemented.
     /// </summary>
     public class TrackViewRestService : ITrackViewRestService
     {
         /// <summary>
         /// The person's current state as the service reports it; an empty list when the request fails.
         /// </summary>
-        public async Task<List<PersonnelList>> GetPersonnelByPersonId(long personId, string dbUrl)
+        public Task<List<PersonnelList>> GetPersonnelByPersonId(long personId, string dbUrl) =>
+            GetPersonnelList(String.Format("mobile_personnel_by_id?personId={0}&dbUrl={1}", personId, Uri.EscapeDataString(dbUrl ?? "")));
+
+        /// <summary>
+        /// The people the user tracks, as the service reports them; an empty list when the request fails.
+        /// </summary>
+        public Task<List<PersonnelList>> GetPersonnel(long userId, string dbUrl) =>
+            GetPersonnelList(String.Format("mobile_personnel?userId={0}&dbUrl={1}", userId, Uri.EscapeDataString(dbUrl ?? "")));
+
+        private async Task<List<PersonnelList>> GetPersonnelList(string path)
         {
             List<PersonnelList> list = new List<PersonnelList>();
             try
             {
                 using (HttpClient httpClient = new HttpClient())
                 {
-                    Uri uri = new Uri(Constants.WebServiceUrl + String.Format("mobile_personnel_by_id?personId={0}&dbUrl={1}", personId, Uri.EscapeDataString(dbUrl ?? "")));
+                    Uri uri = new Uri(Constants.WebServiceUrl + path);
                     httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     HttpResponseMessage response = await httpClient.GetAsync(uri);
                     if (response.IsSuccessStatusCode)
@@ -95,7 +104,6 @@ namespace TrackViewShared.Data
         public Task<string> SendPushNotificationChat(string dbUrl, string trackerId, string msg, long chatId) => throw new NotImplementedException();
         public Task<AdminUser> AdminLogin(string userName, string passWord) => throw new NotImplementedException();
         public Task<AdminUser> AdminSignup(string fullName, string emailId, string password, string isdCode, string mobileNumber, int countryId, long timeZoneId) => throw new NotImplementedException();
-        public Task<List<PersonnelList>> GetPersonnel(long userId, string dbUrl) => throw new NotImplementedException();
         public Task<List<PersonSubscription>> GetPersonnelSubscrition(string dbUrl, long userId) => throw new NotImplementedException();
         public Task<ReturnStatusMessage> CreatePersonnel(long userId, long subscriptionId, string trackId, string firstName, string lastName, string gender, string isdCode, string mobile, string dbUrl) => throw new NotImplementedException();
         public Task<List<TaskSummary>> GetTaskSummary(string dbUrl, long userId) => throw new NotImplementedException();
