@@ -22,6 +22,8 @@ namespace Android.Support.V7.Widget
 
         public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
 
+        public void SetTitleTextColor(int color) => TitleTextColor = new Android.Graphics.Color(color);
+
         /// <summary>The user presses the navigation button.</summary>
         public void PerformNavigationClick() => NavigationClick?.Invoke(this, new NavigationClickEventArgs());
 
