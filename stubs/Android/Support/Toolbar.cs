@@ -16,8 +16,6 @@ namespace Android.Support.V7.Widget
 
         public void SetNavigationIcon(int resId) => NavigationIcon = new Android.Graphics.Drawables.Drawable();
 
-        public void SetTitleTextColor(int color) { }
-
         public Android.Graphics.Color TitleTextColor { get; private set; }
 
         public void SetTitleTextColor(Android.Graphics.Color color) => TitleTextColor = color;
