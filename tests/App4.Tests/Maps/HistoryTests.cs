@@ -49,6 +49,25 @@ namespace App4.Tests.Maps
         }
 
         [Fact]
+        public void LastHourOpensTheTripOfThatHour()
+        {
+            foreach (var (minutesAgo, ig, speed) in new[] { (30, "Y", 0.0), (20, "Y", 40.0), (10, "N", 0.0) })
+            {
+                var t = DateTime.Now.AddMinutes(-minutesAgo);
+                Store.Data["points"].AsArray().Add(new System.Text.Json.Nodes.JsonObject
+                {
+                    ["vehicleId"] = 101, ["at"] = AvlServer.Store.Iso(t), ["lat"] = 12.97, ["lon"] = 77.6 + minutesAgo / 1000.0,
+                    ["spd"] = speed, ["ang"] = 0.0, ["odo"] = 45300.0, ["ig"] = ig, ["loc"] = "Stop " + minutesAgo,
+                });
+            }
+            OpenHistoryOptions();
+            Do("click ll_one_hr");
+            WaitFor<TripHistoryList>(15);
+            Assert.True(Host.RunUntil(() => Rows(Resource.Id.lv_triphistory) == 1, TimeSpan.FromSeconds(5)));
+            Assert.Contains("| Stop 30 |", AndroidHost.Program.Show());
+        }
+
+        [Fact]
         public void PresetWithoutTripsShowsTheMessage()
         {
             OpenHistoryOptions();
