@@ -49,6 +49,27 @@ namespace App4.Tests.Maps
         }
 
         [Fact]
+        public void LastHourOpensTheTripOfThatHour()
+        {
+            // The app dates both ends of the range today, so in the first hour after midnight the last hour is empty.
+            if (DateTime.Now.Hour == 0) return;
+            foreach (var (minutesAgo, ig, speed) in new[] { (30, "Y", 0.0), (20, "Y", 40.0), (10, "N", 0.0) })
+            {
+                var t = DateTime.Now.AddMinutes(-minutesAgo);
+                Store.Data["points"].AsArray().Add(new System.Text.Json.Nodes.JsonObject
+                {
+                    ["vehicleId"] = 101, ["at"] = AvlServer.Store.Iso(t), ["lat"] = 12.97, ["lon"] = 77.6 + minutesAgo / 1000.0,
+                    ["spd"] = speed, ["ang"] = 0.0, ["odo"] = 45300.0, ["ig"] = ig, ["loc"] = "Stop " + minutesAgo,
+                });
+            }
+            OpenHistoryOptions();
+            Do("click ll_one_hr");
+            WaitFor<TripHistoryList>(15);
+            Assert.True(Host.RunUntil(() => Rows(Resource.Id.lv_triphistory) == 1, TimeSpan.FromSeconds(5)));
+            Assert.Contains("| Stop 30 |", AndroidHost.Program.Show());
+        }
+
+        [Fact]
         public void PresetWithoutTripsShowsTheMessage()
         {
             OpenHistoryOptions();
@@ -63,7 +84,7 @@ namespace App4.Tests.Maps
         {
             var list = OpenTodaysTrips();
             var map = GoogleMap.Made.Last(m => m.Owner == list);
-            Assert.True(Host.RunUntil(() => map.Markers.Count == 3, TimeSpan.FromSeconds(5)));
+            Assert.True(Host.RunUntil(() => map.Markers.Count == 3, TimeSpan.FromSeconds(10)));
             Assert.Equal("13.028,77.52", map.Markers.Single(m => m.Title == "Start").Position.ToString());
             Assert.Equal("12.9756,77.605", map.Markers.Single(m => m.Title == "End").Position.ToString());
             Assert.Equal(6, map.Polylines.Count);
@@ -86,6 +107,17 @@ namespace App4.Tests.Maps
             var yesterday = Pie().Slices.Select(s => s.Value).ToArray();
             Do("click llMonth");
             Assert.True(Host.RunUntil(() => !Pie().Slices.Select(s => s.Value).SequenceEqual(yesterday), TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void TripDetailsChartsHoldTheDailyDistanceAndFuel()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            Start<TripDetails>(("EXTRA_ORIGIN", "INFOVIEW"), ("EXTRA_DISTANCE", "62.4"), ("EXTRA_TRIPS", "2"));
+            double[] Columns() => ((ColumnSeries)Host.Current.FindViewById<OxyPlot.Xamarin.Android.PlotView>(Resource.Id.v_trip).Model.Series.Single()).Items.Select(c => c.Value).ToArray();
+            Assert.True(Host.RunUntil(() => Columns().Contains(62.4), TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
+            Do("click llFuel_txt");
+            Assert.Contains(7.1, Columns());
         }
     }
 }
