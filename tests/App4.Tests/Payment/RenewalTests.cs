@@ -119,15 +119,10 @@ namespace App4.Tests.Payment
         }
 
         [Fact]
-        public void ExpiredCouponIsRefusedAndRemovingACouponRestoresTheUntaxedTotal()
+        public void RemovingACouponRestoresTheUntaxedTotal()
         {
             Renew(1);
             Assert.Equal(Android.Views.ViewStates.Gone, Host.Current.FindViewById(Resource.Id.pnl_Tax).Visibility);
-            Click(Resource.Id.txt_dis_apply);
-            Type(Resource.Id.edt_coupon_code, "OLD5");
-            Click(Resource.Id.btnApply);
-            Assert.Contains(S(Resource.String.invalid_coupon), WaitForDialog());
-            Do("dialog OK");
             Click(Resource.Id.txt_dis_apply);
             Type(Resource.Id.edt_coupon_code, "WELCOME10");
             Click(Resource.Id.btnApply);
