@@ -113,7 +113,7 @@ namespace AndroidHost
                     {
                         if (list.IsGroupingEnabled)
                         {
-                            text.AppendLine($"    group {g}: {Bound(list.GroupDisplayBinding, item)}");
+                            text.AppendLine($"    group {g}: {(list.GroupHeaderTemplate != null ? RowText(list.GroupHeaderTemplate, item, list) : Bound(list.GroupDisplayBinding, item))}");
                             int i = 0;
                             foreach (var row in Items(item as IEnumerable)) text.AppendLine($"      [{g}.{i++}] {RowText(list.ItemTemplate, row, list)}");
                             g++;

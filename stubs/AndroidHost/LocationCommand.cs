@@ -1,5 +1,6 @@
 // Stand-in for the device's location provider: "location LAT LON [gps|network]" (or, bare, the setting
-// ANDROID_LOCATION="LAT,LON") hands a fix to the app's broadcast receivers as a location update.
+// ANDROID_LOCATION="LAT,LON") hands a fix to the app's broadcast receivers as a location update; the setting
+// ANDROID_CELL gives the device a SIM (without it there is none).
 using System;
 using System.Globalization;
 using System.IO;
@@ -8,6 +9,8 @@ using System.Reflection;
 using Android.Content;
 using Android.Locations;
 using Android.StandIn;
+using Android.Telephony;
+using Android.Telephony.Gsm;
 
 namespace AndroidHost
 {
@@ -22,6 +25,12 @@ namespace AndroidHost
                 Longitude = double.Parse(a[1], CultureInfo.InvariantCulture),
                 Time = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
             };
+            // The device's SIM: ANDROID_CELL="CID,LAC,MCCMNC" (e.g. "17,4,404045") gives it a serving cell and an operator.
+            if (Environment.GetEnvironmentVariable("ANDROID_CELL")?.Split(',') is { Length: 3 } cell)
+            {
+                TelephonyManager.DeviceCell = new GsmCellLocation { Cid = int.Parse(cell[0]), Lac = int.Parse(cell[1]) };
+                TelephonyManager.DeviceNetworkOperator = cell[2];
+            }
             var context = (Context)Host.Current ?? new ContextWrapper();
             foreach (var receiver in Directory.GetFiles(AppContext.BaseDirectory, "App4*.dll").Select(f => Assembly.Load(Path.GetFileNameWithoutExtension(f)))
                          .SelectMany(x => x.GetTypes()).Where(t => t.IsDefined(typeof(BroadcastReceiverAttribute), false)))

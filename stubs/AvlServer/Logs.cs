@@ -28,7 +28,7 @@ namespace AvlServer
                 var v = r.Vehicles.FirstOrDefault(x => x["vehicleID"].ToString() == (string)e["plateCode"]);
                 var at = Store.Date((string)e["displayrefuelDate"])?.Date + Time((string)e["displayrefuelTime"]);
                 return new { status = v != null && at != null && SaveFuel(r, v, e["refuelTime"]?.ToString(), at.Value, (double)e["odometer"], (double)e["fuelinLitre"],
-                    (double)e["fuelCostPerLitre"], (string)e["isFull"], new[] { "billPath", "billPath1", "billPath2" }.Select(k => (string)e[k]).ToArray()) ? "S" : "E" };
+                    (double)e["fuelCostPerLitre"], (double)e["amount"], (string)e["isFull"], new[] { "billPath", "billPath1", "billPath2" }.Select(k => (string)e[k]).ToArray()) ? "S" : "E" };
             }, method: "POST");
             app.On("/deleteFuelEntryForMobile", r =>
             {
@@ -41,7 +41,7 @@ namespace AvlServer
             {
                 var v = r.Vehicle("vehicleId");
                 var at = Store.Date(r.Q("rflDate"))?.Date + Time(r.Q("rflTime"));
-                return v != null && at != null && SaveFuel(r, v, r.Q("rflDatetime"), at.Value, r.D("rflOdometer"), r.D("rflLiter"), r.D("rflPrice"), r.Q("rflFulltank"), new string[0]) ? "S" : "E";
+                return v != null && at != null && SaveFuel(r, v, r.Q("rflDatetime"), at.Value, r.D("rflOdometer"), r.D("rflLiter"), r.D("rflPrice"), r.D("rflLiter") * r.D("rflPrice"), r.Q("rflFulltank"), new string[0]) ? "S" : "E";
             });
 
             app.On("/mobile_getCompletedServices_lang_v1", r => r.Vehicle("vehicleId") is JsonObject v
@@ -84,7 +84,7 @@ namespace AvlServer
 
         static JsonObject FuelByKey(Req r, JsonObject v, string key) => r.Of("fuelEntries", v).FirstOrDefault(f => Key(f).ToString() == key?.Trim());
 
-        static bool SaveFuel(Req r, JsonObject v, string key, DateTime at, double odometer, double litres, double price, string full, string[] bills)
+        static bool SaveFuel(Req r, JsonObject v, string key, DateTime at, double odometer, double litres, double price, double amount, string full, string[] bills)
         {
             if (odometer <= 0 || litres <= 0 || price <= 0) return false;
             var f = FuelByKey(r, v, key);
@@ -93,6 +93,7 @@ namespace AvlServer
             f["odometer"] = odometer;
             f["litres"] = litres;
             f["price"] = price;
+            f["amount"] = amount;
             f["full"] = full == "Y" ? "Y" : "N";
             f["bills"] = new JsonArray(bills.Where(b => !string.IsNullOrEmpty(b) && b != "NA").Select(b => (JsonNode)b).ToArray());
             return true;
@@ -106,7 +107,7 @@ namespace AvlServer
             return new
             {
                 plateCode = v["vehicleID"].ToString(), isFull = (string)f["full"], isReset = "N", accountUser = (string)r.User["user"]["uname"], country = (string)r.User["user"]["countryCode"],
-                costType = "FUEL", reasonCode = "", amount = Math.Round((double)f["litres"] * (double)f["price"], 2), currency = Currency(r), description = "",
+                costType = "FUEL", reasonCode = "", amount = (double)f["amount"], currency = Currency(r), description = "",
                 hrCodeDriver = (string)v["driverHrCode"], serviceTypeCategoryCode = "FUEL", serviceTypeCode = "", billPath = Bill(0), billPath1 = Bill(1), billPath2 = Bill(2),
                 odometer = (double)f["odometer"], engineHours = 0.0, fuelinLitre = (double)f["litres"], fuelCostPerLitre = (double)f["price"], refuelTime = Key(f), occurTime = Key(f),
                 displayrefuelTime = Store.Fmt(at, "hh:mm tt"), displayrefuelDate = Store.Fmt(at, "dd/MM/yyyy HH:mm:ss"), vehicleModelName = (string)v["model"],
@@ -132,15 +133,15 @@ namespace AvlServer
             };
         }
 
-        /// <summary>Adds a completed service (ServId 0) or changes one; the reminders of its service
-        /// types then count from it.</summary>
+        /// <summary>Adds a completed service (servDatetime 0) or changes the one at that servDatetime, as
+        /// the app's edit and delete name it; the reminders of its service types then count from it.</summary>
         static object SaveService(Req r)
         {
             var v = r.Vehicle("vehicleId");
             var date = Store.Date(r.Q("servDate"));
             string ids = string.Join(",", r.Q("periodicServIds").Split(',').Select(x => x.Trim()).Where(x => x != ""));
             if (v == null || date == null || Names(r, ids) == "" || r.D("mileage") < 0) return "E";
-            var s = r.Of("services", v).FirstOrDefault(x => x["id"].ToString() == r.Q("ServId") && r.Q("ServId") != "0");
+            var s = r.Of("services", v).FirstOrDefault(x => Store.Same(Store.At(x), r.Q("servDatetime")));
             if (s == null) r.Store.Data["services"].AsArray().Add(s = new JsonObject { ["id"] = r.Store.NextId("services"), ["vehicleId"] = (long)v["vehicleID"] });
             s["at"] = Store.Iso(date.Value.Date + DateTime.Now.TimeOfDay);
             s["serviceIds"] = ids;
@@ -211,7 +212,7 @@ namespace AvlServer
             var due = Store.Date(r.Q("serviceDueDateStr")) ?? Next(DateTime.Today, m);
             m["due"] = due == null ? null : Store.Iso(due.Value);
             m["dueMileage"] = r.D("serviceDueMileage") > 0 ? r.D("serviceDueMileage") : Store.Num((string)m["distanceInterval"]) > 0 ? (double)v["odometer"] + Store.Num((string)m["distanceInterval"]) : 0;
-            m["dueEngineHr"] = r.D("serviceDueEngineHr") > 0 ? r.D("serviceDueEngineHr") : Store.Num((string)m["engineHrInterval"]) > 0 ? (double)v["engineHr"] + Store.Num((string)m["engineHrInterval"]) : 0;
+            m["dueEngineHr"] = Store.Num((string)m["engineHrInterval"]) <= 0 ? 0 : r.D("serviceDueEngineHr") > 0 ? r.D("serviceDueEngineHr") : (double)v["engineHr"] + Store.Num((string)m["engineHrInterval"]);
             return "S";
         }
 

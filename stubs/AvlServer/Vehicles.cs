@@ -139,7 +139,8 @@ namespace AvlServer
                         vehicleID = (long)v["vehicleID"], vehicleName = (string)v["vehicleName"], vehicleDisplayName = (string)v["vehicleName"], plateNumber = (string)v["plateNumber"],
                         driverName = (string)v["driver"], vehicleType = (string)v["vehicleType"], vehicleType_en = (string)v["vehicleType"], groupName = (string)v["groupName"],
                         make = (string)v["make"], model = (string)v["model"], lastUpdate = Seen(v), code = Status(v), seatBelt = (string)v["seatBelt"], acOn = (string)v["acOn"],
-                        doorOpen = (string)v["doorOpen"], ignitionOn = (string)v["ig"], cameraOn = (string)v["cameraOn"], disconnected = (string)v["disconnected"],
+                        doorOpen = (string)v["doorOpen"], ignitionOn = (string)v["ig"] == "Y" ? "ignition-icon" : "ignition-icon-red", cameraOn = (string)v["cameraOn"],
+                        disconnected = Status(v) switch { "I" => "grey", "S" => "blue", "M" => "green", _ => "red" },
                         speed = (long)(double)v["speed"], satellites = (long)v["satellites"], odometer_reading = (double)v["odometer"], engineHr = (long)v["engineHr"], gsm = (long)v["gsm"],
                         imeiNumber = (string)v["imei"], scount = (long)Alerts(v), distance_covered = D(d, "km"), igDur = Dur(D(d, "moving") + D(d, "idle")), movDur = Dur(D(d, "moving")),
                         stopDur = Dur(D(d, "stop")), longitude = (double)v["lon"], latitude = (double)v["lat"], hoursPlied = Dur(D(d, "moving")), angle = (double)v["angle"],
@@ -152,6 +153,8 @@ namespace AvlServer
         static object Info(Req r, JsonObject v)
         {
             if (v == null) return null;
+            // The vehicle's device carries out a pending immobilise or mobilise (I_P, M_P) by the next read.
+            if (((string)v["immobalizationStatus"]).EndsWith("_P")) v["immobalizationStatus"] = ((string)v["immobalizationStatus"])[0] + "_S";
             var d = Today(r, v);
             var trip = Trips(r, v, DateTime.Today, DateTime.Now).LastOrDefault();
             var alerts = AlertsOn(r, v, DateTime.Today).ToList();

@@ -1,6 +1,8 @@
 // Missing from the first commit (14 screens start it): the fleet's dashboard, the counts of DashBoardView
-// from AVLViewAPI.GetDashBoard and its vehicles, shown with VehicleListAdapter_new.
+// from AVLViewAPI.GetDashBoard and its vehicles, shown with VehicleListAdapter_new; it also loads the
+// user's subscription countries, which the drawers' "Switch country" and CountrySwitcher read.
 using System;
+using System.Linq;
 using Android.App;
 using Android.Content.PM;
 using Android.OS;
@@ -27,6 +29,8 @@ namespace App4.Screens
         {
             try
             {
+                var countries = await AVLViewAPI.getSubscriptionCountries();
+                SharedUtilityFunctions.gsubCountryList = countries?.GroupBy(x => x.countryCode).Select(y => y.First()).ToList();
                 var dashboard = await AVLViewAPI.GetDashBoard();
                 if (dashboard == null)
                 {

@@ -237,8 +237,8 @@ namespace App4.Screens
 						place = data.GetStringExtra("EXTRA_PLACE");
 						// A result without coordinates sets them to 0.0, and SubmitData then
 						// blocks the save.
-						lat = data.GetDoubleExtra("EXTRA_LAT", 0.0);
-						lon = data.GetDoubleExtra("EXTRA_LON", 0.0);
+						lat = Convert.ToDouble(data.GetStringExtra("EXTRA_LAT"));
+						lon = Convert.ToDouble(data.GetStringExtra("EXTRA_LON"));
 						if (!string.IsNullOrEmpty(place))
 						{
 							edt_poiname_addr.Text = place;

@@ -315,6 +315,7 @@ namespace App4.Screens
                 // pre_loc, the last position within the limit.
                 if (radius > 100)
                 {
+                    radius = circle.Radius;
                     if (rad_icon != null)
                     {
                         rad_icon.Remove();
@@ -448,9 +449,8 @@ namespace App4.Screens
             }
 
             Intent iData = this.Intent;
-            // Coordinates and radius are returned as strings in the current culture format. The
-            // options-menu path returns doubles instead, so the caller must read each the way it
-            // was written.
+            // Coordinates and radius are returned as strings in the current culture format, on
+            // every path.
             iData.PutExtra("EXTRA_LAT", lat.ToString());
             iData.PutExtra("EXTRA_LON", lon.ToString());
             iData.PutExtra("EXTRA_RAD", radius.ToString());
@@ -693,8 +693,8 @@ namespace App4.Screens
                 {
                     Intent iData = this.Intent;
                     iData.PutExtra("EXTRA_PLACE", this.txtSearch.Text);
-                    iData.PutExtra("EXTRA_LAT", lat);
-                    iData.PutExtra("EXTRA_LON", lon);
+                    iData.PutExtra("EXTRA_LAT", lat.ToString());
+                    iData.PutExtra("EXTRA_LON", lon.ToString());
 
                     this.SetResult(Result.Ok, iData);
                     this.Finish();

@@ -62,6 +62,7 @@ namespace Android.App
 
         public override void Show()
         {
+            CheckWindow(Owner);
             IsShowing = true;
             if (!Host.Dialogs.Contains(this)) Host.Dialogs.Add(this);
         }

@@ -1,4 +1,5 @@
 // Part of the stand-in for Android.App.Dialog: a dialog that shows a layout of its own (a bottom sheet); the host shows its views and clicks them.
+// A dialog of a destroyed activity throws WindowManagerBadTokenException when shown, as on a device.
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -33,7 +34,14 @@ namespace Android.App
 
         public virtual void Show()
         {
+            CheckWindow(context);
             if (!Showing.Contains(this)) Showing.Add(this);
+        }
+
+        /// <summary>As on Android, a dialog of an activity that is gone has no window to show in.</summary>
+        protected static void CheckWindow(Context owner)
+        {
+            if (owner is Activity activity && activity.State == Activity.LifeState.Destroyed) throw new WindowManagerBadTokenException();
         }
 
         public void Hide() => Showing.Remove(this);
@@ -55,6 +63,10 @@ namespace Android.Views
         Center = 0x11,
         Top = 0x30,
         Bottom = 0x50,
+    }
+
+    public class WindowManagerBadTokenException : Java.Lang.Exception
+    {
     }
 
     /// <summary>A dialog window's size and place; this device's screen shows dialogs as text, so they change nothing.</summary>

@@ -16,11 +16,14 @@ namespace Android.OS
         public void PutString(string key, string value) => Put(key, value);
         public void PutInt(string key, int value) => Put(key, value);
 
-        public string GetString(string key) => Get(key)?.ToString();
-        public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) ? System.Convert.ToInt32(v) : defaultValue;
-        public long GetLong(string key, long defaultValue = 0) => values.TryGetValue(key, out var v) ? System.Convert.ToInt64(v) : defaultValue;
-        public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) ? System.Convert.ToBoolean(v) : defaultValue;
-        public double GetDouble(string key, double defaultValue = 0) => values.TryGetValue(key, out var v) ? System.Convert.ToDouble(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+        /// <summary>As on Android, a value put as another type reads as the default (null for a string).</summary>
+        T Typed<T>(string key, T defaultValue) => Get(key) is T v ? v : defaultValue;
+
+        public string GetString(string key) => Typed<string>(key, null);
+        public int GetInt(string key, int defaultValue = 0) => Typed(key, defaultValue);
+        public long GetLong(string key, long defaultValue = 0) => Typed(key, defaultValue);
+        public bool GetBoolean(string key, bool defaultValue = false) => Typed(key, defaultValue);
+        public double GetDouble(string key, double defaultValue = 0) => Typed(key, defaultValue);
 
         public override string ToString() => "{" + string.Join(", ", values.Select(kv => kv.Key + "=" + kv.Value)) + "}";
     }

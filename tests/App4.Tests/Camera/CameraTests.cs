@@ -155,7 +155,7 @@ namespace App4.Tests.Camera
             Do("row 0");
             Do("row 1");
             Assert.True(Host.RunUntil(() => Enumerable.Range(0, 2).All(i => Cell(i, Resource.Id.img_image_gallery_download).Visibility == ViewStates.Invisible), TimeSpan.FromSeconds(10)));
-            Start<ImageViewerWithPager>(("EXTRA_IMAGE_POS", "1"));
+            Host.Start(typeof(ImageViewerWithPager), new Android.Content.Intent().PutExtra("EXTRA_IMAGE_POS", 1));
             var pager = Host.Current.FindViewById<Android.Support.V4.View.ViewPager>(Resource.Id.viewPagerImage);
             Assert.Equal((1, 2), (pager.CurrentItem, pager.Adapter.Count));
             Do("swipe viewPagerImage back");

@@ -100,6 +100,9 @@ namespace App4.Tests.College
             var groups = Rows<Collection.GroupedClubs>(clubs.FindByName<ListView>("lstView"));
             Assert.Equal(new[] { "Technical Clubs", "Non-Technical Clubs" }, groups.Select(g => g.LongName));
             Assert.Equal(new[] { 21, 5 }, groups.Select(g => g.Count));
+            var screen = AndroidHost.Program.Show();
+            Assert.Contains("group 0: Technical Clubs", screen);
+            Assert.Contains("group 1: Non-Technical Clubs", screen);
             Run("row lstView 1.2");
             Assert.IsType<Clubs>(Top);
         }

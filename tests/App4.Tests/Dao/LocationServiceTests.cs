@@ -39,6 +39,30 @@ namespace App4.Tests.Dao
         }
 
         [Fact]
+        public void FixesTheHostDeliversAreStoredWithTheirTimeAndSource()
+        {
+            System.Environment.SetEnvironmentVariable("ANDROID_CELL", "17,4,404045");
+            try
+            {
+                AndroidHost.Program.Register();
+                foreach (var (provider, source) in new[] { ("gps", "G"), ("network", "N") })
+                {
+                    long before = GeneralUtil.ToEpochTime(DateTime.Now);
+                    Assert.Null(AndroidHost.Program.Execute("location 12.9716 77.5946 " + provider));
+                    var stored = new GPSLocationDao().GetRecentLocation(DBUtil.GetInstance().DB);
+                    Assert.Equal(source, stored.Source);
+                    Assert.InRange(stored.Time, before, before + 60000);
+                }
+            }
+            finally
+            {
+                System.Environment.SetEnvironmentVariable("ANDROID_CELL", null);
+                TelephonyManager.DeviceCell = null;
+                TelephonyManager.DeviceNetworkOperator = "";
+            }
+        }
+
+        [Fact]
         public void WakefulThreadRunsItsLooperAndReleasesItsWakeLock()
         {
             var wakeLock = new PowerManager().NewWakeLock(WakeLockFlags.Partial, "test");

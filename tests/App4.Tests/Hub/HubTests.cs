@@ -72,6 +72,13 @@ namespace App4.Tests.Hub
             OpenHub();
             Assert.DoesNotContain("[Switch account]", Screen);
             Assert.DoesNotContain("[Switch country]", Screen);
+            // The dashboard loads demo's subscription countries (India and the US).
+            Start<Launcher>(("REMIND_LATER", "Y"));
+            WaitFor<Dashboard>();
+            Assert.True(Host.RunUntil(() => Screen.Contains("row 0:"), TimeSpan.FromSeconds(5)), Screen);
+            Start<vehiclelist_alerts>();
+            Do("menu Switch country");
+            WaitFor<CountrySwitcher>();
             Start<LoginPassword>(("EXTRA_USER_NAME", "fleet"));
             Do("type edt_password fleet123");
             Do("click btnConfirm");
@@ -79,11 +86,6 @@ namespace App4.Tests.Hub
             Start<vehiclelist_alerts>();
             Do("menu Switch account");
             Assert.Equal(typeof(OrganizationPage), Host.StartedIntents.Last().ActivityType);
-            // Nothing in the app fills the country list; with two countries the item shows.
-            SharedUtilityFunctions.gsubCountryList = new System.Collections.Generic.List<App4.AVLViewShared.Model.MyPlans> { new App4.AVLViewShared.Model.MyPlans(), new App4.AVLViewShared.Model.MyPlans() };
-            Start<vehiclelist_alerts>();
-            Do("menu Switch country");
-            WaitFor<CountrySwitcher>();
         }
 
         [Fact]
@@ -198,7 +200,11 @@ namespace App4.Tests.Hub
             Start<vehiclelist_alerts>();
             Do("click Close");
             WaitFor<Dashboard>();
-            Assert.True(Host.RunUntil(() => Screen.Contains("Vehicles: 3"), TimeSpan.FromSeconds(5)), Screen);
+            Assert.True(Host.RunUntil(() => Screen.Contains("Vehicles: 4"), TimeSpan.FromSeconds(5)), Screen);
+            // Each row shows its own vehicle's state.
+            foreach (var row in new[] { "row 0: [imglist_moving] | Truck 1 | KA01AB1234 | Moving  | 1h 30m ( |  Ignition on", "row 1: [imglist_idle] | Van 2 | KA02CD5678 | Idle ",
+                "row 2: [imglist_connected] | Car 3 | KA03EF9012 | Disconnected ", "row 3: [imglist_stopped] | Car 4 | KA04GH3456 | Stopped  | 0h 0m ( |  Ignition off" })
+                Assert.Contains(row, Screen);
         }
     }
 }

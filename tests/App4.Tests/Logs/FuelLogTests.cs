@@ -29,6 +29,7 @@ namespace App4.Tests.Logs
             Do("dialog No");
             WaitFor<FuelLogList>();
             WaitForText(System.DateTime.Today.AddDays(-2).ToString("dddd, dd", System.Globalization.CultureInfo.InvariantCulture) + " | Reading at 45010.4 km @ Rs 103 per Litre | 38 Litre");
+            Assert.Equal(3914, (double)Store.All("fuelEntries").Single(f => (double)f["odometer"] == 45010.4)["amount"]);
         }
 
         [Fact]

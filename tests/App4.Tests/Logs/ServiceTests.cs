@@ -26,6 +26,15 @@ namespace App4.Tests.Logs
             Do("click btnSubmit");
             WaitFor<ServiceLogList>();
             WaitForText("Brake inspection, Air filter | Serviced on");
+            int services = Store.All("services").Count();
+            Do("row 1");
+            WaitFor<ServiceLogAdd>();
+            Do("type txtServAmount_text 900");
+            Do("click btnSubmit");
+            WaitFor<ServiceLogList>();
+            WaitForText("Brake inspection, Air filter | Serviced on");
+            Assert.Equal(services, Store.All("services").Count());
+            Assert.Equal(900, (double)Store.All("services").Single(s => (string)s["serviceIds"] == "3,4")["amount"]);
             Do("row 1");
             WaitFor<ServiceLogAdd>();
             Do("menu Delete");
@@ -53,6 +62,8 @@ namespace App4.Tests.Logs
             Do("click btnSubmit");
             WaitFor<ServiceReminderList>();
             WaitForText("Tyre rotation");
+            // Not overdue: an overdue reminder is listed twice, under Overdue and under its month.
+            Assert.Single(Screen.Split('\n'), l => l.Contains("Tyre rotation"));
             var added = Store.All("reminders").Single(m => (string)m["serviceId"] == "2");
             Assert.Equal(65210.5, (double)added["dueMileage"]);
             Assert.Equal("S", (string)added["sms"]);
@@ -83,6 +94,7 @@ namespace App4.Tests.Logs
         [Fact]
         public void MarkingAReminderDoneStoresTheServiceAndTheOdometer()
         {
+            int services = Store.All("services").Count();
             Start<ServiceReminderList>();
             WaitForText("Overdue since");
             Do("hold lvServRemndr 1");
@@ -100,6 +112,9 @@ namespace App4.Tests.Logs
             Assert.DoesNotContain("Overdue since", Screen);
             Assert.Contains(Store.All("services"), s => (string)s["serviceIds"] == "3" && (double)s["odometer"] == 45500);
             Assert.Equal(45500, (double)Store.All("vehicles").First(v => (long)v["vehicleID"] == 101)["odometer"]);
+            Assert.Equal(services + 1, Store.All("services").Count());
+            Start<ServiceLogList>();
+            WaitForText("Tyre rotation | Serviced on");
         }
     }
 }

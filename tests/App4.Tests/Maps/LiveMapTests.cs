@@ -14,7 +14,7 @@ namespace App4.Tests.Maps
     {
         JsonObject Vehicle(long id) => Store.All("vehicles").First(v => (long)v["vehicleID"] == id);
 
-        /// <summary>Signs in and opens the live map for a vehicle of the list (row 0: Truck 1 moving; row 1: Van 2 stopped).</summary>
+        /// <summary>Signs in and opens the live map for a vehicle of the list (row 0: Truck 1 moving; row 1: Van 2 idle; row 3: Car 4 parked).</summary>
         internal static GoogleMap OpenLiveMap(int row)
         {
             Start<LoginPassword>(("EXTRA_USER_NAME", "demo"));
@@ -69,17 +69,16 @@ namespace App4.Tests.Maps
         [Fact]
         public void LongPressOnAParkedVehicleSetsItsParkFence()
         {
-            Vehicle(102)["ig"] = "N";
-            OpenLiveMap(1);
-            Do("map press 12.9352 77.6245");
+            OpenLiveMap(3);
+            Do("map press 12.9141 77.6101");
             Assert.Contains(S(Resource.String.Select_option), WaitForDialog());
             Do("dialog " + S(Resource.String.deactivate_park_fence));
-            Assert.True(Host.RunUntil(() => (string)Vehicle(102)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
+            Assert.True(Host.RunUntil(() => (string)Vehicle(104)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
             Assert.Equal(S(Resource.String.Deactivate), Text(Resource.Id.txt_parkfence));
         }
 
         [Fact]
-        public void ImmobiliseAsksForThePasswordThenSendsTheCommand()
+        public void ImmobiliseAsksForThePasswordThenSendsTheCommandAndMobiliseFollows()
         {
             OpenLiveMap(1);
             Do("click txt_immobilise");
@@ -92,8 +91,27 @@ namespace App4.Tests.Maps
             WaitForDialog();
             Do("dialog " + S(Resource.String.popup_ok));
             WaitFor<MapInfoLive>();
-            Assert.True(Host.RunUntil(() => (string)Vehicle(102)["immobalizationStatus"] == "I_P", TimeSpan.FromSeconds(5)));
-            Assert.True(Host.RunUntil(() => Text(Resource.Id.txt_time).Contains(DateTime.Now.ToString("yyyy")), TimeSpan.FromSeconds(10)), AndroidHost.Program.Show());
+            Assert.True(Host.RunUntil(() => (string)Vehicle(102)["immobalizationStatus"] != "", TimeSpan.FromSeconds(5)));
+            // The vehicle carries the command out by the next read, and Mobilise is offered.
+            Assert.True(Host.RunUntil(() => Text(Resource.Id.txt_immobilise) == S(Resource.String.vehicleismobilized), TimeSpan.FromSeconds(12)), AndroidHost.Program.Show());
+            Do("click txt_immobilise");
+            WaitFor<ImmobilizeConfirmNew>();
+            Do("type txtLoginPwd demo123");
+            Do("click btnOk");
+            WaitForDialog();
+            Do("dialog " + S(Resource.String.popup_ok));
+            WaitFor<MapInfoLive>();
+            Assert.True(Host.RunUntil(() => ((string)Vehicle(102)["immobalizationStatus"]).StartsWith("M_"), TimeSpan.FromSeconds(5)));
+        }
+
+        [Fact]
+        public void AClosedLiveMapShowsNoDialogOverOtherScreens()
+        {
+            OpenLiveMap(0);
+            Do("back");
+            Start<AboutUs>();
+            Do("network off");
+            Assert.False(Host.RunUntil(() => Host.Dialogs.Any(), TimeSpan.FromSeconds(11)), AndroidHost.Program.Show());
         }
 
         [Theory]

@@ -94,7 +94,27 @@ namespace App4.Tests.Maps
             Do("click fab_done");
             var back = WaitFor<AddPlace>();
             Assert.Equal("12.97,77.6", MapOf(back, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
+            Assert.Equal(77.9, MapOf(back, 1).Circles.Last().Radius, 1);
             Assert.Equal("MG Road", back.FindViewById<Android.Widget.EditText>(Resource.Id.edt_poiname_addr).Text);
+        }
+
+        [Fact]
+        public void PickedPointReachesPoiAddAndAddPlaceWhicheverWayThePickerIsLeft()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            foreach (var (screen, leave) in new[] { (typeof(POIAdd), "click fab_done"), (typeof(AddPlace), "menu Done") })
+            {
+                var from = Host.Start(screen, new Android.Content.Intent().PutExtra("EXTRA_ORIGIN", "INFOVIEW").PutExtra("EXTRA_LAT", "12.95").PutExtra("EXTRA_LON", "77.6"));
+                if (Host.PendingPermissionRequest != null) Do("allow");
+                MapOf(from, 1);
+                Do("click edt_poiname_addr");
+                MapOf(WaitFor<POIAddMap>(), 3);
+                Do("type searchTxt MG Road");
+                Do("map drag 0 12.97 77.6");
+                Do(leave);
+                Assert.True(Host.RunUntil(() => Host.Current == from, TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
+                Assert.Equal("12.97,77.6", MapOf(from, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
+            }
         }
 
         [Fact]
