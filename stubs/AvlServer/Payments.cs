@@ -38,7 +38,9 @@ namespace AvlServer
                     vehicles = r.Store.All("vehicles").Where(v => (string)v["subscriptionId"] == (string)s["subscriptionId"]).Select(v => new
                     {
                         vehicle_id = (long)v["vehicleID"], vehicleName = (string)v["vehicleName"], plate = (string)v["plateNumber"], plateNumber = (string)v["plateNumber"],
-                        imei = (string)v["imei"], statusValue = (string)s["expStatus"] == "Y" ? "Expired" : "Active",
+                        imei = (string)v["imei"], statusValue = (string)s["expStatus"] == "Y" ? "Expired" : "Active", lastUpdateStr = Vehicles.Seen(v),
+                        // This list's codes: "M" moving, "I" idle, "S" stopped, "R" disconnected.
+                        status = Vehicles.Status(v) switch { "S" => "I", "R" => "S", "I" => "R", _ => "M" },
                     }),
                 };
             });

@@ -287,11 +287,11 @@ namespace AvlServer
         }
 
         /// <summary>"M" moving, "S" idle (ignition on), "R" parked, "I" inactive (device disconnected).</summary>
-        static string Status(JsonObject v) =>
+        internal static string Status(JsonObject v) =>
             (string)v["disconnected"] == "Y" ? "I" : (double)v["speed"] > 5 ? "M" : (string)v["ig"] == "Y" ? "S" : "R";
 
         static DateTime Seen0(JsonObject v) => DateTime.Now.AddMinutes(-(double)v["seenMin"]);
-        static string Seen(JsonObject v) => Store.Fmt(Seen0(v), "dd-MMM-yyyy hh:mm tt");
+        internal static string Seen(JsonObject v) => Store.Fmt(Seen0(v), "dd-MMM-yyyy hh:mm tt");
 
         static string Dur(double hours) => $"{(int)Math.Round(hours * 60) / 60}h {(int)Math.Round(hours * 60) % 60}m";
 

@@ -1569,6 +1569,7 @@ namespace App4.Screens
                     SetParkFence("N");
                     txt_parkfence.Text = Resources.GetString(Resource.String.enabled);                    
                 }
+                setParkFence = !setParkFence;
             }
             catch (System.Exception)
             {
@@ -2624,6 +2625,7 @@ namespace App4.Screens
                         SetParkFence("N");
                         txt_parkfence.Text = Resources.GetString(Resource.String.enabled);
                     }
+                    setParkFence = !setParkFence;
                 }
                 else
                 {

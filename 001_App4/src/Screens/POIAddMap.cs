@@ -477,8 +477,9 @@ namespace App4.Screens
             Intent iData = this.Intent;
             iData.PutExtra("EXTRA_LAT", lat.ToString());
             iData.PutExtra("EXTRA_LON", lon.ToString());
-            // This path returns no EXTRA_RAD or EXTRA_ORIGIN, unlike the done and arrow paths, but
-            // it still reports Result.Ok.
+            iData.PutExtra("EXTRA_RAD", radius.ToString());
+            // This path returns no EXTRA_ORIGIN, unlike the done and arrow paths, but it still
+            // reports Result.Ok.
             iData.PutExtra("EXTRA_PLACE", place);
             this.SetResult(Result.Ok, iData);
             this.Finish();
@@ -695,6 +696,7 @@ namespace App4.Screens
                     iData.PutExtra("EXTRA_PLACE", this.txtSearch.Text);
                     iData.PutExtra("EXTRA_LAT", lat.ToString());
                     iData.PutExtra("EXTRA_LON", lon.ToString());
+                    iData.PutExtra("EXTRA_RAD", radius.ToString());
 
                     this.SetResult(Result.Ok, iData);
                     this.Finish();

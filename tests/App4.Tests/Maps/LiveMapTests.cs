@@ -75,6 +75,12 @@ namespace App4.Tests.Maps
             Do("dialog " + S(Resource.String.deactivate_park_fence));
             Assert.True(Host.RunUntil(() => (string)Vehicle(104)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
             Assert.Equal(S(Resource.String.Deactivate), Text(Resource.Id.txt_parkfence));
+            // The link then sends the other request, and turns the fence off.
+            Do("click txt_parkfence");
+            Assert.True(Host.RunUntil(() => (string)Vehicle(104)["parkfence"] == "N", TimeSpan.FromSeconds(5)));
+            Assert.Equal(S(Resource.String.enabled), Text(Resource.Id.txt_parkfence));
+            Do("click txt_parkfence");
+            Assert.True(Host.RunUntil(() => (string)Vehicle(104)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
         }
 
         [Fact]

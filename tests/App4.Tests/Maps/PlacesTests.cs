@@ -102,7 +102,7 @@ namespace App4.Tests.Maps
         public void PickedPointReachesPoiAddAndAddPlaceWhicheverWayThePickerIsLeft()
         {
             LiveMapTests.OpenLiveMap(0);
-            foreach (var (screen, leave) in new[] { (typeof(POIAdd), "click fab_done"), (typeof(AddPlace), "menu Done") })
+            foreach (var (screen, leave) in new[] { (typeof(POIAdd), "click fab_done"), (typeof(AddPlace), "menu Done"), (typeof(AddPlace), "back") })
             {
                 var from = Host.Start(screen, new Android.Content.Intent().PutExtra("EXTRA_ORIGIN", "INFOVIEW").PutExtra("EXTRA_LAT", "12.95").PutExtra("EXTRA_LON", "77.6"));
                 if (Host.PendingPermissionRequest != null) Do("allow");
@@ -114,6 +114,7 @@ namespace App4.Tests.Maps
                 Do(leave);
                 Assert.True(Host.RunUntil(() => Host.Current == from, TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
                 Assert.Equal("12.97,77.6", MapOf(from, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
+                if (from is AddPlace) Assert.Equal(30, MapOf(from, 1).Circles.Last().Radius);
             }
         }
 

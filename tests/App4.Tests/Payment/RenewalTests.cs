@@ -91,6 +91,11 @@ namespace App4.Tests.Payment
             WaitFor<VehicleList_Subscription>();
             Until(() => AndroidHost.Program.Show().Contains("Car 3"));
             Assert.Equal("1001", Text(Resource.Id.txt_sub_code));
+            var rows = AndroidHost.Program.Show();
+            foreach (var state in new[] { Resource.String.moving, Resource.String.engine_idle, Resource.String.device_disconnected })
+                Assert.Contains(S(state) + " ", rows);
+            Assert.DoesNotContain(S(Resource.String.moving) + " -", rows);
+            Assert.Contains(S(Resource.String.last_seen), rows);
             Click(Resource.Id.btn_close);
             WaitFor<ExpiredPage>();
             Click(Resource.Id.txt_logout);
