@@ -86,7 +86,7 @@ namespace App4.AVLViewShared.Data
         }
 
         /// <summary>
-        /// Returns the serialized renewStatus value, so a string status keeps its JSON quotes; "E"
+        /// Returns the renewStatus value, a string status without its JSON quotes; "E"
         /// is returned on failure, a blank body or an exception.
         /// </summary>
         private async Task<String> renewSubscription(Payment payment, StripeUser user)
@@ -112,7 +112,8 @@ namespace App4.AVLViewShared.Data
                         renewResult = JObject.Parse(data);
                         // SerializeObject writes a missing renewStatus as "null", which has no "S"
                         // and so reads as failure.
-                        responsemsg = JsonConvert.SerializeObject(renewResult["renewStatus"]);
+                        JToken status = renewResult["renewStatus"];
+                        responsemsg = (status != null && status.Type == JTokenType.String) ? (string)status : JsonConvert.SerializeObject(status);
                     }
                 }
                 return responsemsg.Trim();
