@@ -186,7 +186,7 @@ namespace App4.AVLViewShared.Model
                 }
 
                 // With no track text, the last service date is shown instead. The two single-track
-                // branches move the one available text into s.
+                // branches move the one available text into s; with both, the distance text is shown.
                 if (s == "" && m == "" && e == "")
                 {
                     s = this.last_service_date_text;
@@ -198,6 +198,10 @@ namespace App4.AVLViewShared.Model
                 else if (s == "" && m == "")
                 {
                     s = e;
+                }
+                else if (s == "")
+                {
+                    s = m;
                 }
                 return Android.App.Application.Context.GetString(Resource.String.next) + " : " + s;
             }
