@@ -67,7 +67,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -102,7 +102,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -139,7 +139,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -171,7 +171,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -678,7 +678,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -791,7 +791,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -839,7 +839,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -882,7 +882,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
 
@@ -923,7 +923,7 @@ namespace App4.AVLViewShared.Service
             }
             finally
             {
-                httpClient.Dispose();
+                httpClient?.Dispose();
             }
         }
         /// <summary>
