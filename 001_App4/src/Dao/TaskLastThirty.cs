@@ -44,8 +44,8 @@ namespace App4.Dao
 
         /// <summary>
         /// Upserts by TASKID: one row per task id is kept only because an existing id is updated
-        /// instead of inserted. Returns the number of rows inserted, so an update returns 0, as
-        /// does any failure.
+        /// instead of inserted. Returns the number of rows inserted, so an update returns 0; any
+        /// failure is rethrown to the caller.
         /// </summary>
         public int InsertTask(string db, global::TrackViewShared.Model.PersonnelTsk personTask)
         {
@@ -108,9 +108,10 @@ namespace App4.Dao
             }
             catch (Exception ex)
             {
-                // Any failure, including a null personTask, lands here and the method returns 0,
-                // which looks the same as a successful update.
+                // Any failure, including a null personTask, lands here and is rethrown so it is
+                // not mistaken for a successful update.
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             return rowinsert;
         }
