@@ -43,8 +43,8 @@ namespace App4.Dao
 
 
         /// <summary>
-        /// Update-or-insert keyed on TASKID. Returns 1 only when a new row was inserted; updates
-        /// and failures both return 0.
+        /// Update-or-insert keyed on TASKID. Returns 1 only when a new row was inserted and 0
+        /// after an update; failures are thrown to the caller.
         /// </summary>
         public int InsertTask(string db, global::TrackViewShared.Model.PersonnelTsk personTask)
         {
@@ -103,9 +103,10 @@ namespace App4.Dao
             }
             catch (Exception ex)
             {
-                // Exceptions, such as a null task or a locked database, are swallowed here and
-                // show up only as a 0 return.
+                // Exceptions, such as a null task or a locked database, are passed on to the
+                // caller.
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             return rowinsert;
         }
