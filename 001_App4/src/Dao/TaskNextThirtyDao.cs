@@ -87,7 +87,7 @@ namespace App4.Dao
 
         /// <summary>
         /// This is an upsert keyed on task id. It returns 1 only when a new row is inserted. An
-        /// update, or any failure, returns 0, so callers cannot tell an update from an error.
+        /// update returns 0; failures are thrown to the caller.
         /// </summary>
         public int InsertTask(string db, PersonnelTsk personTask)
         {
@@ -163,9 +163,9 @@ namespace App4.Dao
             }
             catch (Exception err)
             {
-                // Any exception, including a failed open, is swallowed and leaves the default
-                // result of 0.
+                // Any exception, including a failed open, is passed on to the caller.
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
             return result;
         }
