@@ -81,8 +81,8 @@ namespace App4.Dao
         }
 
         /// <summary>
-        /// This upserts by task id. It returns 1 only on insert. Updates and exceptions both return
-        /// 0.
+        /// This upserts by task id. It returns 1 only on insert. Updates return 0, and exceptions
+        /// propagate to the caller.
         /// </summary>
         public int InsertTask(string db, PersonnelTsk personTask)
         {
@@ -156,6 +156,7 @@ namespace App4.Dao
             catch (Exception err)
             {
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
             return result;
         }
@@ -181,7 +182,7 @@ namespace App4.Dao
                 else if (scope != "")
                 {
                     // The integers are put into the SQL as text. A non-numeric string throws and
-                    // the caught failure yields null. For example, scope "" and stage "3" give "
+                    // the failure propagates to the caller. For example, scope "" and stage "3" give "
                     // WHERE TASKSTAGEID = 3".
                     filterScopeStage = filterScopeStage + " WHERE TASKSCOPE = " + Convert.ToInt32(scope);
                 }
@@ -242,8 +243,9 @@ namespace App4.Dao
             catch (Exception err)
             {
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
-            // Callers get null, never an empty list, both for no rows and for errors.
+            // Callers get null, never an empty list, when there are no rows.
             if (lt.Count > 0)
             {
                 return lt;
@@ -306,6 +308,7 @@ namespace App4.Dao
             catch (Exception err)
             {
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
             if (lt.Count > 0)
             {
