@@ -153,14 +153,14 @@ namespace App4.ModelAdapter
                 }
                 // Before Android P the date string is read as day/month/year with text after the
                 // four-digit year. It is reordered to month/day/year before parsing with the
-                // current culture. For example, "05/03/2024 10:15" becomes "03/05/2024", which a
-                // month-first culture reads as 5 March 2024 and shows as "Tuesday, 05".
+                // invariant, month-first culture. For example, "05/03/2024 10:15" becomes
+                // "03/05/2024", which is read as 5 March 2024 and shown as "Tuesday, 05".
                 if (!string.IsNullOrEmpty(fuelLogDateStr) && Android.OS.Build.VERSION.SdkInt < BuildVersionCodes.P)
                 {
                     char[] spearator3 = { '/' };
                     string[] strlist3 = fuelLogDateStr.Trim().Split(spearator3);
                     strlist3[2] = strlist3[2].Substring(0, 4);
-                    DateTime date = Convert.ToDateTime(strlist3[1] + '/' + strlist3[0] + '/' + strlist3[2]);
+                    DateTime date = Convert.ToDateTime(strlist3[1] + '/' + strlist3[0] + '/' + strlist3[2], CultureInfo.InvariantCulture);
                     string dateDisplay = date.ToString("dddd, dd", CultureInfo.InvariantCulture);
                     holder1.txtDate.Text = dateDisplay;
                 }
