@@ -64,9 +64,9 @@ namespace App4.ModelAdapter
                 holder.txt_vehlist_platenumber = convertView.FindViewById<TextView>(Resource.Id.txt_vehlist_platenumber);
                 holder.txtAlertCount = convertView.FindViewById<TextView>(Resource.Id.txtAlertCount);
 
-                // The colour is set only when the view is first inflated, using that first item.
-                // Recycled rows keep the colour of whatever item created them, while the count
-                // text is refreshed on every call.
+                // The colour is first set when the view is inflated, using that first item.
+                // It is set again on every call below, together with the count text, so
+                // recycled rows match the item they show.
                 if (obj_vehicleList.alertCount > 0)
                 {
                     holder.txtAlertCount.SetTextColor(Android.Graphics.Color.ParseColor(Application.Context.Resources.GetString(Resource.Color.colorred)));
@@ -90,6 +90,14 @@ namespace App4.ModelAdapter
             holder.txt_vehlist_vehname.Text = objVehiclelist.vehicleName;
             holder.txt_vehlist_platenumber.Text = objVehiclelist.plate;
             holder.txtAlertCount.Text = objVehiclelist.alertCount.ToString();
+            if (objVehiclelist.alertCount > 0)
+            {
+                holder.txtAlertCount.SetTextColor(Android.Graphics.Color.ParseColor(Application.Context.Resources.GetString(Resource.Color.colorred)));
+            }
+            else
+            {
+                holder.txtAlertCount.SetTextColor(Android.Graphics.Color.ParseColor(Application.Context.Resources.GetString(Resource.Color.colorBlue)));
+            }
 
 
 
