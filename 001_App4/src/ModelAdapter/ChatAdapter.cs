@@ -124,9 +124,8 @@ namespace App4.ModelAdapter
 
                     bool flag = false;
 
-                    // Throws if isMe is null; the catch below then returns the unfilled
-                    // convertView.
-                    if (list.isMe.Equals(tracker_id))
+                    // A null isMe is drawn as another sender's message.
+                    if (string.Equals(list.isMe, tracker_id))
                     {
                         holder.txtsendername.Visibility = ViewStates.Gone;
                         flag = true;
@@ -148,10 +147,10 @@ namespace App4.ModelAdapter
                     // another message's time.
                     if (!String.IsNullOrEmpty(strdate))
                     {
-                        // Parse uses the device culture and throws on an unreadable string; the
-                        // time is then shown as 12-hour, e.g. 14:05 becomes "02:05 PM".
-                        DateTime d = DateTime.Parse(strdate);
-                        holder.txtInfo.Text = d.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                        // Parsing uses the device culture and an unreadable string shows no time;
+                        // the time is shown as 12-hour, e.g. 14:05 becomes "02:05 PM".
+                        DateTime d;
+                        holder.txtInfo.Text = DateTime.TryParse(strdate, out d) ? d.ToString("hh:mm tt", CultureInfo.InvariantCulture) : "";
                     }
                     return view;
                 }
