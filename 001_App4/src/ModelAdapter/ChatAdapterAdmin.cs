@@ -127,9 +127,8 @@ namespace App4.ModelAdapter
                     // The numeric id is turned into a string because isMe holds text.
                     string me = userid.ToString();
 
-                    // Throws if isMe is null; the catch below logs it and returns the unfilled
-                    // convertView.
-                    if (list.isMe.Equals(me))
+                    // A null isMe counts as another user's message.
+                    if (me.Equals(list.isMe))
                     {
                         flag = true;
 
@@ -151,10 +150,13 @@ namespace App4.ModelAdapter
                 // message's time.
                 if (!String.IsNullOrEmpty(strdate))
                 {
-                    // Parse uses the device culture and throws on an unreadable string; the time
-                    // is then shown as 12-hour with AM or PM.
-                    DateTime d = DateTime.Parse(strdate);
-                    holder.txtInfo.Text = d.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    // TryParse uses the device culture and an unreadable string shows no time; the
+                    // time is otherwise shown as 12-hour with AM or PM.
+                    DateTime d;
+                    if (DateTime.TryParse(strdate, out d))
+                        holder.txtInfo.Text = d.ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    else
+                        holder.txtInfo.Text = "";
                 }
 
 
