@@ -120,6 +120,8 @@ namespace App4.ModelAdapter
             // GetChildAdapterPosition returns -1 (NO_POSITION) for a view being removed, which
             // would make GetImageAt throw.
             int pos = this.mRecycle.GetChildAdapterPosition((View)sender);
+            if (pos < 0)
+                return;
             var item = GetImageAt(pos);
             ItemClickedImage(this, item);
 
