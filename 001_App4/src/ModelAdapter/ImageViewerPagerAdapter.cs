@@ -45,9 +45,14 @@ namespace App4.ModelAdapter
             inflater = (LayoutInflater)_activity.GetSystemService(AndroidContent.Context.LayoutInflaterService);
             var viewLayout = inflater.Inflate(Resource.Layout.gallery_image_item, container, false);
             var imgDisplay = viewLayout.FindViewById<ImageView>(Resource.Id.imgPhotoGallery);
-            // The full-size file is decoded as ARGB_8888, which takes 4 bytes per pixel: a
-            // 4000x3000 photo needs about 48 MB.
+            // The file is decoded as ARGB_8888, which takes 4 bytes per pixel, so it is first
+            // sampled down towards the screen size.
             Android.Graphics.BitmapFactory.Options opts = new Android.Graphics.BitmapFactory.Options();
+            opts.InJustDecodeBounds = true;
+            BitmapFactory.DecodeFile(_imageItems[position].FilePath, opts);
+            var metrics = _activity.Resources.DisplayMetrics;
+            opts.InSampleSize = CalculateInSampleSize(Math.Max(opts.OutWidth, opts.OutHeight), Math.Min(opts.OutWidth, opts.OutHeight), Math.Max(metrics.WidthPixels, metrics.HeightPixels), Math.Min(metrics.WidthPixels, metrics.HeightPixels));
+            opts.InJustDecodeBounds = false;
             opts.InPreferredConfig = Android.Graphics.Bitmap.Config.Argb8888;
             // DecodeFile returns null for a missing or unreadable file, which leaves the page with
             // no image.
@@ -59,6 +64,16 @@ namespace App4.ModelAdapter
         public override void DestroyItem(AndroidViews.ViewGroup container, int position, Java.Lang.Object @object)
         {
             ((ViewPager)container).RemoveView((LinearLayout)@object);
+        }
+
+        private static int CalculateInSampleSize(int width, int height, int reqWidth, int reqHeight)
+        {
+            int inSampleSize = 1;
+            if (reqWidth <= 0 || reqHeight <= 0)
+                return inSampleSize;
+            while (width / (inSampleSize * 2) >= reqWidth && height / (inSampleSize * 2) >= reqHeight)
+                inSampleSize *= 2;
+            return inSampleSize;
         }
 
     }
