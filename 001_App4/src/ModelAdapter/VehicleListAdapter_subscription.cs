@@ -55,6 +55,7 @@ namespace App4.ModelAdapter
                 holder = new ViewHolderVehicleList_sub();
 
                 holder.img_vehlist_status = convertView.FindViewById<ImageView>(Resource.Id.img_vehlist_status);
+                holder.img_vehlist_status_default = holder.img_vehlist_status.Drawable;
                 holder.txt_vehlist_vehname = convertView.FindViewById<TextView>(Resource.Id.txt_vehlist_vehname);
                 holder.txt_vehlist_platenumber = convertView.FindViewById<TextView>(Resource.Id.txt_vehlist_platenumber);
                 holder.txt_vehlist_vehstatus = convertView.FindViewById<TextView>(Resource.Id.txt_vehlist_vehstatus);
@@ -76,7 +77,7 @@ namespace App4.ModelAdapter
             holder.txt_vehlist_platenumber.Text = objVehiclelist.plate;
 
             // The "moving" text stays only when the status is "M", null or an unknown code. In all
-            // those cases the icon is not set, so a recycled row keeps its previous icon.
+            // those cases the icon is reset to the row's layout default.
             string status = Application.Context.Resources.GetString(Resource.String.moving);
 
             if (objVehiclelist.status=="S")
@@ -98,6 +99,10 @@ namespace App4.ModelAdapter
             {
                 holder.img_vehlist_status.SetImageResource(Resource.Drawable.imglist_idle);
                 status = Application.Context.Resources.GetString(Resource.String.engine_idle) + " ";
+            }
+            else
+            {
+                holder.img_vehlist_status.SetImageDrawable(holder.img_vehlist_status_default);
             }
 
             // A null status adds " -" after the default moving text. Both non-null branches set
@@ -193,6 +198,7 @@ namespace App4.ModelAdapter
         public TextView txt_vehlist_vehstatusVal { get; set; }
         public TextView txt_vehlist_lastseen { get; set; }
         public TextView txt_vehlist_imei_no { get; set; }
+        public Drawable img_vehlist_status_default { get; set; }
         
     }
 

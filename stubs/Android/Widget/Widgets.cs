@@ -80,6 +80,8 @@ namespace Android.Widget
         /// <summary>The picture shown when it is a bitmap (SetImageBitmap), else null.</summary>
         public Android.Graphics.Drawables.Drawable Drawable { get; private set; }
 
+        public void SetImageDrawable(Android.Graphics.Drawables.Drawable drawable) { Drawable = drawable; ImageResource = 0; }
+
         public void SetImageBitmap(Android.Graphics.Bitmap bm) { Drawable = bm == null ? null : new Android.Graphics.Drawables.BitmapDrawable(bm); ImageResource = 0; }
 
         public Android.Graphics.Matrix ImageMatrix { get; set; }
