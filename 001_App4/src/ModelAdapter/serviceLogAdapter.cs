@@ -130,10 +130,11 @@ namespace App4.ModelAdapter
                     holder1.txtslInfo.Text = allServ.displayDesc;
                     holder1.txtServtype.Text = allServ.periodicServiceDesc;
 
-                    // lastServiceDateStr must have the "dd-MMM-yyyy" form, e.g. "05-Mar-2020". If
-                    // it does not, or is null, ParseExact throws and the catch returns convertView
-                    // unchanged, which may be null.
-                    DateTime dt = DateTime.ParseExact(allServ.lastServiceDateStr, "dd-MMM-yyyy", CultureInfo.InvariantCulture);
+                    // lastServiceDateStr is expected in the "dd-MMM-yyyy" form, e.g. "05-Mar-2020". If
+                    // it does not match, or is null, dt keeps its default value and the filled row
+                    // is still returned.
+                    DateTime dt;
+                    DateTime.TryParseExact(allServ.lastServiceDateStr, "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt);
                     // dateStr (e.g. "Thursday, 05") is worked out but never shown; the row's text
                     // fields are already filled before this point.
                     string dateStr = dt.ToString("dddd, dd", CultureInfo.InvariantCulture);
