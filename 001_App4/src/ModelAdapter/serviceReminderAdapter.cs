@@ -141,12 +141,15 @@ namespace App4.ModelAdapter
                     holder1.txtRemnInfo.Text = allServ.serviceTitle1;
                     // txtDate is set only when a due date exists. A reused view would then keep
                     // the old date, but views are never reused here because of the type check. The
-                    // date must be "dd-MMM-yyyy", e.g. "05-Mar-2020" shows as "Thursday, 05".
+                    // date is read as "dd-MMM-yyyy", e.g. "05-Mar-2020" shows as "Thursday, 05";
+                    // any other form leaves it blank.
                     if (allServ.serviceDueDateStr != null)
                     {
-                        DateTime dt = DateTime.ParseExact(allServ.serviceDueDateStr, "dd-MMM-yyyy", CultureInfo.InvariantCulture);
-                        string dateStr = dt.ToString("dddd, dd", CultureInfo.InvariantCulture);
-                        holder1.txtDate.Text = dateStr;
+                        DateTime dt;
+                        if (DateTime.TryParseExact(allServ.serviceDueDateStr, "dd-MMM-yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt))
+                            holder1.txtDate.Text = dt.ToString("dddd, dd", CultureInfo.InvariantCulture);
+                        else
+                            holder1.txtDate.Text = "";
                     }
 
                     return v2;
@@ -154,7 +157,7 @@ namespace App4.ModelAdapter
             }
             catch (Exception esSum)
             {
-                return convView;
+                return inflater.Inflate(GetItemViewType(position) == 0 ? Resource.Layout.serviceLogSectionHeader : Resource.Layout.serviceReminderListItem, null);
             }
         }
         ViewHolderServReminder CreateViewHolder(View v2)
