@@ -119,8 +119,8 @@ namespace App4.ModelAdatper
         }
 
         /// <summary>
-        /// AddRule only adds rules and never clears one. A recycled row that was aligned left can
-        /// end up holding both AlignParentLeft and AlignParentRight.
+        /// AddRule only adds rules, so each branch clears the opposite alignment rule. A recycled
+        /// row then never holds both AlignParentLeft and AlignParentRight.
         /// </summary>
         private void SetAlignment(ViewHolderCom holder, bool isMe)
         {
@@ -136,6 +136,7 @@ namespace App4.ModelAdatper
                 holder.contentWithBG.LayoutParameters = layoutParams;
 
                 RelativeLayout.LayoutParams lp = (RelativeLayout.LayoutParams)holder.content.LayoutParameters;
+                lp.AddRule(LayoutRules.AlignParentRight, 0);
                 lp.AddRule(LayoutRules.AlignParentLeft);
                 holder.content.LayoutParameters = lp;
 
@@ -153,6 +154,7 @@ namespace App4.ModelAdatper
                 holder.contentWithBG.LayoutParameters = layoutParams;
 
                 RelativeLayout.LayoutParams lp = (RelativeLayout.LayoutParams)holder.content.LayoutParameters;
+                lp.AddRule(LayoutRules.AlignParentLeft, 0);
                 lp.AddRule(LayoutRules.AlignParentRight);
                 holder.content.LayoutParameters = lp;
 

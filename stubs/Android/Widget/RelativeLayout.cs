@@ -17,6 +17,13 @@ namespace Android.Widget
             public System.Collections.Generic.List<LayoutRules> Rules { get; } = new System.Collections.Generic.List<LayoutRules>();
 
             public void AddRule(LayoutRules verb) => Rules.Add(verb);
+
+            /// <summary>A subject of 0 takes the rule away.</summary>
+            public void AddRule(LayoutRules verb, int subject)
+            {
+                Rules.RemoveAll(r => r == verb);
+                if (subject != 0) Rules.Add(verb);
+            }
         }
     }
 }
