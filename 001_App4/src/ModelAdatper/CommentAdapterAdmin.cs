@@ -113,8 +113,8 @@ namespace App4.ModelAdatper
         }
 
         /// <summary>
-        /// AddRule never removes the opposite alignment rule. A recycled row can carry both left
-        /// and right rules.
+        /// AddRule never removes the opposite alignment rule, so the opposite rule is cleared
+        /// explicitly before each AddRule.
         /// </summary>
         private void SetAlignment(ViewHolderComAdmin holder, bool isMe)
         {
@@ -129,6 +129,7 @@ namespace App4.ModelAdatper
                 holder.contentWithBG.LayoutParameters = layoutParams;
 
                 RelativeLayout.LayoutParams lp = (RelativeLayout.LayoutParams)holder.content.LayoutParameters;
+                lp.AddRule(LayoutRules.AlignParentRight, 0);
                 lp.AddRule(LayoutRules.AlignParentLeft);
                 holder.content.LayoutParameters = lp;
 
@@ -146,6 +147,7 @@ namespace App4.ModelAdatper
                 holder.contentWithBG.LayoutParameters = layoutParams;
 
                 RelativeLayout.LayoutParams lp = (RelativeLayout.LayoutParams)holder.content.LayoutParameters;
+                lp.AddRule(LayoutRules.AlignParentLeft, 0);
                 lp.AddRule(LayoutRules.AlignParentRight);
                 holder.content.LayoutParameters = lp;
 
