@@ -85,6 +85,7 @@ namespace App4.ModelAdatper
             {
                 vh.ck1.Checked = true;
                 selected_position = position;
+                selectedStageId = stage.taskStageId + "_" + stage.taskStageDesc;
                 currentStageId = 0;
             }
 
