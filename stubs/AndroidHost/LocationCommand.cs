@@ -1,5 +1,6 @@
 // Stand-in for the device's location provider: "location LAT LON [gps|network]" (or, bare, the setting
-// ANDROID_LOCATION="LAT,LON") hands a fix to the app's broadcast receivers as a location update; the setting
+// ANDROID_LOCATION="LAT,LON") hands a fix to the app's broadcast receivers and to the fused provider's listeners
+// as a location update; the setting
 // ANDROID_CELL gives the device a SIM (without it there is none).
 using System;
 using System.Globalization;
@@ -38,6 +39,7 @@ namespace AndroidHost
                 context.SendBroadcast(new Intent(context, receiver).PutExtra(LocationManager.KeyLocationChanged, fix));
                 Console.WriteLine("Location " + fix + " delivered to " + receiver.FullName);
             }
+            Android.Gms.Location.LocationServices.Deliver(fix);
             return true;
         });
     }

@@ -78,6 +78,8 @@ namespace App4.Screens
         global::Android.Gms.Maps.MapFragment mapFrag;
         Marker rad_icon;
         Marker txt_icon;
+        Marker pin_icon;
+        Circle rad_circle;
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
@@ -162,10 +164,14 @@ namespace App4.Screens
         {
             try
             {
-                // GetLastLocation returns null when the provider has no cached fix. Reading
-                // Latitude would then throw, and the catch below leaves the screen without a
-                // marker.
+                // GetLastLocation returns null when the provider has no cached fix. Location
+                // updates are then requested and OnLocationChanged draws the marker.
                 mCurrentLocation = global::Android.Gms.Location.LocationServices.FusedLocationApi.GetLastLocation(googleApiClient);
+                if (mCurrentLocation == null)
+                {
+                    LocationServices.FusedLocationApi.RequestLocationUpdates(googleApiClient, mLocationRequest, this);
+                    return;
+                }
                 myLocation = new LatLng(mCurrentLocation.Latitude, mCurrentLocation.Longitude);
                 lat = mCurrentLocation.Latitude;
                 lon = mCurrentLocation.Longitude;
@@ -198,10 +204,9 @@ namespace App4.Screens
 
         public override void OnBackPressed()
         {
-            // base.OnBackPressed finishes the activity first. origin is only set once GetLocation
+            // The result is set before base.OnBackPressed finishes the activity. origin is only set once GetLocation
             // or the toolbar handler has run, so before that it is null and the FenceList branch
             // runs.
-            base.OnBackPressed();
             if (origin == "INFOVIEW")
             {
                 Intent intent = this.Intent;
@@ -215,6 +220,7 @@ namespace App4.Screens
                 Finish();
                 StartActivity(intent1);
             }
+            base.OnBackPressed();
         }
 
         private void InitControls()
@@ -341,9 +347,10 @@ namespace App4.Screens
             markerOpt.SetPosition(pos);
             markerOpt.SetIcon(global::Android.Gms.Maps.Model.BitmapDescriptorFactory.FromResource(Resource.Drawable.vehicle_pinhead_privpoi));
             markerOpt.Draggable(true);
-            // Each call adds another pin and circle without removing the earlier ones. Only the
-            // radius and label markers are tracked and replaced.
-            map.AddMarker(markerOpt);
+            // Each call replaces the earlier pin and circle, as well as the radius and label
+            // markers.
+            pin_icon?.Remove();
+            pin_icon = map.AddMarker(markerOpt);
 
             UpdateCameraPosition(pos);
             var circleOpt = new CircleOptions();
@@ -352,7 +359,8 @@ namespace App4.Screens
             circleOpt.InvokeStrokeWidth(1);
             circleOpt.InvokeStrokeColor((int)Color.ParseColor("#8C5882FA"));
             circleOpt.InvokeFillColor((int)Color.ParseColor("#8C5882FA"));
-            map.AddCircle(circleOpt);
+            rad_circle?.Remove();
+            rad_circle = map.AddCircle(circleOpt);
             if (rad_icon != null)
             {
                 rad_icon.Remove();
@@ -681,9 +689,19 @@ namespace App4.Screens
             }
             catch (Exception ex) { Console.WriteLine(ex.Message); }
         }
-        public void OnLocationChanged(global::Android.Locations.Location location)
+        public async void OnLocationChanged(global::Android.Locations.Location location)
         {
             mCurrentLocation = location;
+            try
+            {
+                LocationServices.FusedLocationApi.RemoveLocationUpdates(googleApiClient, this);
+                myLocation = new LatLng(location.Latitude, location.Longitude);
+                lat = location.Latitude;
+                lon = location.Longitude;
+                MarkOnMap("My location", myLocation);
+                edt_poiname_addr.Text = await AVLViewShared.Service.VehicleAPI.getGoogleLocationNameOld(lat.ToString(), lon.ToString());
+            }
+            catch (Exception e) { Console.WriteLine(e.Message); }
         }
 
         async void StopLocationUpdates()

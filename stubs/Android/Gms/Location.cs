@@ -1,4 +1,5 @@
-// Stand-in for Google Play services' client and fused location (Android.Gms.Common.Apis, Android.Gms.Location): the last location is the device's setting ANDROID_LOCATION="LAT,LON".
+// Stand-in for Google Play services' client and fused location (Android.Gms.Common.Apis, Android.Gms.Location): the last location is the device's setting ANDROID_LOCATION="LAT,LON";
+// requested updates come from the host's "location" command.
 using System;
 using System.Globalization;
 using System.Threading.Tasks;
@@ -78,6 +79,7 @@ namespace Android.Gms.Location
     public interface IFusedLocationProviderApi
     {
         Android.Locations.Location GetLastLocation(Android.Gms.Common.Apis.GoogleApiClient client);
+        Task RequestLocationUpdates(Android.Gms.Common.Apis.GoogleApiClient client, LocationRequest request, ILocationListener listener);
         Task RemoveLocationUpdates(Android.Gms.Common.Apis.GoogleApiClient client, ILocationListener listener);
     }
 
@@ -85,6 +87,14 @@ namespace Android.Gms.Location
     {
         public static Android.Gms.Common.Apis.Api API { get; } = new Android.Gms.Common.Apis.Api();
         public static IFusedLocationProviderApi FusedLocationApi { get; } = new Fused();
+
+        static readonly System.Collections.Generic.List<ILocationListener> listeners = new System.Collections.Generic.List<ILocationListener>();
+
+        /// <summary>Hands a new fix to each listener that asked for updates (the host's "location" command).</summary>
+        public static void Deliver(Android.Locations.Location fix)
+        {
+            foreach (var listener in listeners.ToArray()) listener.OnLocationChanged(fix);
+        }
 
         class Fused : IFusedLocationProviderApi
         {
@@ -102,7 +112,17 @@ namespace Android.Gms.Location
                 };
             }
 
-            public Task RemoveLocationUpdates(Android.Gms.Common.Apis.GoogleApiClient client, ILocationListener listener) => Task.CompletedTask;
+            public Task RequestLocationUpdates(Android.Gms.Common.Apis.GoogleApiClient client, LocationRequest request, ILocationListener listener)
+            {
+                if (!listeners.Contains(listener)) listeners.Add(listener);
+                return Task.CompletedTask;
+            }
+
+            public Task RemoveLocationUpdates(Android.Gms.Common.Apis.GoogleApiClient client, ILocationListener listener)
+            {
+                listeners.Remove(listener);
+                return Task.CompletedTask;
+            }
         }
     }
 }
