@@ -337,7 +337,6 @@ namespace App4.Screens
 
         public override void OnBackPressed()
         {
-            base.OnBackPressed();
             if (mDrawerLayout.IsDrawerOpen(GravityCompat.Start))
             {
                 mDrawerLayout.CloseDrawer(GravityCompat.Start);
