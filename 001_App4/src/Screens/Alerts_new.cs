@@ -471,7 +471,7 @@ namespace App4.Screens
 
                                 string alertName = this.Resources.GetString(Resource.String.alert_unknown);
                                 Intent newIntent = new Intent(this, typeof(AlertDetails_New));
-                                newIntent.PutExtra("EXTRA_VEH_ID", vehId.ToString());
+                                newIntent.PutExtra("EXTRA_VEH_ID", vehId);
                                 newIntent.PutExtra("EXTRA_ALERT_NAME", alertName);
                                 newIntent.PutExtra("EXTRA_KEY_ID", vehicleId);
                                 newIntent.PutExtra("EXTRA_ORIGIN", "PUSH");
@@ -693,7 +693,7 @@ namespace App4.Screens
                 Alert item = ObjectTypeHelper.Cast<Alert>(lvAlertList.GetItemAtPosition(e.Position));
 
                 Intent newIntent = new Intent(this, typeof(AlertDetails_New));
-                newIntent.PutExtra("EXTRA_VEH_ID", vehId.ToString());
+                newIntent.PutExtra("EXTRA_VEH_ID", vehId);
                 string alertName = (item.alertTypeName == null) ? "" : item.alertTypeName.ToString();
                 newIntent.PutExtra("EXTRA_ALERT_NAME", alertName);
                 newIntent.PutExtra("EXTRA_KEY_ID", item.alertTypeCode.ToString());
