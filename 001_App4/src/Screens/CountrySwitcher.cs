@@ -77,10 +77,7 @@ namespace App4.Screens
                 {
                     for (int i = 0; i < distinctCountryList.Count; i++)
                     {
-                        if (distinctCountryList[i].countryCode == SharedUtilityFunctions.currentUser.countryCode)
-                        {
-                            distinctCountryList[i].selected = true;
-                        }
+                        distinctCountryList[i].selected = distinctCountryList[i].countryCode == SharedUtilityFunctions.currentUser.countryCode;
                     }
                     adapter = new SubscriptionCountryAdapter(this, distinctCountryList);
 
