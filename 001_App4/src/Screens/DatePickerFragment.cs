@@ -13,6 +13,10 @@ namespace App4.Screens
         /// </summary>
         private Action<DateTime> dateSelectedHandler = delegate { };
 
+        public DatePickerFragment()
+        {
+        }
+
         public DatePickerFragment(Action<DateTime> onDateSelected)
         {
             dateSelectedHandler = onDateSelected;
