@@ -181,6 +181,12 @@ namespace App4.Screens
 
                             }
                         }
+                        else
+                        {
+                            pbSpinner.Visibility = ViewStates.Invisible;
+                            btnContinue.Text = Resources.GetString(Resource.String.btnContinue_text);
+                            GeneralUtil.ShowAlertMessage(Resources.GetString(Resource.String.toast_lbl_servernotresponding), this);
+                        }
                     }
                     else
                     {
