@@ -65,7 +65,7 @@ namespace App4.Screens
                 webView.PostUrl(strUrl, postData);
                 if ((int)Build.VERSION.SdkInt >= 19)
                 {
-                    WebView.SetWebContentsDebuggingEnabled(true);
+                    WebView.SetWebContentsDebuggingEnabled((ApplicationInfo.Flags & ApplicationInfoFlags.Debuggable) != 0);
                 }
             }
             catch (Exception ex)

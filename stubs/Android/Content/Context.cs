@@ -61,6 +61,8 @@ namespace Android.Content
 
         public PackageManager PackageManager => new PackageManager(AppAssembly);
 
+        public ApplicationInfo ApplicationInfo => PackageManager.Application(AppAssembly);
+
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
 
         /// <summary>The app's private files: a folder named after the package in the user's local application data.</summary>

@@ -11,6 +11,15 @@ namespace Android.Content.PM
         public string VersionName { get; internal set; }
     }
 
+    /// <summary>The manifest's application element: debuggable="true" sets Debuggable.</summary>
+    public class ApplicationInfo : Java.Lang.Object
+    {
+        public ApplicationInfoFlags Flags { get; internal set; }
+    }
+
+    [System.Flags]
+    public enum ApplicationInfoFlags { Debuggable = 2 }
+
     public class ResolveInfo : Java.Lang.Object
     {
     }
@@ -26,6 +35,11 @@ namespace Android.Content.PM
         /// <summary>The host answers camera requests (with a picture file it is given), so a camera app is there.</summary>
         public System.Collections.Generic.IList<ResolveInfo> QueryIntentActivities(Intent intent, PackageInfoFlags flags) =>
             intent.Action == Android.Provider.MediaStore.ActionImageCapture ? new[] { new ResolveInfo() } : new ResolveInfo[0];
+
+        internal static ApplicationInfo Application(Assembly app) => new ApplicationInfo
+        {
+            Flags = (string)AppResources.For(app).Manifest()?.Root?.Element("application")?.Attribute(AppResources.AndroidNs + "debuggable") == "true" ? ApplicationInfoFlags.Debuggable : 0,
+        };
 
         internal static PackageInfo Info(Assembly app)
         {
