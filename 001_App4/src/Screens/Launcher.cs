@@ -293,6 +293,7 @@ namespace App4.Screens
             catch (System.Exception ex)
             {
                 var error=ex.Message;
+                ShowAlertDialogOnError("", Resources.GetString(Resource.String.versionInfo), Resources.GetString(Resource.String.ok));
             }
         }
         public void ShowAlertDialogOnError(String title, String msg, String buttonText)
@@ -583,6 +584,7 @@ namespace App4.Screens
             var editorSub = Application.Context.GetSharedPreferences(
                             "USER_SUB_PREFS", FileCreationMode.Private).Edit();
             editorSub.Remove("SubscriptionList");
+            editorSub.Apply();
             SharedLoginFunctions.removePushNotificationKey();
             Intent intent = new Intent(this, typeof(LoginUserName));
 
