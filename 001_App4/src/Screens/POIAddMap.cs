@@ -187,6 +187,10 @@ namespace App4.Screens
                             }
                         }
                     }
+                    else
+                    {
+                        view = LayoutInflater.Inflate(Resource.Layout.Custom_marker_poi, map_track, true);
+                    }
                 }
 
 
@@ -750,7 +754,7 @@ namespace App4.Screens
             DateTime _6monthsago = DateTime.Today.AddMonths(-6);
             // This Java.Util.Date constructor takes the year as an offset from 1900, hence the
             // subtraction.
-            dialog.DatePicker.MinDate = new Java.Util.Date(_6monthsago.Year - 1900, _6monthsago.Month, _6monthsago.Day).Time;
+            dialog.DatePicker.MinDate = new Java.Util.Date(_6monthsago.Year - 1900, _6monthsago.Month - 1, _6monthsago.Day).Time;
 
             return dialog;
         }
