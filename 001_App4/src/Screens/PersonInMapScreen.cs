@@ -237,11 +237,21 @@ namespace App4.Screens
                 // Only the first entry of the service reply is used.
                 double latitude = response[0].lat;
                 double longitude = response[0].lon;
-                // The pin is moved only if one was added at start-up. If the intent brought no
-                // position, marker stays null and a refresh never creates a pin.
-                if ((marker != null) && (latitude != 0) && (longitude != 0))
+                // The pin is moved if one was added at start-up. If the intent brought no
+                // position, the refresh creates the pin once the map is ready.
+                if ((map != null) && (latitude != 0) && (longitude != 0))
                 {
+                    if (marker == null)
+                    {
+                        marker = new MarkerOptions();
+                        marker.SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.PersonPinElnetiaView));
+                        marker.SetTitle("Person location");
+                    }
                     marker.SetPosition(new LatLng(latitude, longitude));
+                    if (personMarker == null)
+                    {
+                        personMarker = map.AddMarker(marker);
+                    }
                     if (personMarker != null)
                     {
                         // personMarker is the live pin on the map. Changing marker alone only
