@@ -649,7 +649,7 @@ namespace App4.Screens
                     // The odometer prompt appears only for new entries (_id == 0) whose odometer
                     // differs from the stored vehicle odometer. Edits and unchanged readings go
                     // straight back to the list.
-                    if (Convert.ToDouble(edtServOdo.Text, CultureInfo.InvariantCulture) != Convert.ToDouble(SharedUtilityFunctions.gOdometer, CultureInfo.InvariantCulture))
+                    if (Convert.ToDouble(edtServOdo.Text.Replace(",", "."), CultureInfo.InvariantCulture) != Convert.ToDouble(SharedUtilityFunctions.gOdometer, CultureInfo.InvariantCulture))
                     {
                         if (_id == 0)
                         {
@@ -723,7 +723,7 @@ namespace App4.Screens
                 mProgressDialog.SetProgressStyle(Android.App.ProgressDialogStyle.Spinner);
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
-                string _odo = edtServOdo.Text;
+                string _odo = edtServOdo.Text.Replace(",", ".");
                 string _res = await VehicleAPI.updateOdometer(_odo);
 
                 mProgressDialog.Dismiss();
