@@ -435,6 +435,10 @@ namespace App4.Screens
                 // Header rows are list items too, so tapping one casts a header object whose
                 // record fields are empty.
                 VehicleServiceSchedule item = ObjectTypeHelper.Cast<VehicleServiceSchedule>(lvServLogList.GetItemAtPosition(e.Position));
+                if (item == null || item.lastServiceDateStr == null)
+                {
+                    return;
+                }
 
                 Intent dialogIntent = new Intent(this, typeof(ServiceLogAdd));
                 dialogIntent.PutExtra("EXTRA_ACTION", "edit");
