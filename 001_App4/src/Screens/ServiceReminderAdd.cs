@@ -367,6 +367,10 @@ namespace App4.Screens
                             if (periodicServices[i].periodicServiceId == sid)
                             {
                                 periodicService = periodicServices[i];
+                                timeInterval = Convert.ToInt64(periodicService.timeInterval);
+                                distanceInterval = Convert.ToInt64(periodicService.distanceInterval);
+                                engineHrInterval = Convert.ToInt64(periodicService.engineHrInterval);
+                                timeUnit = periodicService.timeUnit;
                                 edtServType.Text = periodicServices[i].periodicServiceDesc;
                                 // Every due section is hidden first, and then only those whose
                                 // frequency flag is "Y" are shown again.
@@ -417,7 +421,7 @@ namespace App4.Screens
                                     periodicService.engineHrInterval.ToString() + " " +
                                     Resources.GetString(Resource.String.hours);
                                 }
-                                pnlDue_b.Visibility = ViewStates.Visible;
+                                pnlDue_b.Visibility = manuallySetNextReminder == "Y" ? ViewStates.Visible : ViewStates.Gone;
                                 pnlReminder.Visibility = ViewStates.Visible;
                                 llCurrOdoEngHr.Visibility = ViewStates.Visible;
                                 llRemndrMode.Visibility = ViewStates.Visible;
@@ -578,7 +582,7 @@ namespace App4.Screens
         }
 
         /// <summary>
-        /// This toggles the early-warning panel. Expanding it calls ShowFields, which also
+        /// This toggles the early-warning panel. Outside edit mode, expanding it calls ShowFields, which also
         /// re-derives the due date, odometer and engine hours from current data, so any edits there
         /// are overwritten.
         /// </summary>
@@ -587,7 +591,14 @@ namespace App4.Screens
             if (pnlDue_b.Visibility == ViewStates.Gone)
             {
                 imgDueArrow.SetImageResource(Resource.Drawable.mapbar_arrow_close);
-                ShowFields();
+                if (action == "edit")
+                {
+                    pnlDue_b.Visibility = ViewStates.Visible;
+                }
+                else
+                {
+                    ShowFields();
+                }
             }
             else
             {
