@@ -156,8 +156,8 @@ namespace App4.Screens
                     this.edtNextServOn = txtNextServOn.EditText;
                 this.txtServOdo = FindViewById<TextInputLayout>(Resource.Id.txtInput_Serv_Done_Odometer);
                     this.edtServOdo = txtServOdo.EditText; 
-                // The subtitle is guarded against a missing vehicle. The engine-hour line below is
-                // not guarded, so a null vehicle throws there and ends the setup.
+                // The subtitle and the engine-hour line below are both guarded against a missing
+                // vehicle.
                 if (AVLViewShared.Data.SharedUtilityFunctions.gCurrentVehicle != null)
                 {
                     ServDone_subtitle.Text = AVLViewShared.Data.SharedUtilityFunctions.gCurrentVehicle.vehicleName;
@@ -169,7 +169,10 @@ namespace App4.Screens
                 // The odometer field starts at the stored reading. After a successful submit, any
                 // edit to it is compared against this value.
                 this.edtServOdo.Text = AVLViewShared.Data.SharedUtilityFunctions.gOdometer.ToString();
-                this.edtEngineHrReadng.Text = AVLViewShared.Data.SharedUtilityFunctions.gCurrentVehicle.engineHr.ToString();
+                if (AVLViewShared.Data.SharedUtilityFunctions.gCurrentVehicle != null)
+                {
+                    this.edtEngineHrReadng.Text = AVLViewShared.Data.SharedUtilityFunctions.gCurrentVehicle.engineHr.ToString();
+                }
                 edtNextServOn.Click += EdtNextServOn_Click;
                
                 // The next-service date defaults to today until the picker changes it. It is shown
