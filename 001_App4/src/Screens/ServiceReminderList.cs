@@ -133,8 +133,8 @@ namespace App4.Screens
         }
 
         /// <summary>
-        /// The progress dialog is not cancelable, so if the awaited call throws, Dismiss is skipped
-        /// and the spinner stays on screen while the exception is only logged.
+        /// The progress dialog is not cancelable. It is dismissed before the null test, so a null
+        /// reply shows the empty view.
         /// </summary>
         private async void FillList()
         {
@@ -147,13 +147,13 @@ namespace App4.Screens
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
                 vehicleServiceSchedules = await new ServiceController().getServiceReminder();
-                // Reverse runs before the null test, so a null result throws here and the else
-                // branch is never reached. Reversing flips the server order, and both the overdue
-                // pass and the grouping below follow this order.
-                vehicleServiceSchedules.Reverse();
+                // Reverse runs after the null test, so a null result reaches the else branch.
+                // Reversing flips the server order, and both the overdue pass and the grouping
+                // below follow this order.
                 mProgressDialog.Dismiss();
                 if (vehicleServiceSchedules != null)
                 {
+                    vehicleServiceSchedules.Reverse();
                     ShowInListView(vehicleServiceSchedules);
                 }
                 else
@@ -419,9 +419,9 @@ namespace App4.Screens
             }
 
             // The filter uses the raw reminder list, so heading and month rows disappear while
-            // searching. An entry with a null periodicServiceDesc throws, which escapes because
-            // this handler has no catch. An empty query matches every entry.
-            var check = vehicleServiceSchedules.Where(x => x.periodicServiceDesc.ToLower().Contains(e.NewText.Trim().ToLower())).ToList();
+            // searching. An entry with a null periodicServiceDesc is treated as empty text.
+            // An empty query matches every entry.
+            var check = vehicleServiceSchedules.Where(x => (x.periodicServiceDesc ?? "").ToLower().Contains(e.NewText.Trim().ToLower())).ToList();
             if (check != null)
             {
                 adapter = new ServiceReminderAdapter(check, this);
