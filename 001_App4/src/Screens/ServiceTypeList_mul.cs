@@ -253,7 +253,7 @@ namespace App4.Screens
                 {
                     foreach(PeriodicService p in pList)
                     {
-                        if (sid.Contains(p.periodicServiceId.ToString()))
+                        if (sid.Split(',').Select(s => s.Trim()).Contains(p.periodicServiceId.ToString()))
                         {
                             p.IsChecked = true;
                         }
@@ -268,6 +268,11 @@ namespace App4.Screens
             }
             catch (System.Exception e)
             {
+                System.Console.WriteLine(e.Message);
+                if (mProgressDialog != null && mProgressDialog.IsShowing)
+                {
+                    mProgressDialog.Dismiss();
+                }
             }
         }
     }
