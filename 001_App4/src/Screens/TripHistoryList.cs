@@ -184,7 +184,7 @@ namespace App4.Screens
         /// <summary>
         /// Restores the last fetched trips (shared list and date) when returning from the options
         /// screen, instead of calling the API again. The 5 s delay runs before drawing, likely so
-        /// the map is ready. With an empty list the progress dialog is never dismissed.
+        /// the map is ready. With an empty list the progress dialog is dismissed at once.
         /// </summary>
         private async void fillPrevList()
         {
@@ -212,11 +212,21 @@ namespace App4.Screens
                 DateTime hist_date = DateTime.ParseExact(tempDate, "o", System.Globalization.CultureInfo.InvariantCulture);
                 // Displayed as day, three-letter month in the current culture, year. For example,
                 // "5 Mar, 2024".
-                txt_frmto_date_map.Text = hist_date.Day.ToString(CultureInfo.InvariantCulture) + " " + CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(hist_date.Month).Substring(0, 3) + ", " + hist_date.Year.ToString(CultureInfo.InvariantCulture);
+                txt_frmto_date_map.Text = hist_date.Day.ToString(CultureInfo.InvariantCulture) + " " + GetShortMonthName(hist_date.Month) + ", " + hist_date.Year.ToString(CultureInfo.InvariantCulture);
                
                 ShowInMapview();
                 mProgressDialog.Dismiss();
             }
+            else
+            {
+                mProgressDialog.Dismiss();
+            }
+        }
+
+        private static string GetShortMonthName(int month)
+        {
+            string name = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(month);
+            return name.Length > 3 ? name.Substring(0, 3) : name;
         }
 
         /// <summary>
@@ -263,6 +273,7 @@ namespace App4.Screens
         {
             dtHistory = SharedUtilityFunctions.Hist_dt;
             tempDate = SharedUtilityFunctions.Hist_dt.ToString("o", CultureInfo.InvariantCulture);
+            int fromDayOffset = 0;
             if (SharedUtilityFunctions.Hist_opt == "T")
             {
                 // "T" is not part of the else-if chain below, so it falls through to the final
@@ -281,9 +292,10 @@ namespace App4.Screens
             {
                 {
                     int selectedhour = Convert.ToInt16(SharedUtilityFunctions.Hist_opt);
-                    // An hour range crossing midnight keeps only the time of day while using
-                    // dtHistory's date, so "from" can come out later than "to".
+                    // An hour range crossing midnight takes the from time on the day before
+                    // dtHistory's date.
                     fromtme = DateTime.Now.AddHours(-selectedhour).ToString("hh:mm tt", CultureInfo.InvariantCulture);
+                    if (DateTime.Now.AddHours(-selectedhour).Date < DateTime.Now.Date) { fromDayOffset = -1; }
                     totme = DateTime.Now.ToString("hh:mm tt", CultureInfo.InvariantCulture);
                 }
             }
@@ -296,7 +308,7 @@ namespace App4.Screens
             {
                 SharedUtilityFunctions.frmtme_disp = fromtme.ToUpper();
                 SharedUtilityFunctions.totme_disp = totme.ToUpper();
-                from = GetDBDateTime(dtHistory, fromtme);
+                from = GetDBDateTime(dtHistory.AddDays(fromDayOffset), fromtme);
                 to = GetDBDateTime(dtHistory, totme);
             }
         }
@@ -421,7 +433,7 @@ namespace App4.Screens
                         txt_frmto_time_map.Text = fromtme + "-" + totme;
                     }
                     DateTime hist_date = DateTime.ParseExact(tempDate, "o", System.Globalization.CultureInfo.InvariantCulture);
-                    txt_frmto_date_map.Text = hist_date.Day.ToString(CultureInfo.InvariantCulture) + " " + CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(hist_date.Month).Substring(0, 3) + ", " + hist_date.Year.ToString(CultureInfo.InvariantCulture);
+                    txt_frmto_date_map.Text = hist_date.Day.ToString(CultureInfo.InvariantCulture) + " " + GetShortMonthName(hist_date.Month) + ", " + hist_date.Year.ToString(CultureInfo.InvariantCulture);
                    
 
                     ShowInMapview();
@@ -430,7 +442,7 @@ namespace App4.Screens
                 {
                     mLayout.SetPanelState(SlidingUpPanelLayout.PanelState.Hidden);
                     DateTime hist_date = DateTime.ParseExact(tempDate, "o", System.Globalization.CultureInfo.InvariantCulture);
-                    string histdate = CultureInfo.CurrentCulture.DateTimeFormat.GetMonthName(hist_date.Month).Substring(0, 3) + " " + hist_date.Day.ToString(CultureInfo.InvariantCulture);
+                    string histdate = GetShortMonthName(hist_date.Month) + " " + hist_date.Day.ToString(CultureInfo.InvariantCulture);
                     string msgAlert = "";
                     if (SharedUtilityFunctions.Hist_opt == "1")
                     {
@@ -551,11 +563,11 @@ namespace App4.Screens
                 {
                     GetHistoryLocation(vehloc, 0);
                 }
-                if (counter == count)
+                if (counter == count && lstPolyLines.Count > 0)
                 {
                     // The start flag is the first point of the first segment. The end flag is the
                     // second point of the last segment, which is the last sample drawn. If no
-                    // segment was drawn, the index access throws.
+                    // segment was drawn, no flags are added.
                     SetStartEndLocation(new LatLng(lstPolyLines[0].Points[0].Latitude, lstPolyLines[0].Points[0].Longitude), new LatLng(lstPolyLines[lstPolyLines.Count - 1].Points[1].Latitude, lstPolyLines[lstPolyLines.Count - 1].Points[1].Longitude));
                     CameraUpdate position = CameraUpdateFactory.NewLatLngBounds(builder_new.Build(), 100);
                     map.MoveCamera(position);
