@@ -76,15 +76,15 @@ namespace App4.Screens
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
                 // The subscription comes from the shared list at mypayments.renewIndex. An index
-                // out of range throws, the exception is swallowed, and the progress dialog stays
-                // open.
+                // out of range throws; the catch below closes the progress dialog and shows the
+                // error.
                 subscriptionId = SharedUtilityFunctions.gSubscriptions[mypayments.renewIndex].subscriptionId;
                 txt_sub_code.Text = subscriptionId;
                 var redeemRes = await new RenewalController().getSubscriptionVehicleList(subscriptionId);
                 if (redeemRes != null)
                 {
                     // If the response has no "vehicles" array, vResult is null and ToObject throws
-                    // into the empty catch, which also leaves the dialog showing.
+                    // into the catch below.
                     var vResult = (JArray)redeemRes.GetValueOrDefault("vehicles");
                     vehList = vResult.ToObject<List<VehicleLite>>();
                     if (vehList != null && vehList.Count > 0)
@@ -100,13 +100,15 @@ namespace App4.Screens
                         txtBlankSlateText.Text = "";
                     }
                 }
-                // The dialog is only dismissed on the normal path. Every exception above skips
-                // this line.
+                // The dialog is dismissed here on the normal path. Every exception above skips
+                // this line and is handled in the catch.
                 mProgressDialog.Dismiss();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                mProgressDialog?.Dismiss();
+                Toast.MakeText(this, ex.Message, ToastLength.Short).Show();
             }
         }
     }
