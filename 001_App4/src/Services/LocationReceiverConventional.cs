@@ -220,13 +220,12 @@ namespace App4.Services
 
 
                 TelephonyManager telephony = (TelephonyManager)(thisContex.GetSystemService(Context.TelephonyService));
-                // The cast throws if the phone reports a non-GSM cell location or none. The catch
-                // then skips the tower, accuracy and source fields, but the address and insert
-                // below still run.
-                GsmCellLocation tower = (GsmCellLocation)telephony.CellLocation;
+                // A non-GSM cell location or none gives a null tower, and Cid and Lac then stay 0
+                // like the operator codes.
+                GsmCellLocation tower = telephony.CellLocation as GsmCellLocation;
 
-                int iCid = tower.Cid;
-                int iLac = tower.Lac;
+                int iCid = tower != null ? tower.Cid : 0;
+                int iLac = tower != null ? tower.Lac : 0;
                 int iMcc = 0;
                 int iMnc = 0;
 
