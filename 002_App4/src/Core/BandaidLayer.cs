@@ -190,12 +190,15 @@ namespace App4.Core  {
 				float distSq = MilliMath.LengthSquared(offset);
 				for (int i = 0; i < 3; i++) {
 					if (distSq < closestPoints[i]) {
-						rotations.Insert(0, Rotations[pt]);
-						closestPoints.Insert(0, distSq);
+						rotations.Insert(i, Rotations[pt]);
+						closestPoints.Insert(i, distSq);
 						totalDistSq += distSq;
 						// Dropping the fourth slot keeps the total equal to the sum of the three
 						// kept distances.
-						totalDistSq -= closestPoints.Splice(3);
+						float dropped = closestPoints.Splice(3);
+						if (dropped != float.MaxValue) {
+							totalDistSq -= dropped;
+						}
 						rotations.Splice(3);
 						break;
 					}
