@@ -262,7 +262,7 @@ namespace App4.Core
 				Sting s = Stings[i];
 				if (s.Delay > 0)
 				{
-					if (--s.Delay <= 0)
+					if (--s.Delay <= 0 && !s.Soothed)
 					{
 						s.DisplayObject.Visible = true;
 						s.DisplayObject.GotoAndPlay("stingPopUp");
