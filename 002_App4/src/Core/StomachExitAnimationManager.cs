@@ -107,6 +107,7 @@ namespace App4.Core
 
             PointF pos = MilliMath.Multiply(MilliMath.Normalised(dir),mag);
             float rot = (float)System.Math.Atan2(dir.Y,dir.X);
+            rot = animation.DisplayObject.Rotation + (float)System.Math.IEEERemainder(rot - animation.DisplayObject.Rotation, 2 * System.Math.PI);
 
             float minRot = animation.DisplayObject.Rotation - RotationalSpeed;
             float maxRot = animation.DisplayObject.Rotation + RotationalSpeed;
