@@ -199,13 +199,14 @@ namespace App4.Droid
 				{
 					rootContentPage.StopVideo();
 
-					// The callback runs at most once, because it is cleared after it is invoked. A
+					// The callback runs at most once, because it is cleared before it is invoked. A
 					// non-forced stop never invokes it.
 					if (forceCompleteCallback && onCompleteVideo != null)
 					{
 						logger.D("#KillVideo", "Complete Callback");
-						onCompleteVideo();
+						var callback = onCompleteVideo;
 						onCompleteVideo = null;
+						callback();
 					}
 				});
 		}
