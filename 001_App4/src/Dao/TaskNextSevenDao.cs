@@ -137,8 +137,8 @@ namespace App4.Dao
 
 
         /// <summary>
-        /// Blank scope or stage skips that filter; a non-numeric value throws inside the try and
-        /// the method returns null. No matches also returns null.
+        /// Blank scope or stage skips that filter; a non-numeric value throws to the caller. No
+        /// matches returns null.
         /// </summary>
         public List<PersonnelTsk> GetTasks(string db, string scope, string stage)
         {
@@ -223,6 +223,7 @@ namespace App4.Dao
             catch (Exception ex)
             {
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             // An empty list becomes null.
             if (personTaskList.Count > 0)
@@ -239,7 +240,7 @@ namespace App4.Dao
 
         /// <summary>
         /// Matches the stored TASKID text exactly, so the string passed in must be in the same form
-        /// taskId.ToString() produced. Returns null when nothing is found or the query fails.
+        /// taskId.ToString() produced. Returns null when nothing is found; a failed query throws.
         /// </summary>
         public List<PTask> GetTasksByTaskId(string db, string taskId)
         {
@@ -302,6 +303,7 @@ namespace App4.Dao
             catch (Exception ex)
             {
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             if (personTaskList.Count > 0)
             {
