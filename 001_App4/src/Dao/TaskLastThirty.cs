@@ -144,7 +144,7 @@ namespace App4.Dao
 
         /// <summary>
         /// An empty scope or stage means that filter is left out; anything else must parse as an
-        /// Int32, or the FormatException is swallowed and null is returned. Also returns null,
+        /// Int32, or the FormatException is thrown to the caller. Returns null,
         /// never an empty list, when no rows match.
         /// </summary>
         public List<global::TrackViewShared.Model.PersonnelTsk> GetTasks(string db, string scope, string stage)
@@ -205,8 +205,7 @@ namespace App4.Dao
                                 
 
                                 // TASKID has no null guard: a NULL or non-numeric id throws, and
-                                // the catch returns whatever rows were read before it, or null if
-                                // none were.
+                                // the catch passes the failure on to the caller.
                                 result.taskId = Convert.ToInt64((reader["TASKID"]).ToString());
                                 // A NULL coordinate reads back as 0, so a missing position can't
                                 // be told apart from a real zero.
@@ -234,6 +233,7 @@ namespace App4.Dao
             catch (Exception ex)
             {
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             // An empty result is reported as null, so callers must test for null rather than
             // Count.
@@ -315,8 +315,9 @@ namespace App4.Dao
 
             catch (Exception ex)
             {
-                // Errors are swallowed; a failed query and a missing task both return null.
+                // Errors are passed on; a missing task returns null.
                 string message = string.Format("Failed to select from the database - reason = {0}", ex.Message);
+                throw;
             }
             if (personTaskList.Count > 0)
             {

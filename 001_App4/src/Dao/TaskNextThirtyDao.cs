@@ -195,7 +195,7 @@ namespace App4.Dao
                 {
                     // Values are put into the SQL as text, not bound as parameters.
                     // Convert.ToInt32 restricts them to integers, and a non-numeric string throws
-                    // FormatException, which the catch below turns into an empty result. For
+                    // FormatException, which the catch below passes on to the caller. For
                     // example, scope "2" and stage "5" give " WHERE TASKSCOPE = 2 AND TASKSTAGEID
                     // = 5".
                     filterScopeStage = filterScopeStage + " WHERE TASKSCOPE = " + Convert.ToInt32(scope);
@@ -259,6 +259,7 @@ namespace App4.Dao
             catch (Exception err)
             {
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
             // The method never returns an empty list. No matching rows, or any error, gives null,
             // so callers must null-check the result.
@@ -326,8 +327,9 @@ namespace App4.Dao
             catch (Exception err)
             {
                 string msg = String.Format("Failed to select from the database - reason = {0}", err.Message);
+                throw;
             }
-            // This returns null, not an empty list, when nothing matches or the query fails.
+            // This returns null, not an empty list, when nothing matches; a failed query throws.
             if (lt.Count > 0)
             {
                 return lt;
