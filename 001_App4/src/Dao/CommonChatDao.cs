@@ -197,6 +197,7 @@ namespace App4.Dao{
             catch (Exception e)
             {
                 String.Format("Failed to select from the database - reason = {0}", e.Message);
+                throw;
             }
 
         }
