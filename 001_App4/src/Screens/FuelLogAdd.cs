@@ -138,7 +138,7 @@ namespace App4.Screens
                     {
                         string[] strArr = strDate.Trim().Split('/');
                         strArr[2] = strArr[2].Substring(0, 4);
-                        dt = Convert.ToDateTime(strArr[1] + "/" + strArr[0] + "/" + strArr[2]);
+                        dt = Convert.ToDateTime(strArr[1] + "/" + strArr[0] + "/" + strArr[2], CultureInfo.InvariantCulture);
                     }
                     else
                     {
