@@ -84,9 +84,9 @@ namespace App4.ModelAdatper
 
             bool isMe = false;
 
-            // item.isMe must be non-null, or Equals throws. The comparison is an exact ordinal
+            // A null item.isMe counts as another commenter's. The comparison is an exact ordinal
             // string match against trackerId.
-            if (item.isMe.Equals(trackerId)) {
+            if (string.Equals(item.isMe, trackerId)) {
                 isMe = true;
                 vh.txtcommentername.Visibility = ViewStates.Gone;
             }

@@ -78,8 +78,8 @@ namespace App4.ModelAdatper
 
             bool isMe = false;
 
-            // item.isMe must be non-null, or Equals throws.
-            if (item.isMe.Equals(userId)) {
+            // A null item.isMe counts as another commenter's.
+            if (string.Equals(item.isMe, userId)) {
                 isMe = true;
                 vh.txtcommentername.Visibility = ViewStates.Gone;
             }
