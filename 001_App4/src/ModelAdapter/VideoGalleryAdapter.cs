@@ -130,7 +130,10 @@ namespace App4.ModelAdapter
         /// </summary>
         void MainView_Click(object sender, EventArgs e)
         {
-            var item = GetVideoAt(this.mRecycle.GetChildAdapterPosition((View)sender));
+            int pos = this.mRecycle.GetChildAdapterPosition((View)sender);
+            if (pos < 0)
+                return;
+            var item = GetVideoAt(pos);
             // Throws if nobody has subscribed to ItemClickedVideo, since the event is called
             // without a null check.
             ItemClickedVideo(this, item);
