@@ -30,6 +30,8 @@ namespace App4.Screens
 
 		private GoogleMap map;
 
+		private Marker pin_icon;
+
 		private double lat;
 
 		private double lon;
@@ -271,7 +273,8 @@ namespace App4.Screens
 			BitmapDescriptor icon = BitmapDescriptorFactory.FromResource(2131165517);
 			markerOptions.SetIcon(icon);
 			markerOptions.Draggable(true);
-			map.AddMarker(markerOptions);
+			pin_icon?.Remove();
+			pin_icon = map.AddMarker(markerOptions);
 			UpdateCameraPosition(pos);
 		}
 
@@ -378,9 +381,7 @@ namespace App4.Screens
 
 		public override void OnBackPressed()
 		{
-			// base.OnBackPressed finishes first, and then SetResult and the navigation below still
-			// run.
-			base.OnBackPressed();
+			// The result is set before base.OnBackPressed finishes the activity.
 			if (origin == "INFOVIEW")
 			{
 				Intent intent = Intent;
@@ -394,6 +395,7 @@ namespace App4.Screens
 				Finish();
 				StartActivity(fenceIntent);
 			}
+			base.OnBackPressed();
 		}
 
 		public void OnMapReady(GoogleMap googleMap)
