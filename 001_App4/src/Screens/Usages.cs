@@ -279,7 +279,6 @@ namespace App4.Screens
 
         public override void OnBackPressed()
         {
-            base.OnBackPressed();
             if (origin == "INFOVIEW")
             {
                 Intent i = this.Intent;
@@ -292,6 +291,7 @@ namespace App4.Screens
                 this.Finish();
                 StartActivity(intent);
             }
+            base.OnBackPressed();
         }
     }
 }
