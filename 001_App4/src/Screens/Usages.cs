@@ -238,7 +238,7 @@ namespace App4.Screens
                 }
                 else
                 {
-                    return hour[0] + "h 0" + hour[1] + "m";
+                    return hour[0] + "h " + hour[1] + "0m";
                 }
             }
             else
