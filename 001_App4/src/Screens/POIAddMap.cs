@@ -738,6 +738,10 @@ namespace App4.Screens
         /// </summary>
         Action<DateTime> dateSelectedHandler = delegate { };
 
+        public DatePickerFragmentHistory()
+        {
+        }
+
         public DatePickerFragmentHistory(Action<DateTime> onDateSelected)
         {
             dateSelectedHandler = onDateSelected;
