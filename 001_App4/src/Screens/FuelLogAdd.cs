@@ -1311,7 +1311,7 @@ namespace App4.Screens
                 {
                     // The server has confirmed the entry, so if the typed odometer differs from
                     // the stored vehicle reading, the user may be offered an odometer update.
-                    if ((Convert.ToDouble(edtOdometer.Text, CultureInfo.InvariantCulture) != (Convert.ToDouble(SharedUtilityFunctions.gOdometer, CultureInfo.InvariantCulture))))
+                    if ((Convert.ToDouble(edtOdometer.Text.Replace(",", "."), CultureInfo.InvariantCulture) != (Convert.ToDouble(SharedUtilityFunctions.gOdometer, CultureInfo.InvariantCulture))))
                     {
                         // Only new entries (_id is still 0) ask to update the vehicle odometer.
                         // Edits return straight to the list.
@@ -1413,9 +1413,9 @@ namespace App4.Screens
                 mProgressDialog.SetProgressStyle(ProgressDialogStyle.Spinner);
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
-                string _odo = edtOdometer.Text;
-                // The raw text of the odometer field is sent. The shared reading only changes when
-                // the server answers "S".
+                string _odo = edtOdometer.Text.Replace(",", ".");
+                // The odometer field is sent with "." as the decimal mark. The shared reading only
+                // changes when the server answers "S".
                 string response = await VehicleAPI.updateOdometer(_odo);
                 mProgressDialog.Dismiss();
                 if (response.Trim().Equals("S"))

@@ -1259,7 +1259,7 @@ namespace App4.Screens
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
 
-                string statuscode = await VehicleAPI.updateOdometer(edtOdo.Text.Trim());
+                string statuscode = await VehicleAPI.updateOdometer(edtOdo.Text.Trim().Replace(",", "."));
 
                 mProgressDialog.Dismiss();
 

@@ -282,7 +282,7 @@ namespace App4.Screens
                 mProgressDialog.Show();
 
                 ServiceController control = new ServiceController();
-                String res = await control.setCompletedServices(Convert.ToInt32(id), nextDate, _odo, amount, sid.ToString(), sEngineReading, servDatetime);
+                String res = await control.setCompletedServices(Convert.ToInt32(id), nextDate, _odo.Replace(",", "."), amount.Replace(",", "."), sid.ToString(), sEngineReading, servDatetime);
 
                 // This dismissal is skipped if the call throws, and then the spinner stays on
                 // screen.
@@ -382,7 +382,7 @@ namespace App4.Screens
                 mProgressDialog.SetCancelable(false);
                 mProgressDialog.Show();
                 string _odo = edtServOdo.Text;
-                string res = await VehicleAPI.updateOdometer(_odo);
+                string res = await VehicleAPI.updateOdometer(_odo.Replace(",", "."));
                 mProgressDialog.Dismiss();
 
                 // The local reading is updated only after the server confirms. The list opens
