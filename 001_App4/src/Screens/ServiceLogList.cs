@@ -148,11 +148,11 @@ namespace App4.Screens
                 
                 mProgressDialog.Dismiss();
                 
-                // Reverses in place, so the list is shown in the opposite order to the one the
-                // controller returns. Search works on this same reversed list.
-                vehicleServiceSchedules.Reverse();
                 if (vehicleServiceSchedules != null)
                 {
+                    // Reverses in place, so the list is shown in the opposite order to the one the
+                    // controller returns. Search works on this same reversed list.
+                    vehicleServiceSchedules.Reverse();
                     ShowInListView(vehicleServiceSchedules);
                 }
                 else
