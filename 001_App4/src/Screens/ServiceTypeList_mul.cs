@@ -268,11 +268,6 @@ namespace App4.Screens
             }
             catch (System.Exception e)
             {
-                System.Console.WriteLine(e.Message);
-                if (mProgressDialog != null && mProgressDialog.IsShowing)
-                {
-                    mProgressDialog.Dismiss();
-                }
             }
         }
     }
