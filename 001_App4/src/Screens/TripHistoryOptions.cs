@@ -315,13 +315,15 @@ namespace App4.Screens
                     fromtme = txt_ystrday_time.Text.Substring(0, txt_ystrday_time.Text.IndexOf('-'));
                     totme = txt_ystrday_time.Text.Substring(txt_ystrday_time.Text.IndexOf('-') + 1);
                     // Yesterday is the only option that shifts the date; every other preset keeps
-                    // the DateTime.Now set above, so its from/to strings carry today's date.
+                    // the DateTime.Now set above, so its from/to strings carry today's date (an
+                    // hour preset's start that crosses midnight takes the day before, below).
                     dtHistory = DateTime.Now.AddDays(-1);
                 }
 
                 SharedUtilityFunctions.Hist_dt = dtHistory;
 
-                var frm = GetDBDateTime(dtHistory, fromtme);
+                // An hour preset that crosses midnight starts on the day before.
+                var frm = GetDBDateTime(DateTime.Parse(fromtme, CultureInfo.InvariantCulture) > DateTime.Parse(totme, CultureInfo.InvariantCulture) ? dtHistory.AddDays(-1) : dtHistory, fromtme);
                 var to = GetDBDateTime(dtHistory, totme);
 
                 mProgressDialog = new ProgressDialog(this);
