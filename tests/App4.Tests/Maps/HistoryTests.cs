@@ -51,8 +51,6 @@ namespace App4.Tests.Maps
         [Fact]
         public void LastHourOpensTheTripOfThatHour()
         {
-            // The app dates both ends of the range today, so in the first hour after midnight the last hour is empty.
-            if (DateTime.Now.Hour == 0) return;
             foreach (var (minutesAgo, ig, speed) in new[] { (30, "Y", 0.0), (20, "Y", 40.0), (10, "N", 0.0) })
             {
                 var t = DateTime.Now.AddMinutes(-minutesAgo);
