@@ -12,6 +12,8 @@ namespace App4.Tests.Logs
         {
             Start<ServiceLogList>();
             WaitForText("Tyre rotation");
+            Do("row 0");
+            Assert.IsType<ServiceLogList>(Android.StandIn.Host.Current);
             Do("click fab");
             WaitFor<ServiceLogAdd>();
             Do("click edServType");
@@ -89,6 +91,38 @@ namespace App4.Tests.Logs
             Assert.Contains(rows.Take(firstMonth), r => r.StartsWith("Oil change") && r.Contains("Due on"));
             Assert.Contains(rows.Take(firstMonth), r => r.StartsWith("Brake inspection") && r.Contains("Overdue since"));
             Assert.Equal(2, rows.Count(r => r.StartsWith("Oil change")));
+        }
+
+        [Fact]
+        public void AReminderWithoutADateShowsItsDistance()
+        {
+            Store.All("reminders").First(m => (string)m["serviceId"] == "1")["due"] = null;
+            Start<ServiceReminderList>();
+            WaitForText("Oil change");
+            Assert.Contains(Screen.Split('\n'), l => l.Contains("Oil change") && l.Contains(S(Resource.String.next) + " : Due in"));
+        }
+
+        [Fact]
+        public void EditingAReminderKeepsItsIntervalsDueValuesAndFlag()
+        {
+            var oil = Store.All("reminders").First(m => (string)m["serviceId"] == "1");
+            string due = (string)oil["due"];
+            for (int pass = 0; pass < 2; pass++)
+            {
+                Start<ServiceReminderList>();
+                WaitForText("Oil change");
+                Do("row " + Screen.Split('\n').Select(l => l.Trim()).Last(l => l.Contains("Oil change")).Split(':')[0].Substring(4));
+                WaitFor<ServiceReminderAdd>();
+                // The second time the due panel is opened first, which sets the reminder manually.
+                if (pass == 1) Do("click llDueArrow");
+                Do("click btnSubmit");
+                WaitFor<ServiceReminderList>();
+                WaitForText("Oil change");
+                oil = Store.All("reminders").First(m => (string)m["serviceId"] == "1");
+                Assert.Equal(("6", "M", "10000", "250"), ((string)oil["timeInterval"], (string)oil["timeUnit"], (string)oil["distanceInterval"], (string)oil["engineHrInterval"]));
+                Assert.Equal(pass == 1 ? "Y" : "N", (string)oil["manuallySetNextReminder"]);
+                Assert.Equal((due, 49800.0), ((string)oil["due"], (double)oil["dueMileage"]));
+            }
         }
 
         [Fact]
