@@ -53,6 +53,12 @@ namespace App4.Tests.Dao
                     Assert.Equal(source, stored.Source);
                     Assert.InRange(stored.Time, before, before + 60000);
                 }
+                // A device without a SIM has no cell: the fix still keeps its time and source.
+                System.Environment.SetEnvironmentVariable("ANDROID_CELL", null);
+                TelephonyManager.DeviceCell = null;
+                TelephonyManager.DeviceNetworkOperator = "";
+                Assert.Null(AndroidHost.Program.Execute("location 12.9716 77.5946 gps"));
+                Assert.Equal("G", new GPSLocationDao().GetRecentLocation(DBUtil.GetInstance().DB).Source);
             }
             finally
             {
