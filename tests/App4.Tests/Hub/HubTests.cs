@@ -131,8 +131,23 @@ namespace App4.Tests.Hub
         public void CountrySwitcherSwitchesTheCountryAndRerunsLauncher()
         {
             SignIn("demo", "demo123", "ORG1");
-            Start<CountrySwitcher>();
+            // The dashboard keeps the countries, and a pick left by going back is gone when the switcher opens again.
+            Start<Launcher>(("REMIND_LATER", "Y"));
+            WaitFor<Dashboard>();
+            Assert.True(Host.RunUntil(() => SharedUtilityFunctions.gsubCountryList != null, TimeSpan.FromSeconds(5)));
+            Start<vehiclelist_alerts>();
+            Assert.True(Host.RunUntil(() => Screen.Contains("row 0:"), TimeSpan.FromSeconds(5)), Screen);
+            Do("menu Switch country");
+            WaitFor<CountrySwitcher>();
             Assert.True(Host.RunUntil(() => Screen.Contains("row 1: United States"), TimeSpan.FromSeconds(5)), Screen);
+            Do("row 1");
+            Do("back");
+            WaitFor<Dashboard>();
+            Start<vehiclelist_alerts>();
+            Do("menu Switch country");
+            WaitFor<CountrySwitcher>();
+            Assert.True(Host.RunUntil(() => Screen.Contains("row 1: United States"), TimeSpan.FromSeconds(5)), Screen);
+            Assert.Single(SharedUtilityFunctions.gsubCountryList, c => c.selected);
             Do("row 1");
             Do("click btndone");
             Assert.True(Host.RunUntil(() => Host.StartedIntents.Any(i => i.ActivityType == typeof(Launcher)), TimeSpan.FromSeconds(5)));
@@ -181,6 +196,11 @@ namespace App4.Tests.Hub
             Do("notification 0");
             var details = WaitFor<AlertDetails_New>();
             Assert.Equal("101", details.Intent.GetStringExtra("EXTRA_VEH_ID"));
+            // A vehicle id without a dash is the alert's key alone.
+            Do("push vid=1 message=Over speed");
+            Do("notification 0");
+            Assert.True(Host.RunUntil(() => Host.Current is AlertDetails_New d && d != details, TimeSpan.FromSeconds(5)), Screen);
+            Assert.Equal("1", Host.Current.Intent.GetStringExtra("EXTRA_KEY_ID"));
         }
 
         [Fact]
