@@ -38,6 +38,15 @@ namespace App4.Tests.Maps
         static int Rows(int listId) => Host.Current.FindViewById<Android.Widget.ListView>(listId).Count;
 
         [Fact]
+        public void CustomDateCanBeAnyDayOfTheLastSixMonths()
+        {
+            OpenHistoryOptions();
+            Do("click ll_custom");
+            Do("click edt_history_date");
+            Do("date " + DateTime.Today.AddMonths(-6).AddDays(1).ToString("yyyy-MM-dd"));
+        }
+
+        [Fact]
         public void CustomRangeOpensTheTripsOfThatRange()
         {
             var list = OpenTodaysTrips();
@@ -103,6 +112,7 @@ namespace App4.Tests.Maps
             PieSeries Pie() => (PieSeries)Host.Current.FindViewById<OxyPlot.Xamarin.Android.PlotView>(Resource.Id.v_usages).Model?.Series.Single();
             Assert.True(Host.RunUntil(() => Pie() != null, TimeSpan.FromSeconds(5)));
             var yesterday = Pie().Slices.Select(s => s.Value).ToArray();
+            Assert.Equal("4h 30m", Text(Resource.Id.txtMovingVal));
             Do("click llMonth");
             Assert.True(Host.RunUntil(() => !Pie().Slices.Select(s => s.Value).SequenceEqual(yesterday), TimeSpan.FromSeconds(5)));
         }
