@@ -48,6 +48,11 @@ namespace App4.Tests.Maps
             AddPlaceFromLiveMap("head office");
             Assert.Contains(S(Resource.String.place_name_already_exists), WaitForDialog());
             Assert.IsType<AddPlace>(Host.Current);
+            Do("dialog OK");
+            // With no last fix the locator waits for the next one.
+            Do("click ll_map_locator");
+            Do("location 12.96 77.59 gps");
+            Assert.True(Host.RunUntil(() => MapOf(Host.Current, 1).Markers.Any(m => m.Title == "My location" && m.Position.ToString() == "12.96,77.59"), TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
         }
 
         [Fact]
@@ -93,8 +98,8 @@ namespace App4.Tests.Maps
             Assert.Equal(77.9, map.Circles.Single().Radius, 1);
             Do("click fab_done");
             var back = WaitFor<AddPlace>();
-            Assert.Equal("12.97,77.6", MapOf(back, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
-            Assert.Equal(77.9, MapOf(back, 1).Circles.Last().Radius, 1);
+            Assert.Equal("12.97,77.6", MapOf(back, 1).Markers.Single(m => m.Title == "My location").Position.ToString());
+            Assert.Equal(77.9, MapOf(back, 1).Circles.Single().Radius, 1);
             Assert.Equal("MG Road", back.FindViewById<Android.Widget.EditText>(Resource.Id.edt_poiname_addr).Text);
         }
 
@@ -113,8 +118,8 @@ namespace App4.Tests.Maps
                 Do("map drag 0 12.97 77.6");
                 Do(leave);
                 Assert.True(Host.RunUntil(() => Host.Current == from, TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
-                Assert.Equal("12.97,77.6", MapOf(from, 1).Markers.Last(m => m.Title == "My location").Position.ToString());
-                if (from is AddPlace) Assert.Equal(30, MapOf(from, 1).Circles.Last().Radius);
+                Assert.Equal("12.97,77.6", MapOf(from, 1).Markers.Single(m => m.Title == "My location").Position.ToString());
+                if (from is AddPlace) Assert.Equal(30, MapOf(from, 1).Circles.Single().Radius);
             }
         }
 
