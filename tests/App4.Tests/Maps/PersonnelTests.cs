@@ -30,6 +30,15 @@ namespace App4.Tests.Maps
             Assert.True(Host.RunUntil(() => pin.Position.Latitude == 12.99, TimeSpan.FromSeconds(5)));
             Do("up");
             WaitFor<PersonnelList>();
+            // A person with no position yet gets a pin once a refresh brings one.
+            Store.All("personnel").First()["lat"] = 0.0;
+            Start<PersonnelList>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPersonnel).Count == 2, TimeSpan.FromSeconds(5)));
+            Do("row 0");
+            screen = WaitFor<PersonInMapScreen>();
+            Store.All("personnel").First()["lat"] = 12.98;
+            Do("menu Refresh");
+            Assert.True(Host.RunUntil(() => GoogleMap.Made.Any(m => m.Owner == screen && m.Markers.Count == 1), TimeSpan.FromSeconds(5)));
         }
     }
 }
