@@ -108,6 +108,16 @@ namespace App4.Tests.Tracking
         }
 
         [Fact]
+        public void LauncherWithoutALoginClearsTheStoredSubscriptions()
+        {
+            var subscriptions = new Android.Content.ContextWrapper().GetSharedPreferences("USER_SUB_PREFS", Android.Content.FileCreationMode.Private);
+            subscriptions.Edit().PutString("SubscriptionList", "[]").Apply();
+            Start<Launcher>();
+            WaitFor<LoginUserName>();
+            Assert.Null(subscriptions.GetString("SubscriptionList", null));
+        }
+
+        [Fact]
         public void LostConnectionPageRefreshesWhenTheServiceIsBack()
         {
             SignIn("demo", "demo123", "ORG1");
