@@ -242,6 +242,10 @@ namespace App4.Tests.Game
         public void BeeStingsEndsWhenEveryStingIsSoothedWithTheEndSequenceInTheWaitingRoom()
         {
             StartMinigame(MinigameId.BeeStings);
+            // A sting soothed before it shows stays hidden.
+            Run("touch sting_1");
+            Frames(40);
+            Assert.False(Object("sting_1").Visible);
             Run("touch doofus");
             Assert.Equal("doofusTap", Object("doofus").CurrentLabel);
             for (int sting = 1; sting <= 8; sting++) Run("touch sting_" + sting);
