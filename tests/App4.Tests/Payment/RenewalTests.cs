@@ -101,6 +101,10 @@ namespace App4.Tests.Payment
             Click(Resource.Id.txt_logout);
             WaitFor<LoginUserName>();
             Assert.Equal("", Prefs.GetString("userinfo", ""));
+            // With no subscription to list, the progress dialog does not stay.
+            SharedUtilityFunctions.gSubscriptions = new System.Collections.Generic.List<App4.AVLViewShared.Model.Subscription>();
+            Start<VehicleList_Subscription>();
+            Until(() => !Host.Dialogs.Any(d => d is Android.App.ProgressDialog && d.IsShowing));
         }
 
         [Fact]
