@@ -84,6 +84,12 @@ namespace App4.Tests.Maps
             var yesterday = DateTime.Today.AddDays(-1);
             Assert.Contains(yesterday.ToString("MMM", System.Globalization.CultureInfo.InvariantCulture), WaitForDialog());
             Assert.IsType<TripHistoryOptions>(Host.Current);
+            // Closed from the trip list with no trips kept, the list leaves no progress dialog.
+            App4.AVLViewShared.Data.SharedUtilityFunctions.tracklist = null;
+            Start<TripHistoryOptions>(("EXTRA_ORIGIN", "HISTORY"));
+            Do("click ll_close");
+            WaitFor<TripHistoryList>();
+            Assert.True(Host.RunUntil(() => !Host.Dialogs.Any(d => d is Android.App.ProgressDialog && d.IsShowing), TimeSpan.FromSeconds(5)));
         }
 
         [Fact]
