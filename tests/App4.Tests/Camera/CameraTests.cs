@@ -1,4 +1,4 @@
-// Tests of the vehicle camera screens (issue 9): gallery, viewers, captures and live stream, against the service's storage and dash camera stand-ins.
+// Tests of the vehicle camera screens: gallery, viewers, captures and live stream, against the service's storage and dash camera stand-ins.
 using System;
 using System.IO;
 using System.Linq;
