@@ -310,12 +310,12 @@ namespace App4.Screens
 				}
 				else
 				{
-					string text = edt_poiname.Text;
+					string poiName = edt_poiname.Text;
 					// Names longer than 30 characters are cut to 29, not 30. For example, a
 					// 40-character name is sent as its first 29 characters.
-					if (text.Length > 30)
+					if (poiName.Length > 30)
 					{
-						text = text.Substring(0, 29);
+						poiName = poiName.Substring(0, 29);
 					}
 					mProgressDialog = new ProgressDialog(this);
 					mProgressDialog.SetMessage(Resources.GetString(2131559135));
@@ -326,17 +326,17 @@ namespace App4.Screens
 					mProgressDialog.Show();
 					// Coordinates go out through double.ToString, which uses the current culture's
 					// decimal separator.
-					string text2 = await VehicleAPI.saveAsPOI(text, lat.ToString(), lon.ToString(), poitype_id, 0.0);
+					string response = await VehicleAPI.saveAsPOI(poiName, lat.ToString(), lon.ToString(), poitype_id, 0.0);
 					mProgressDialog.Dismiss();
-					if (text2 == "way_point_exists")
+					if (response == "way_point_exists")
 					{
 						GeneralUtil.ShowAlertDialogOnError(Resources.GetString(2131558841), Resources.GetString(2131558758), Resources.GetString(2131558871), this);
 					}
-					else if (text2 == "E")
+					else if (response == "E")
 					{
 						GeneralUtil.ShowAlertDialogOnError(Resources.GetString(2131558841), Resources.GetString(2131558759), Resources.GetString(2131558871), this);
 					}
-					else if (text2 == "S")
+					else if (response == "S")
 					{
 						// An INFOVIEW caller gets its own launch intent back as the Ok result.
 						// Other callers are sent on to the fence list.
