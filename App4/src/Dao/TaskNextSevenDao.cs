@@ -196,8 +196,8 @@ namespace App4.Dao
 
 
 
-                                // TASKID has no DBNull guard, so a bad row stops the loop, and the
-                                // rows read so far are still returned.
+                                // TASKID has no DBNull guard, so a bad row stops the loop and the
+                                // failure reaches the caller.
                                 result.taskId = Convert.ToInt64((reader["TASKID"]).ToString());
                                 result.lat = reader["LATITUDE"] == DBNull.Value ? 0.0000 : Convert.ToDouble(reader["LATITUDE"].ToString());
                                 result.lon = reader["LONGITUDE"] == DBNull.Value ? 00.0000 : Convert.ToDouble(reader["LONGITUDE"].ToString());

@@ -497,7 +497,7 @@ namespace App4.Screens
                 // Reply codes: "way_point_exists" means the name is a duplicate, "E" means the
                 // save failed and "S" means success. Any other reply closes the dialog and does
                 // nothing.
-                String saveval = await AVLViewShared.Service.VehicleAPI.saveAsPOI(vr_name, lat.ToString(), lon.ToString(), poitype_id,radius);
+                String saveval = await AVLViewShared.Service.VehicleAPI.saveAsPOI(vr_name, lat.ToString(System.Globalization.CultureInfo.InvariantCulture), lon.ToString(System.Globalization.CultureInfo.InvariantCulture), poitype_id,radius);
                 mProgressDialog.Dismiss();
                 if (saveval == "way_point_exists")
                 {
@@ -521,6 +521,7 @@ namespace App4.Screens
                     {
                         this.Finish();
                         Intent intent5 = new Intent(this, typeof(FenceList));
+                        intent5.PutExtra("EXTRA_GP", gparent);
                         StartActivity(intent5);
                     }
                 }

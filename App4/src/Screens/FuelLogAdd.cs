@@ -1956,7 +1956,12 @@ namespace App4.Screens
 
             Canvas canvas = new Canvas(scaledBitmap);
             canvas.Matrix = scaleMatrix;
-            if (gal)
+            if (orientation > 1)
+            {
+                // A rotated image is already the source redrawn through its rotation above, so it
+                // is not drawn over again.
+            }
+            else if (gal)
             {
                 // The bitmap is drawn so its centre lands on the target's centre.
                 canvas.DrawBitmap(bitmap, middleX - bitmap.Width / 2, middleY - bitmap.Height / 2, new Paint(PaintFlags.FilterBitmap));

@@ -734,7 +734,7 @@ namespace App4.Screens
                 // padded to 8 digits and reversed, so index 0 is the units digit. Example: 12345.6
                 // gives "00012345", reversed "54321000": odo0=5, odo1=4, odo2=3, odo3=2, odo4=1,
                 // and odo5–7 stay hidden because length is 5.
-                string[] splitreading = SharedUtilityFunctions.gVehicleDetails.odometer_reading.ToString().Split('.');
+                string[] splitreading = SharedUtilityFunctions.gVehicleDetails.odometer_reading.ToString(CultureInfo.InvariantCulture).Split('.');
                 // A whole-number reading has no '.', so the decimal box keeps its previous text.
                 if (splitreading.Length == 2)
                 {
@@ -1276,7 +1276,7 @@ namespace App4.Screens
                     // The same digit layout as LoadVehicleInfo, applied to the value just accepted
                     // by the server. Example: 1234567 gives reversed "76543210", so boxes 0–6 are
                     // shown and the eighth is hidden.
-                    string[] splitreading = SharedUtilityFunctions.gCurrentVehicle.odometer_reading.ToString().Split('.');
+                    string[] splitreading = SharedUtilityFunctions.gCurrentVehicle.odometer_reading.ToString(CultureInfo.InvariantCulture).Split('.');
                     if (splitreading.Length == 2)
                     {
                         txt_ododec.Text = splitreading[1];
@@ -2249,14 +2249,14 @@ namespace App4.Screens
                         else if (action == "M_P")
                         {
                             imm_cur_status = "";
-                            btntext = Resources.GetString(Resource.String.vehicleligmmobilizingrequest);
+                            btntext = Resources.GetString(Resource.String.vehicleisbeingmobilized);
                             txt_immobilise.Visibility = ViewStates.Invisible;
                             timetext = Resources.GetString(Resource.String.lastmobbissued);
                         }
                         else if (action == "I_P")
                         {
                             imm_cur_status = "";
-                            btntext = Resources.GetString(Resource.String.vehicleisbeingmobilized);
+                            btntext = Resources.GetString(Resource.String.vehicleligmmobilizingrequest);
                             txt_immobilise.Visibility = ViewStates.Invisible;
                             timetext = Resources.GetString(Resource.String.lastimmissued);
                         }
@@ -3268,6 +3268,8 @@ namespace App4.Screens
             base.OnDestroy();
             resumeCount = 0;
             SharedUtilityFunctions.currentActivity = "";
+            // No RefreshData loop is current once the screen is gone.
+            SharedUtilityFunctions.infoloadcount = 0;
         }
 
         /// <summary>

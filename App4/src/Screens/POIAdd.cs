@@ -324,9 +324,8 @@ namespace App4.Screens
 					// the save throws, Dismiss is skipped and the dialog stays on screen.
 					mProgressDialog.SetCancelable(false);
 					mProgressDialog.Show();
-					// Coordinates go out through double.ToString, which uses the current culture's
-					// decimal separator.
-					string response = await VehicleAPI.saveAsPOI(poiName, lat.ToString(), lon.ToString(), poitype_id, 0.0);
+					// Coordinates go out with a '.' decimal separator, whatever the device's locale.
+					string response = await VehicleAPI.saveAsPOI(poiName, lat.ToString(System.Globalization.CultureInfo.InvariantCulture), lon.ToString(System.Globalization.CultureInfo.InvariantCulture), poitype_id, 0.0);
 					mProgressDialog.Dismiss();
 					if (response == "way_point_exists")
 					{
@@ -349,6 +348,7 @@ namespace App4.Screens
 						else
 						{
 							Intent intent3 = new Intent(this, typeof(FenceList));
+							intent3.PutExtra("EXTRA_GP", gparent);
 							Finish();
 							StartActivity(intent3);
 						}

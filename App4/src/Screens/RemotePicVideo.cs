@@ -326,6 +326,8 @@ namespace App4.Screens
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                EndProgress();
+                isRefreshing = false;
             }
         }
 
@@ -465,7 +467,7 @@ namespace App4.Screens
 
             catch (Exception h)
             {
-
+                DownloadingImg = false;
             }
         }
 
@@ -587,6 +589,8 @@ namespace App4.Screens
             catch (Exception e)
             {
                 Console.WriteLine(e.Message);
+                EndProgress();
+                isRefreshing = false;
             }
         }
 
@@ -594,12 +598,12 @@ namespace App4.Screens
         {
             try
             {
-                Downloading = true;
                 string filepath = "";
                 // This mirrors the image guard. Image downloads need "Im" and video downloads need
                 // "Vi", so each only runs on its own tab.
                 if (currentJob != "Vi") { return; }
                 if (Constants.CurrentActivity != "Remote") { return; }
+                Downloading = true;
 
                 tempStreamVidFile = Java.IO.File.CreateTempFile("streamvideo", ".mp4");
 
@@ -642,7 +646,7 @@ namespace App4.Screens
 
             catch (Exception h)
             {
-
+                Downloading = false;
             }
         }
 
@@ -1390,11 +1394,11 @@ namespace App4.Screens
 
         void RefreshGallerySwipe()
         {
-            // This is set before the isRefreshing check so ShowProgress and EndProgress use the
-            // swipe spinner instead of a dialog. It stays true even when the refresh is skipped.
-            isFromSwipe = true;
-
             if (isRefreshing) { return; }
+
+            // This is set after the isRefreshing check, so a load already in flight still ends the
+            // progress it showed; this refresh uses the swipe spinner instead of a dialog.
+            isFromSwipe = true;
 
             if (tabSelected == "I")
             {

@@ -166,6 +166,48 @@ namespace App4.Tests.Camera
         }
 
         [Fact]
+        public void AFailedListingOrPictureDownloadLeavesTheGalleryWorking()
+        {
+            // The storage can't be reached: the listing fails and its progress goes.
+            string storage = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:" + FreePort() + "/s3");
+            OpenGallery();
+            Assert.True(Host.RunUntil(() => !Host.Dialogs.Any(), TimeSpan.FromSeconds(30)), AndroidHost.Program.Show());
+            // A pull-down while the gallery loads leaves that load to end the progress it showed.
+            Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", storage);
+            OpenGallery();
+            Do("refresh");
+            WaitForRows(2);
+            // A picture gone from the storage fails to download, and the next one still downloads.
+            var s3 = Service.Services.GetRequiredService<S3Store>();
+            lock (s3) s3.Objects.Remove("streamavlview/" + ((ImageGalleryAdapter)Grid.GetAdapter()).GetImageAt(0).FileKey);
+            Do("row 0");
+            Do("row 1");
+            Assert.True(Host.RunUntil(() => ((ImageGalleryAdapter)Grid.GetAdapter()).GetImageAt(1).PlayMode == "PLAY_READY", TimeSpan.FromSeconds(10)), AndroidHost.Program.Show());
+        }
+
+        [Fact]
+        public void AFailedVideoDownloadLeavesTheNextOneToDownload()
+        {
+            OpenGallery();
+            WaitForRows(2);
+            Do("click fabCamera");
+            Do("dialog " + S(Resource.String.CaptureVideo));
+            Do("dialog " + S(Resource.String.Rear));
+            Do("dialog " + S(Resource.String.TwentySeconds));
+            Assert.Contains(S(Resource.String.VideoProcSuccess), WaitForDialog());
+            Do("dialog " + S(Resource.String.cancel));
+            Do("click linlay_tab_videos");
+            WaitForRows(2);
+            var s3 = Service.Services.GetRequiredService<S3Store>();
+            // The first row's clip, the earlier of the two, is gone from the storage.
+            lock (s3) s3.Objects.Remove(s3.Objects.Keys.First(k => k.StartsWith("streamavlview/" + Imei + "/video/") && k.EndsWith(".mp4")));
+            Do("row 0");
+            Do("row 1");
+            WaitUntilShown(1, Resource.Id.img_video_gallery_play);
+        }
+
+        [Fact]
         public void VehicleWithoutACameraHasAnEmptyGalleryAndItsCommandsFail()
         {
             SharedUtilityFunctions.gVehicleDetails.imei = "358000000000102";

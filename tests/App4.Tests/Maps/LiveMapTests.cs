@@ -120,6 +120,29 @@ namespace App4.Tests.Maps
             Assert.False(Host.RunUntil(() => Host.Dialogs.Any(), TimeSpan.FromSeconds(11)), AndroidHost.Program.Show());
         }
 
+        [Fact]
+        public void LeavingTheLiveMapEndsItsRefreshes()
+        {
+            OpenLiveMap(1);
+            Do("back");
+            WaitFor<VehicleList_new>();
+            // A pass that was already waiting may still read the vehicle once; after that none does, so a
+            // pending command stays pending (the vehicle carries it out by its next read).
+            Host.Run(TimeSpan.FromSeconds(11));
+            Vehicle(102)["immobalizationStatus"] = "I_P";
+            Host.Run(TimeSpan.FromSeconds(11));
+            Assert.Equal("I_P", (string)Vehicle(102)["immobalizationStatus"]);
+        }
+
+        [Fact]
+        public void OdometerDigitsAreTheReadingsInACommaLocale()
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            Vehicle(101)["odometer"] = 12345.6;
+            OpenLiveMap(0);
+            Assert.Equal("5 4 3 2 1 . 6", string.Join(" ", new[] { Resource.Id.txt_odo0, Resource.Id.txt_odo1, Resource.Id.txt_odo2, Resource.Id.txt_odo3, Resource.Id.txt_odo4 }.Select(Text)) + " . " + Text(Resource.Id.txt_ododec));
+        }
+
         [Theory]
         [InlineData("en", "You are about to raise a request")]
         [InlineData("es", "Estás a punto de enviar")]

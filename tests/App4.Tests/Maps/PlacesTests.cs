@@ -77,6 +77,26 @@ namespace App4.Tests.Maps
         }
 
         [Fact]
+        public void PlacesKeepTheirCoordinatesInACommaLocale()
+        {
+            LiveMapTests.OpenLiveMap(0);
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            AddPlaceFromLiveMap("Gate 2");
+            WaitFor<MapInfoLive>();
+            Assert.Equal((12.9756, 77.605), ((double)Place("Gate 2")["lat"], (double)Place("Gate 2")["lon"]));
+            Start<POIAdd>(("EXTRA_ORIGIN", "INFOVIEW"), ("EXTRA_LAT", "12,95"), ("EXTRA_LON", "77,6"));
+            Do("type edt_poiname Gate 3");
+            Do("click fabDone");
+            WaitFor<POItypes>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            Do("row 0");
+            WaitFor<POIAdd>();
+            Do("click fabDone");
+            Assert.True(Host.RunUntil(() => Place("Gate 3") != null, TimeSpan.FromSeconds(5)));
+            Assert.Equal((12.95, 77.6), ((double)Place("Gate 3")["lat"], (double)Place("Gate 3")["lon"]));
+        }
+
+        [Fact]
         public void PointPickerReturnsTheDraggedPointAndRadiusAndItsAddressSearchFails()
         {
             LiveMapTests.OpenLiveMap(0);

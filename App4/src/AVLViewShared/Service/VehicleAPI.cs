@@ -569,7 +569,7 @@ namespace App4.AVLViewShared.Service
                 string result = "E";
                 // way_name goes in unescaped. Names with spaces, '&' or non-ASCII letters change
                 // or break the query.
-                var uri = new Uri(Constants.WebServiceUrl + String.Format("mobile_saveAsPOI_v1_modified?way_name={0}&lat={1}&lng={2}&category={3}&buffer={4}", way_name, lat, lng, category, radius));
+                var uri = new Uri(Constants.WebServiceUrl + String.Format("mobile_saveAsPOI_v1_modified?way_name={0}&lat={1}&lng={2}&category={3}&buffer={4}", way_name, lat, lng, category, radius.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 var request = new HttpRequestMessage(HttpMethod.Get, uri);
                 httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
                 request.Headers.Add("pvtToken", SharedUtilityFunctions.pvtToken);
