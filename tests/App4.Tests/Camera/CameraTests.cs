@@ -56,6 +56,16 @@ namespace App4.Tests.Camera
         static void WaitUntilShown(int row, int id) =>
             Assert.True(Host.RunUntil(() => Cell(row, id).Visibility == ViewStates.Visible, TimeSpan.FromSeconds(10)), AndroidHost.Program.Show());
 
+        /// <summary>From the camera menu: a 20-second video from the rear camera, which the camera reports taken.</summary>
+        static void CaptureRearVideo()
+        {
+            Do("click fabCamera");
+            Do("dialog " + S(Resource.String.CaptureVideo));
+            Do("dialog " + S(Resource.String.Rear));
+            Do("dialog " + S(Resource.String.TwentySeconds));
+            Assert.Contains(S(Resource.String.VideoProcSuccess), WaitForDialog());
+        }
+
         [Fact]
         public void PicturesAreListedDownloadedOpenedAndDeleted()
         {
@@ -121,11 +131,7 @@ namespace App4.Tests.Camera
             WaitForRows(3);
             // Keys sort by their time: the new picture, named after now and its camera, is the last row.
             Assert.Matches(@"^358000000000101/images/" + DateTime.Now.ToString("yyyyMMdd") + @"_\d{6}_OUT\.jpg$", ((ImageGalleryAdapter)Grid.GetAdapter()).GetImageAt(2).FileKey);
-            Do("click fabCamera");
-            Do("dialog " + S(Resource.String.CaptureVideo));
-            Do("dialog " + S(Resource.String.Rear));
-            Do("dialog " + S(Resource.String.TwentySeconds));
-            Assert.Contains(S(Resource.String.VideoProcSuccess), WaitForDialog());
+            CaptureRearVideo();
             Assert.Equal(new[] { "PICTURE,OUT", "VIDEO,IN,20" }, Commands());
         }
 
@@ -191,11 +197,7 @@ namespace App4.Tests.Camera
         {
             OpenGallery();
             WaitForRows(2);
-            Do("click fabCamera");
-            Do("dialog " + S(Resource.String.CaptureVideo));
-            Do("dialog " + S(Resource.String.Rear));
-            Do("dialog " + S(Resource.String.TwentySeconds));
-            Assert.Contains(S(Resource.String.VideoProcSuccess), WaitForDialog());
+            CaptureRearVideo();
             Do("dialog " + S(Resource.String.cancel));
             Do("click linlay_tab_videos");
             WaitForRows(2);

@@ -140,7 +140,7 @@ namespace App4.Tests.Maps
             System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
             Vehicle(101)["odometer"] = 12345.6;
             OpenLiveMap(0);
-            Assert.Equal("5 4 3 2 1 . 6", string.Join(" ", new[] { Resource.Id.txt_odo0, Resource.Id.txt_odo1, Resource.Id.txt_odo2, Resource.Id.txt_odo3, Resource.Id.txt_odo4 }.Select(Text)) + " . " + Text(Resource.Id.txt_ododec));
+            Assert.Equal(("5", "4", "3", "2", "1", "6"), (Text(Resource.Id.txt_odo0), Text(Resource.Id.txt_odo1), Text(Resource.Id.txt_odo2), Text(Resource.Id.txt_odo3), Text(Resource.Id.txt_odo4), Text(Resource.Id.txt_ododec)));
         }
 
         [Theory]

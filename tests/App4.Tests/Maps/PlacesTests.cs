@@ -19,6 +19,13 @@ namespace App4.Tests.Maps
             return GoogleMap.Made.Last(m => m.Owner == screen);
         }
 
+        /// <summary>Waits for the category list to load; the caller then taps a row.</summary>
+        static void WaitForCategories()
+        {
+            WaitFor<POItypes>();
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+        }
+
         /// <summary>From the live map: long press, "Save as a new place", then name and category, and Done.</summary>
         static void AddPlaceFromLiveMap(string name)
         {
@@ -30,8 +37,7 @@ namespace App4.Tests.Maps
             MapOf(Host.Current, 1);
             Do("type edt_poiname " + name);
             Do("click edt_poiCategory");
-            WaitFor<POItypes>();
-            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            WaitForCategories();
             Do("row 1");
             Assert.Equal("Warehouse", WaitFor<AddPlace>().FindViewById<Android.Widget.EditText>(Resource.Id.edt_poiCategory).Text);
             Do("click fabDone");
@@ -63,8 +69,7 @@ namespace App4.Tests.Maps
             Assert.Equal("12.95,77.6", MapOf(screen, 1).Markers[0].Position.ToString());
             Do("type edt_poiname Head office");
             Do("click fabDone");
-            WaitFor<POItypes>();
-            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            WaitForCategories();
             Do("row 0");
             WaitFor<POIAdd>();
             Do("click fabDone");
@@ -87,8 +92,7 @@ namespace App4.Tests.Maps
             Start<POIAdd>(("EXTRA_ORIGIN", "INFOVIEW"), ("EXTRA_LAT", "12,95"), ("EXTRA_LON", "77,6"));
             Do("type edt_poiname Gate 3");
             Do("click fabDone");
-            WaitFor<POItypes>();
-            Assert.True(Host.RunUntil(() => Host.Current.FindViewById<Android.Widget.ListView>(Resource.Id.lvPOITypeList).Count == 4, TimeSpan.FromSeconds(5)));
+            WaitForCategories();
             Do("row 0");
             WaitFor<POIAdd>();
             Do("click fabDone");
