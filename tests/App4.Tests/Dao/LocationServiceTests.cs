@@ -18,6 +18,8 @@ namespace App4.Tests.Dao
         {
             TelephonyManager.DeviceCell = new GsmCellLocation { Cid = 17, Lac = 4 };
             TelephonyManager.DeviceNetworkOperator = "404045";
+            // No earlier fix (another test's, within the three-minute smoothing window) stands as the reference.
+            GPSConstants.LastActualGPSLocation = null;
             try
             {
                 var context = new ContextWrapper();
