@@ -663,6 +663,7 @@ namespace App4.Screens
             catch (Exception e)
             {
                 System.Console.WriteLine(e.Message);
+                mProgressDialog?.Dismiss();
             }
         }
         private void BtnSubmit_Click(object sender, EventArgs e)
@@ -1348,6 +1349,7 @@ namespace App4.Screens
             catch (Exception e)
             {
                 Console.WriteLine("Exception occurred: "+e);
+                mProgressDialog?.Dismiss();
             }
         }
         private void StartFuelLogList()
@@ -1968,15 +1970,15 @@ namespace App4.Screens
             }
             else
             {
-                // The camera image is centred when it is narrower than the target, and otherwise
-                // offset by its own size.
+                // The camera image is centred on the target whether it is narrower or wider than it;
+                // the scale matrix then fits it to the target.
                 if (middleX - bitmap.Width / 2 > 0)
                 {
                     canvas.DrawBitmap(bitmap, middleX - bitmap.Width / 2, middleY - bitmap.Height / 2, new Paint(PaintFlags.FilterBitmap));
                 }
                 else
                 {
-                    canvas.DrawBitmap(bitmap, bitmap.Width, bitmap.Height, new Paint(PaintFlags.FilterBitmap));
+                    canvas.DrawBitmap(bitmap, middleX - bitmap.Width / 2, middleY - bitmap.Height / 2, new Paint(PaintFlags.FilterBitmap));
                 }
             }
 

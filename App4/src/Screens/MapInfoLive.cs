@@ -1176,9 +1176,9 @@ namespace App4.Screens
                 // The current culture's decimal separator is used, so in a comma-decimal locale
                 // "123,45" is trimmed to "123,4".
                 char decimalSeparator = Convert.ToChar(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
-                // Convert.ToDecimal also uses the current culture, so the number must parse in
-                // that locale. A value that does not parse throws out of this handler.
-                if (Convert.ToDecimal(edtOdo.Text) > 9999999)
+                // The number is parsed in the current culture. A value that does not parse yet, such
+                // as a lone separator or minus sign, is left as typed.
+                if (decimal.TryParse(edtOdo.Text, out decimal odometer) && odometer > 9999999)
                 {
                     if (runningText.Contains(decimalSeparator))
                     {
@@ -3094,11 +3094,11 @@ namespace App4.Screens
                         setParkFence = false;
                     }
                     txt_parkfence.Text = parkingtype;                   
+                    txt_parkfence.Visibility = ViewStates.Visible;
                 }
                  else
                 {
-                    // Once hidden here, txt_parkfence is not made visible again anywhere in this
-                    // class.
+                    // Hidden while no park-fence action applies, and shown again once one does.
                     txt_parkfence.Visibility = ViewStates.Gone;
                 }
                 // The drawable name is built from the vehicle type: lower-cased, with spaces and

@@ -268,9 +268,9 @@ namespace App4.Screens
 
                 EndProgress();
                 isRefreshing = false;
-                // An empty listing shows the blank view and returns. No new adapter is set in that
-                // case.
-                if (response == null || response.S3Objects.Count == 0)
+                // A listing without a .jpg thumbnail (empty, or only a folder marker) shows the blank
+                // view and returns. No new adapter is set in that case.
+                if (response == null || !response.S3Objects.Exists(item => item.Key.Contains(".jpg")))
                 {
                     imagegalleryBlank.Visibility = Android.Views.ViewStates.Visible;
                     recyclerGallery.Visibility = Android.Views.ViewStates.Invisible;
@@ -542,9 +542,9 @@ namespace App4.Screens
 
                 EndProgress();
                 isRefreshing = false;
-                // An empty listing shows the blank video view and leaves the current adapter in
-                // place.
-                if (response == null || response.S3Objects.Count == 0)
+                // A listing without a .jpg thumbnail shows the blank video view and leaves the
+                // current adapter in place.
+                if (response == null || !response.S3Objects.Exists(item => item.Key.Contains(".jpg")))
                 {
                     recyclerGallery.Visibility = Android.Views.ViewStates.Invisible;
                     videogalleryBlank.Visibility = Android.Views.ViewStates.Visible;
@@ -1154,7 +1154,7 @@ namespace App4.Screens
                 // which is the zero-based row index. The Choice Ids built for the list start at 1.
                 if (which == 0)
                 {
-                    cameraMenuOption = "I";
+                    cameraMenuOption = "L";
                     ShowChooseCam();
                 }
                 else if (which == 1)
@@ -1165,7 +1165,7 @@ namespace App4.Screens
 
                 else if (which == 2)
                 {
-                    cameraMenuOption = "L";
+                    cameraMenuOption = "I";
                     ShowChooseCam();
                 }
                 else if (which == 3)

@@ -122,8 +122,7 @@ namespace App4.Tests.Camera
             OpenGallery();
             WaitForRows(2);
             Do("click fabCamera");
-            // The camera menu's rows run, in order: photo, video, live stream, reload.
-            Do("dialog " + S(Resource.String.LiveStreamTilte));
+            Do("dialog " + S(Resource.String.CapturePhoto));
             Do("dialog " + S(Resource.String.Front));
             Assert.Contains(S(Resource.String.ProcSuccess), WaitForDialog());
             Do("dialog " + S(Resource.String.cancel));
@@ -141,7 +140,7 @@ namespace App4.Tests.Camera
             OpenGallery();
             WaitForRows(2);
             Do("click fabCamera");
-            Do("dialog " + S(Resource.String.CapturePhoto));
+            Do("dialog " + S(Resource.String.LiveStreamTilte));
             Do("dialog " + S(Resource.String.Rear));
             Assert.Contains(S(Resource.String.LiveStreamStarted), WaitForDialog());
             Do("dialog " + S(Resource.String.cancel));
@@ -213,10 +212,13 @@ namespace App4.Tests.Camera
         public void VehicleWithoutACameraHasAnEmptyGalleryAndItsCommandsFail()
         {
             SharedUtilityFunctions.gVehicleDetails.imei = "358000000000102";
+            // Its storage holds only a folder marker.
+            var s3 = Service.Services.GetRequiredService<S3Store>();
+            lock (s3) s3.Objects["streamavlview/358000000000102/images/thumbnail/"] = new S3Object(new byte[0], DateTime.Now);
             OpenGallery("358000000000102");
             Assert.True(Host.RunUntil(() => !Host.Dialogs.Any() && Host.Current.FindViewById(Resource.Id.imagegalleryBlank).Visibility == ViewStates.Visible, TimeSpan.FromSeconds(10)));
             Do("click fabCamera");
-            Do("dialog " + S(Resource.String.LiveStreamTilte));
+            Do("dialog " + S(Resource.String.CapturePhoto));
             Do("dialog " + S(Resource.String.Front));
             Assert.Contains(S(Resource.String.OperationCouldNotBeProcessed), WaitForDialog());
             Assert.Empty(Commands());

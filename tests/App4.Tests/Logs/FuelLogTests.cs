@@ -61,6 +61,10 @@ namespace App4.Tests.Logs
             var vehicle = Store.All("vehicles").First(v => (long)v["vehicleID"] == 101);
             Assert.Equal(45300, (double)vehicle["odometer"]);
             Assert.Single(Store.All("fuelEntries").Last()["bills"].AsArray());
+            // The stored bill is the photo, wider than the bill size and scaled into it.
+            var bill = System.Convert.FromBase64String((string)Store.All("fuelEntries").Last()["bills"][0]);
+            var image = BitmapFactory.DecodeByteArray(bill, 0, bill.Length);
+            Assert.InRange((image.GetPixel(image.Width / 2, image.Height / 2) >> 16) & 0xFF, 220, 240);
             Assert.Equal(day.AddHours(9.5), AvlServer.Store.At(Store.All("fuelEntries").Last()));
             Do("row 1");
             WaitFor<FuelLogAdd>();
@@ -68,12 +72,21 @@ namespace App4.Tests.Logs
         }
 
         [Fact]
-        public void MissingFieldGetsItsMessage()
+        public void MissingOrMistypedFieldLeavesTheFormToCorrect()
         {
             Start<FuelLogAdd>();
             Do("type edt_liters_text 40");
             Do("click submitbtn");
             Assert.Contains(S(Resource.String.err_missing_amount), WaitForDialog());
+            Do("dialog OK");
+            // A doubled decimal point doesn't read as a number, and the save's progress goes.
+            Start<FuelLogAdd>();
+            Do("type edt_liters_text 40..5");
+            Do("type edt_price_liter_text 100");
+            Do("type edt_amount_text 4000");
+            Do("type edt_odometer_text 45300");
+            Do("click submitbtn");
+            Assert.True(Host.RunUntil(() => !Host.Dialogs.Any(), System.TimeSpan.FromSeconds(5)), AndroidHost.Program.Show());
         }
 
         [Fact]

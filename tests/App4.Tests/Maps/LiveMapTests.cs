@@ -56,6 +56,9 @@ namespace App4.Tests.Maps
             Assert.Equal(new[] { 4.3, 0.45, 18.45 }, usage.Slices.Select(s => s.Value));
             Assert.Contains("row 1: Cabin | 22", AndroidHost.Program.Show());
             Do("click txt_odo_updateNow");
+            // A lone decimal point is left as typed until the number follows.
+            Do("type edtOdo .");
+            Assert.Equal(".", Text(Resource.Id.edtOdo));
             Do("type edtOdo 50000");
             Do("click fabDone_odo");
             Assert.True(Host.RunUntil(() => (double)Vehicle(101)["odometer"] == 50000, TimeSpan.FromSeconds(5)));
@@ -81,6 +84,11 @@ namespace App4.Tests.Maps
             Assert.Equal(S(Resource.String.enabled), Text(Resource.Id.txt_parkfence));
             Do("click txt_parkfence");
             Assert.True(Host.RunUntil(() => (string)Vehicle(104)["parkfence"] == "Y", TimeSpan.FromSeconds(5)));
+            // The link goes while the car moves, and comes back when it stops.
+            Vehicle(104)["speed"] = 30.0;
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById(Resource.Id.txt_parkfence).Visibility == Android.Views.ViewStates.Gone, TimeSpan.FromSeconds(15)));
+            Vehicle(104)["speed"] = 0.0;
+            Assert.True(Host.RunUntil(() => Host.Current.FindViewById(Resource.Id.txt_parkfence).Visibility == Android.Views.ViewStates.Visible, TimeSpan.FromSeconds(15)));
         }
 
         [Fact]
